@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class GhostContent : MonoBehaviour
+{
+	/// <summary>
+	/// This removes the parent object, not just this one, so the whole ghost goes with it.
+	/// </summary>
+	public void KillObject()
+	{
+		Destroy(transform.parent.gameObject);
+	}
+}

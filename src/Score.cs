@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Score : MonoBehaviour
+{
+	Text player1, player2;
+
+	int player1Score;
+	int player2Score;
+
+    void Start ()
+    {
+		// Children must be named exactly "Player_1" and "Player_2" with Text components.
+		player1 = transform.Find ("Player_1").GetComponent<Text> ();
+		player1.text = player1Score.ToString ();
+
+		player2 = transform.Find ("Player_2").GetComponent<Text> ();
+		player2.text = player2Score.ToString ();
+	}
+
+	public void HandleCrownDestruction (CrownBuilding crown)
+	{
+		// A RED crown falling scores for player 2; any other team scores for player 1.
+		if (crown.team == Team.RED)
+		{
+			if (crown.headquarters)
+			{
+				// Assigned rather than added, so a headquarters kill fixes the score at three.
+				player2Score = 3;
+			}
+			else
+			{
+				player2Score++;
+			}
+
+			player2.text = player2Score.ToString ();
+		}
+		else
+		{
+			if (crown.headquarters)
+			{
+				player1Score = 3;
+			}
+			else
+			{
+				player1Score++;
+			}
+
+			player1.text = player1Score.ToString ();
+		}
+	}
+}
