@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using LocalizedString;
 
 /// <summary>
 /// One goal set made of ordered tiers. skulls counts the leading tiers already completed, so it is

@@ -1,3 +1,5 @@
+using LocalizedString;
+
 public class AchievementProgressFactory : Singleton<AchievementProgressFactory>
 {
     /// <summary>

@@ -99,7 +99,7 @@ public class CardInfo : BasicCardInfo {
                 sslider.value = (float)count / (float)upgradeCount;
             }
             upgradeAvailable = sslider.value >= 1;
-            upgradeAvailable = upgradeAvailable && card.IsMaxLevel();
+            upgradeAvailable = upgradeAvailable && !card.IsMaxLevel();
         }
         SetUpgradeVisuals();
         // This runs after SetUpgradeVisuals, so the hue setting there sees the fill area's active

@@ -166,8 +166,8 @@ public class CardPurchasePopup :MonoBehaviour {
         bool upgradeAvailable = transform.FindDeepChild("CardSlider").GetComponent<Slider>().value >= 1.0f;
         transform.FindDeepChild ("CardSlider/UpgradeIcon").gameObject.SetActive (upgradeAvailable);
         transform.FindDeepChild ("CardSlider/Fill Area").gameObject.SetActive (card.count != 0);
-        controller.CycleHue = upgradeAvailable && card.IsMaxLevel();
-        if (!card.IsMaxLevel())
+        controller.CycleHue = upgradeAvailable && !card.IsMaxLevel();
+        if (card.IsMaxLevel())
         {
             transform.FindDeepChild("CardSlider/Fill Area").gameObject.SetActive(true);
             controller.CycleHue = false;

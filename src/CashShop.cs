@@ -3,6 +3,7 @@ using Google.Protobuf.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using LocalizedString;
 
 /// <summary>
 /// Screen that trades premium currency for three fixed cash amounts, each shown beside its own

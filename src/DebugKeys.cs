@@ -40,7 +40,7 @@ public class DebugKeys : MonoBehaviour
 			if (Random.Range(0, 5) == 0)
 			{
 				var mc = GameContext.Instance.mc;
-				if (mc && mc.GetResult() == MatchController.Result.None)
+				if (mc && mc.GetResult() == MatchController.GameResult.None)
 				{
 					MatchProcessor player;
 					if (useCardsAllPlayers)

@@ -1,8 +1,6 @@
 using DG.Tweening;
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
-using InGameAd;
 using LocalizedString;
 
 /// <summary>

@@ -103,7 +103,7 @@ public class FtueCardUpgrade : FtueUIController
             var crewButton = GameObject.Find("CrewButton").GetComponent<Button>();
             crewButton.onClick.AddListener(delegate ()
             {
-                menuButtons.snap.ChangePage((int)MenuButtons.HudMenus.CREW);
+                menuButtons.snap.ChangePage((int)MenuButtons.MenuPages.Crew);
                 HidePopup((int)PopupId.GotoCrew);
             });
         };
@@ -184,7 +184,7 @@ public class FtueCardUpgrade : FtueUIController
             Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.FTUE, "FTUE Card Upgrade: Return To Battle Dialog Closed");
             // The HUD is switched to the battle page before GotoBattle2 points at the Arena/Online
             // button.
-            menuButtons.snap.ChangePage((int)MenuButtons.HudMenus.BATTLE);
+            menuButtons.snap.ChangePage((int)MenuButtons.MenuPages.Battle);
             ShowPopup((int)PopupId.GotoBattle2);
         };
 
@@ -223,7 +223,7 @@ public class FtueCardUpgrade : FtueUIController
             var crewButton = GameObject.Find("CrewButton").GetComponent<Button>();
             crewButton.onClick.AddListener(delegate ()
             {
-                menuButtons.snap.ChangePage((int)MenuButtons.HudMenus.CREW);
+                menuButtons.snap.ChangePage((int)MenuButtons.MenuPages.Crew);
                 HidePopup((int)PopupId.GotoCrew);
             });
             ShowPopup((int)PopupId.GotoCrew);

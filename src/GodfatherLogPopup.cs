@@ -1,4 +1,3 @@
-using Facebook.Unity;
 using LocalizedString;
 using UnityEngine;
 using UnityEngine.UI;

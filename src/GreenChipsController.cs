@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using LocalizedString;
 
 /// <summary>
 /// Screen that turns spare cards, safes and plain chips into green chips, with a selected-card

@@ -19,6 +19,7 @@ public class InfoStats
     {
 
     };
+    public Dictionary<Rarity, int> chipsSpentOnBuyingCards = new();
 
     /// <summary>
     /// Not written by Serialize or read by Deserialize, so it resets on every load.
@@ -35,6 +36,7 @@ public class InfoStats
         obj.AddField("numSafesBought", numSafesBought.FromDictionary<Safe.Type>());
         obj.AddField("numCardsBought", numCardsBought.FromDictionary<Rarity>());
         obj.AddField("cashSpentOnBuyingCards", cashSpentOnBuyingCards.FromDictionary<Rarity>());
+        obj.AddField("chipsSpentOnBuyingCards", chipsSpentOnBuyingCards.FromDictionary<Rarity>());
         return obj;
     }
 
@@ -51,5 +53,6 @@ public class InfoStats
         numSafesBought.ToEnumDictionary<Safe.Type>(data["numSafesBought"]);
         numCardsBought.ToEnumDictionary<Rarity>(data["numCardsBought"]);
         cashSpentOnBuyingCards.ToEnumDictionary<Rarity>(data["cashSpentOnBuyingCards"]);
+        chipsSpentOnBuyingCards.ToEnumDictionary<Rarity>(data["chipsSpentOnBuyingCards"]);
     }
 }

@@ -1,4 +1,3 @@
-using Clash.ClientLogic.Data;
 using LocalizedString;
 using Lockstep;
 using UnityEngine;
@@ -64,7 +63,7 @@ public class LockedCrewInfoPopup : CardStatsHandler
         description.text = card.data.description;
         // The city number goes through its arena's name and fills the {0} slot in the localized
         // text.
-        unlockText.text = "This card can be unlocked in city {0} and beyond.".T("LOCKED_CARD_INFO_POPUP_UNLOCK_DESCRIPTION", ArenaUtil.GetArena(card.data.city).name);
+        unlockText.text = "This card can be unlocked in city {0} and beyond.".T("LOCKED_CARD_INFO_POPUP_UNLOCK_DESCRIPTION", ArenaUtil.Arenas[card.data.city].name);
         summonCost.text = card.data.summonCost.ToInt().ToString();
         rarity.text = CardDisplayUtil.GetRarityName(card.data.rarity);
         rarityBg.color = CardDisplayUtil.GetRarityColor(card.data.rarity);

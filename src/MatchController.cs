@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using LocalizedString;
 
 public class MatchController : MonoBehaviour {
     /// <summary>
@@ -361,7 +362,7 @@ public class MatchController : MonoBehaviour {
             HandleDesync();
         }
 
-        int secondsPassed = Mathf.FloorToInt(FixedMath.ToFloat((stepManager.simStep *stepManager.GetStepTime())));
+        int secondsPassed = Mathf.FloorToInt(FixedMath.ToFloat((stepManager.SimStep *stepManager.GetStepTime())));
 
         Array.Clear(crownTowersAlive, 0, crownTowersAlive.Length);
 
@@ -507,7 +508,7 @@ public class MatchController : MonoBehaviour {
                 result = GameResult.Draw1v1;
             }
 
-            int secondsPassed = Mathf.FloorToInt(FixedMath.ToFloat((stepManager.simStep * SimStepManager.STEP_MS)));
+            int secondsPassed = Mathf.FloorToInt(FixedMath.ToFloat((stepManager.SimStep * SimStepManager.STEP_MS)));
             if (result == GameResult.None && secondsPassed >= SECONDS_BEFORE_OVERTIME) {
                 if( crownTowersAlive[0] != crownTowersAlive[1] ) {
                     result = crownTowersAlive[0] <= crownTowersAlive[1] ? GameResult.Player1Won : GameResult.Player0Won;

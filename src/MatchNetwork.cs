@@ -177,7 +177,7 @@ public class MatchNetwork
             
         }
 
-        udpClient = new UdpClient();
+        udpClient = new UdpClient(0);
         // Receiving starts before Auth is sent so the Auth response cannot be missed.
         udpClient.BeginReceive(ReceiveUdpData, this);
         SendCommand(Viceprotocol.Commands.Command.Auth, new AuthCommand()

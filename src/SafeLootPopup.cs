@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
+using LocalizedString;
 
 public class SafeLootPopup : MonoBehaviour {
 	/// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using LocalizedString;
 
 /// <summary>
 /// State moves from ReadyForReveal to Revealed only on click, and from Revealed to Dismissed only

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LocalizedString;
-using GameSparks.Core;
-using UI3D;
 
 /// <summary>
 /// Grid cell for one safe tier; content.id must be in SafeUtils.IdMap.

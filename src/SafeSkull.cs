@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
+using LocalizedString;
 
 public class SafeSkull : SafeBase {
 

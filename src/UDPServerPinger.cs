@@ -54,7 +54,7 @@ public class UDPServerPinger {
 
 		state = new UdpState();
 
-		udpClient = new UdpClient();
+		udpClient = new UdpClient(0);
 		udpClient.BeginReceive(new AsyncCallback(ReceiveUdpData), state);
 
 		var config = Singleton<GameContext>.Instance.Config;

@@ -1,0 +1,9 @@
+public class CardCollectionProgressValue : IAchievementProgressValue
+{
+    public Card card;
+
+    public CardCollectionProgressValue(Card card)
+    {
+        this.card = card;
+    }
+}

@@ -1,0 +1,7 @@
+public enum DisplayType
+{
+    Troop,
+    Building,
+    Weapon,
+    Booster
+}

@@ -1,0 +1,7 @@
+public enum HqStat
+{
+    Hp,
+    HpToAdd,
+    Damage,
+    DamageToAdd
+}

@@ -1,0 +1,12 @@
+public enum PopupType
+{
+    ResourcePurchase,
+    IAP,
+    SafePopup,
+    CardPurchase,
+    UnitInfo,
+    UnitLevelUp,
+    UnclaimedCashTax,
+    Profile,
+    Generic,
+}

@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// Shows a field in the inspector without letting it be edited.
+/// </summary>
+public class ReadOnlyAttribute : Attribute
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Team ids as the map colours them.
+/// </summary>
+public static class Team
+{
+    public const int RED = 0;
+}

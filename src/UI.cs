@@ -1,0 +1,128 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The main menu's canvas. It registers itself with GameContext and redraws the menu from the
+/// player's state.
+/// </summary>
+public class UI : MonoBehaviour
+{
+    public enum RefreshTypes
+    {
+        Default,
+        TopHud,
+    }
+
+    public GameObject mainMenu;
+    public CrewPanel CrewPanel;
+    public GodfatherUI godfatherUI;
+    public GameObject searchingForMatchPopup;
+    public GameObject spinner;
+
+    public Text nameText;
+    public Text levelText;
+    public Text cashText;
+
+    public Button coopButton;
+    public Button deathmatchButton;
+
+    /// <summary>
+    /// Set when card counts or levels changed, so the next full refresh redraws the crew cards.
+    /// </summary>
+    private bool dirty;
+
+    void Awake()
+    {
+        Singleton<GameContext>.Instance.ui = this;
+    }
+
+    void Start()
+    {
+        Refresh();
+    }
+
+    /// <summary>
+    /// TopHud redraws only the player's name, level and cash; Default redraws the shops, the
+    /// match buttons and, when dirty, the crew as well.
+    /// </summary>
+    public void Refresh(RefreshTypes type = RefreshTypes.Default)
+    {
+        Player player = Singleton<GameContext>.Instance.Player;
+        nameText.text = player.name;
+        levelText.text = player.level.ToString();
+        cashText.text = player.GetCash().ToString();
+
+        if (type == RefreshTypes.TopHud)
+        {
+            return;
+        }
+
+        if (dirty)
+        {
+            foreach (BasicCardInfo info in CrewPanel.GetComponentsInChildren<BasicCardInfo>())
+            {
+                info.UpdateInfo();
+            }
+            dirty = false;
+        }
+
+        // Only active shops: an inactive one has not run Awake yet.
+        foreach (Shop shop in GetComponentsInChildren<Shop>())
+        {
+            shop.Refresh();
+        }
+        foreach (CardShop cardShop in GetComponentsInChildren<CardShop>())
+        {
+            cardShop.Refresh();
+        }
+        foreach (FeaturedCard featuredCard in GetComponentsInChildren<FeaturedCard>())
+        {
+            featuredCard.Refresh();
+        }
+
+        UnlockMatchButtons();
+    }
+
+    public void SetDirty()
+    {
+        dirty = true;
+    }
+
+    public void ShowSpinner()
+    {
+        spinner.SetActive(true);
+    }
+
+    public void ShowMessage(string message)
+    {
+        PopupController.main.Show(PopupType.Generic).GetComponent<GenericPopup>().Setup(string.Empty, message);
+    }
+
+    /// <summary>
+    /// Empties the menu slot that showed the safe.
+    /// </summary>
+    public void RemoveSafe(Safe safe)
+    {
+        foreach (SafeBase slot in GetComponentsInChildren<SafeBase>(true))
+        {
+            if (slot.safe == safe)
+            {
+                slot.safe = null;
+                slot.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    public void SetPlayersName(string name)
+    {
+        Singleton<GameContext>.Instance.Player.SetName(name);
+        nameText.text = name;
+    }
+
+    public void UnlockMatchButtons()
+    {
+        Player player = Singleton<GameContext>.Instance.Player;
+        coopButton.interactable = player.coopUnlocked;
+        deathmatchButton.interactable = player.deathmatchUnlocked;
+    }
+}

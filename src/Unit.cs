@@ -1,0 +1,32 @@
+using Lockstep;
+
+public class Unit : MapObject
+{
+    [FixedNumber]
+    public long speed = FixedMath.One;
+
+    protected override void Move(Vector2d direction, long distance, long length, long delta)
+    {
+        long step = FixedMath.Min(speed.Mul(delta), length);
+        position = new Vector2d(position.x + direction.x * step / distance, position.y + direction.y * step / distance);
+
+        // Step out of any obstacle the unit walked into.
+        foreach (SimObject obj in simulator.objects.Values)
+        {
+            SimCollider collider = obj as SimCollider;
+            if (collider == null)
+            {
+                continue;
+            }
+            long minDistance = collider.radius + radius;
+            long current = Distance(position, collider.position);
+            if (current > 0 && current < minDistance)
+            {
+                Vector2d away = position - collider.position;
+                position = new Vector2d(collider.position.x + away.x * minDistance / current, collider.position.y + away.y * minDistance / current);
+            }
+        }
+
+        transform.position = position.ToVector3();
+    }
+}

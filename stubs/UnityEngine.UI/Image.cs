@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.UI.Image (engine is not rebuilt): values are held, nothing is drawn.
+using System;
+
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+
+        float fillAmountValue = 1f;
+
+        public float fillAmount
+        {
+            get { return fillAmountValue; }
+            set { fillAmountValue = Math.Clamp(value, 0f, 1f); }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.UI.InputField (engine is not rebuilt): the text is held; typing is the host's part.
+namespace UnityEngine.UI
+{
+    public class InputField : Selectable
+    {
+        public string text = "";
+
+        public bool isFocused { get; private set; }
+
+        public void ActivateInputField()
+        {
+            isFocused = true;
+        }
+    }
+}

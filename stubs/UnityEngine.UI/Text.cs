@@ -1,0 +1,8 @@
+// Stand-in for Unity's UnityEngine.UI.Text (engine is not rebuilt): the text is held, nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+    }
+}

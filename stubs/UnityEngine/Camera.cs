@@ -1,0 +1,25 @@
+// Stand-in for Unity's UnityEngine.Camera (engine is not rebuilt): holds its settings, nothing is rendered.
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+
+        // The first enabled camera tagged "MainCamera", as in Unity.
+        public static Camera main
+        {
+            get
+            {
+                foreach (Object o in UnityHost.FindLiveObjects(typeof(Camera)))
+                {
+                    Camera c = (Camera)o;
+                    if (c.enabled && c.CompareTag("MainCamera"))
+                    {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+    }
+}
