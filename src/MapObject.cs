@@ -115,14 +115,14 @@ public class MapObject : SimObject
         }
         else
         {
-            Move(target.position - position, distance, distance - reach, delta);
+            Move(target.position - position, distance, delta);
         }
     }
 
     /// <summary>
     /// Buildings stay where they are; units walk.
     /// </summary>
-    protected virtual void Move(Vector2d direction, long distance, long length, long delta)
+    protected virtual void Move(Vector2d direction, long distance, long delta)
     {
     }
 

@@ -5,9 +5,10 @@ public class Unit : MapObject
     [FixedNumber]
     public long speed = FixedMath.One;
 
-    protected override void Move(Vector2d direction, long distance, long length, long delta)
+    protected override void Move(Vector2d direction, long distance, long delta)
     {
-        long step = FixedMath.Min(speed.Mul(delta), length);
+        // The last step may end a little inside the reach; stopping exactly on it would round short.
+        long step = speed.Mul(delta);
         position = new Vector2d(position.x + direction.x * step / distance, position.y + direction.y * step / distance);
 
         // Step out of any obstacle the unit walked into.
