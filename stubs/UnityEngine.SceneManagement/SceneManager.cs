@@ -37,7 +37,6 @@ namespace UnityEngine.SceneManagement
                 {
                     UnityHost.UnloadScene();
                     activeSceneName = load.Key;
-                    Time.levelLoadTime = Time.time;
                 }
                 if (sceneLoaded != null)
                 {

@@ -27,11 +27,6 @@ namespace UnityEngine
             parameters[name] = true;
         }
 
-        public void ResetTrigger(string name)
-        {
-            parameters[name] = false;
-        }
-
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
@@ -41,17 +36,6 @@ namespace UnityEngine
         {
             object value;
             return parameters.TryGetValue(name, out value) && value is int ? (int)value : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            parameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) && value is float ? (float)value : 0f;
         }
 
         public void Play(string stateName)

@@ -13,7 +13,7 @@ namespace UnityEngine
                 foreach (Object o in UnityHost.FindLiveObjects(typeof(Camera)))
                 {
                     Camera c = (Camera)o;
-                    if (c.enabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.gameObject.CompareTag("MainCamera"))
                     {
                         return c;
                     }

@@ -72,7 +72,6 @@ namespace UnityEngine
             GameObject clone = new GameObject(source.name, false, source.transform is RectTransform);
             clone.activeSelfValue = source.activeSelfValue;
             clone.tag = source.tag;
-            clone.layer = source.layer;
             map[source] = clone;
             map[source.transform] = clone.transform;
             foreach (Component c in source.components)

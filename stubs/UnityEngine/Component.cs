@@ -23,30 +23,9 @@ namespace UnityEngine
             set { gameObjectValue.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectValue.tag; }
-            set { gameObjectValue.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return gameObjectValue.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return gameObjectValue.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -62,11 +41,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return gameObjectValue.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return gameObjectValue.GetComponentInChildren(type);
         }
 
         public T[] GetComponentsInChildren<T>()

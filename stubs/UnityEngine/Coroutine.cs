@@ -1,5 +1,4 @@
 // Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction (engine is not rebuilt).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,7 +12,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator routine;
         internal bool done;
         internal float resumeTime = -1f;
         internal bool waitEndOfFrame;
@@ -23,7 +21,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
     }

@@ -10,35 +10,16 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfValue = true;
         [NonSerialized] internal bool isTemplate;
         [NonSerialized] internal bool dontDestroyOnLoad;
-        [NonSerialized] internal bool destroyScheduled;
         [NonSerialized] Transform transformValue;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {
         }
 
-        public GameObject(string name) : this(name, new Type[0])
+        public GameObject(string name) : this(name, false, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components)
-        {
-            this.name = name;
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            transformValue = rect ? new RectTransform() : new Transform();
-            transformValue.gameObjectValue = this;
-            this.components.Add(transformValue);
-            UnityHost.Register(this);
-            foreach (Type type in components)
-            {
-                if (type != typeof(RectTransform) && type != typeof(Transform))
-                {
-                    AddComponent(type);
-                }
-            }
         }
 
         internal GameObject(string name, bool template, bool rect)
@@ -160,18 +141,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
@@ -186,22 +155,12 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
+            List<T> found = new List<T>();
             if (includeInactive || ActiveInTree)
             {
-                CollectComponents(type, found, true, includeInactive);
+                CollectComponents(typeof(T), found, true, includeInactive);
             }
-            return found.Count > 0 ? found[0] : null;
+            return found.Count > 0 ? found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -262,34 +221,5 @@ namespace UnityEngine
             return UnityHost.FindActiveGameObject(name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in UnityHost.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in UnityHost.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag)
-                {
-                    found.Add(go);
-                }
-            }
-            return found.ToArray();
-        }
     }
 }

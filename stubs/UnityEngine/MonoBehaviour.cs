@@ -18,12 +18,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            UnityHost.StopCoroutine(this, routine, null);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            UnityHost.StopCoroutine(this, null, routine);
+            UnityHost.StopCoroutine(this, routine);
         }
 
         public void StopAllCoroutines()

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object (engine is not rebuilt).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,11 +15,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         public override string ToString()
@@ -84,11 +78,6 @@ namespace UnityEngine
             return Cloner.Clone(original, parent, instantiateInWorldSpace, null);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, new Pose(position, rotation));
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             return Cloner.Clone(original, parent, true, new Pose(position, rotation));
@@ -109,11 +98,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, parent, worldPositionStays);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation, parent);
@@ -131,15 +115,6 @@ namespace UnityEngine
                 return;
             }
             UnityHost.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            UnityHost.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -167,21 +142,6 @@ namespace UnityEngine
                 return o;
             }
             return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (Object o in UnityHost.FindLiveObjects(typeof(T)))
-            {
-                found.Add((T)o);
-            }
-            return found.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(UnityHost.FindLiveObjects(type)).ToArray();
         }
 
         internal struct Pose

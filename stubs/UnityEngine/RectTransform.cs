@@ -30,16 +30,6 @@ namespace UnityEngine
             set { anchoredPositionValue = value; }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(anchoredPositionValue.x, anchoredPositionValue.y, localZ); }
-            set
-            {
-                anchoredPositionValue = new Vector2(value.x, value.y);
-                localZ = value.z;
-            }
-        }
-
         Rect ParentRect
         {
             get
@@ -81,28 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPositionValue - Vector2.Scale(sizeDelta, pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                sizeDelta -= offset;
-                anchoredPositionValue += Vector2.Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPositionValue + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPositionValue += Vector2.Scale(offset, pivot);
-            }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             Rect p = ParentRect;
@@ -132,13 +100,5 @@ namespace UnityEngine
             anchoredPositionValue = pos;
         }
 
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
     }
 }

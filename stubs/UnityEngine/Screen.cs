@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static bool fullScreen { get; set; } = true;
 
         public static Resolution currentResolution
         {
@@ -16,7 +15,6 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 

@@ -5,14 +5,12 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite sprite = new Sprite();
             sprite.texture = texture;
             sprite.rect = rect;
-            sprite.pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y);
             sprite.name = texture != null ? texture.name : "";
             return sprite;
         }

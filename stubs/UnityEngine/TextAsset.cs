@@ -1,36 +1,24 @@
 // Stand-in for Unity's UnityEngine.TextAsset (engine is not rebuilt): a resource file's text.
-using System.Text;
-
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] data;
+        readonly string content;
 
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
-        internal TextAsset(string name, byte[] data)
+        internal TextAsset(string name, string content)
         {
             this.name = name;
-            this.data = data;
+            this.content = content;
         }
 
         public string text
         {
-            get { return Encoding.UTF8.GetString(data); }
-        }
-
-        public byte[] bytes
-        {
-            get { return data; }
+            get { return content; }
         }
 
         public override string ToString()
         {
-            return text;
+            return content;
         }
     }
 }

@@ -189,18 +189,6 @@ namespace UnityEngine
             return Find(n);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public void DetachChildren()
         {
             foreach (Transform child in children.ToArray())

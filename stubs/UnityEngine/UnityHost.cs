@@ -19,10 +19,8 @@ namespace UnityEngine
         // Advances one frame: time, scene loads, Start, Update, coroutines, LateUpdate, end of frame, destroys.
         public static void Step(float deltaTime)
         {
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.frameCount++;
             Time.renderedFrameCount++;
@@ -401,14 +399,11 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine coroutine, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine coroutine)
         {
-            foreach (Coroutine c in coroutines.ToArray())
+            if (coroutine != null && ReferenceEquals(coroutine.owner, owner))
             {
-                if (c.owner == owner && (c == coroutine || (routine != null && c.routine == routine)))
-                {
-                    Finish(c);
-                }
+                Finish(coroutine);
             }
         }
 
