@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Application (engine is not rebuilt): the stand-in plays a phone, so the purchase check stays in force.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -19,39 +18,15 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.Android; }
-        }
-
-        // Unity saves PlayerPrefs and raises this event on quit; the host decides what quitting means.
-        public static event Action quitting;
-
         public static void Quit()
         {
             Debug.Log("Application.Quit");
             PlayerPrefs.Save();
-            if (quitting != null)
-            {
-                quitting();
-            }
         }
 
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL: " + url);
         }
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
     }
 }
