@@ -32,12 +32,6 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public int GetInteger(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) && value is int ? (int)value : 0;
-        }
-
         public void Play(string stateName)
         {
             Play(stateName, -1, 0f);

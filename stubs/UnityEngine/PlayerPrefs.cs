@@ -12,7 +12,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -56,23 +55,6 @@ namespace UnityEngine
             return Values.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Values.floats[key] = value;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            float value;
-            return Values.floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteKey(key);
@@ -90,25 +72,11 @@ namespace UnityEngine
             return Values.strings.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            Store s = Values;
-            return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Store s = Values;
             s.ints.Remove(key);
-            s.floats.Remove(key);
             s.strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            loadedFrom = FilePath;
-            Save();
         }
 
         // Unity writes on Save and on quit; the stand-in has no quit of its own, so Save is where the file is written.
