@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine is not rebuilt): runtime listeners only.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine is not rebuilt): the scene's listeners and runtime listeners.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +9,8 @@ namespace UnityEngine.Events
     {
         // Runtime listeners are not copied by Instantiate, as in Unity.
         [NonSerialized] List<UnityAction> calls;
+        // Set by the scene (the Inspector's list); RemoveAllListeners leaves them, as in Unity.
+        [NonSerialized] List<UnityAction> persistentCalls = new List<UnityAction>();
 
         List<UnityAction> Calls
         {
@@ -20,6 +22,12 @@ namespace UnityEngine.Events
             Calls.Add(call);
         }
 
+        // The host's part: a listener the scene sets, as the Inspector would.
+        public void AddPersistentListener(UnityAction call)
+        {
+            persistentCalls.Add(call);
+        }
+
         public void RemoveAllListeners()
         {
             Calls.Clear();
@@ -28,6 +36,10 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             // A copy, so listeners may add or remove listeners while they run.
+            foreach (UnityAction call in persistentCalls.ToArray())
+            {
+                call();
+            }
             foreach (UnityAction call in Calls.ToArray())
             {
                 call();
