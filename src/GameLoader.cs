@@ -12,6 +12,7 @@ public class GameLoader : MonoBehaviour
 
     void Awake()
     {
+        DontDestroyOnLoad(gameObject);
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 

@@ -142,6 +142,7 @@ public class Network
         e.data.GetField(ref credentials.userid, "userid");
         e.data.GetField(ref credentials.secret, "secret");
         SaveCredentials();
+        Singleton<GameContext>.Instance.Player.SetInitialized();
 
         gfNetwork.GetGangInfo(null);
 
@@ -210,7 +211,8 @@ public class Network
         match.AddField("isReconnecting", context.Player.activeMatchId == matchId);
 
         context.Match = match;
-        context.matchType = MatchController.MatchType.Online;
+        // A match the server filled with its bots is played against the AI, as the server says.
+        context.matchType = info["bot"] ? (MatchController.MatchType)Enum.Parse(typeof(MatchController.MatchType), info["bot"].str) : MatchController.MatchType.Online;
 
         var gameType = (MatchController.GameType)(int)info["type"].n;
         context.Player.activeMatchId = matchId;

@@ -93,6 +93,13 @@ public class Player
         {
             Deserialize(new JSONObject(saved));
         }
+    }
+
+    /// <summary>
+    /// The player is in once the server has logged it in.
+    /// </summary>
+    public void SetInitialized()
+    {
         initialized = true;
     }
 

@@ -6,7 +6,16 @@ namespace UnityEngine.UI.Extensions
         public delegate void PageSnapChange(int page);
         public event PageSnapChange onPageChange;
 
+        // The page shown when the scene starts, as the scene sets it.
+        public int StartingPage;
+
         int currentPage;
+
+        void Start()
+        {
+            currentPage = StartingPage;
+            ScrollToPage();
+        }
 
         public int CurrentPage()
         {
@@ -16,15 +25,20 @@ namespace UnityEngine.UI.Extensions
         public void ChangePage(int page)
         {
             currentPage = page;
-            // The snap scrolls its ScrollRect so the page shows (at once here, Unity eases there).
-            ScrollRect scroll = GetComponent<ScrollRect>();
-            if (scroll != null && scroll.content != null && scroll.content.childCount > 1)
-            {
-                scroll.horizontalNormalizedPosition = page / (float)(scroll.content.childCount - 1);
-            }
+            ScrollToPage();
             if (onPageChange != null)
             {
                 onPageChange(page);
+            }
+        }
+
+        // The snap scrolls its ScrollRect so the page shows (at once here, Unity eases there).
+        void ScrollToPage()
+        {
+            ScrollRect scroll = GetComponent<ScrollRect>();
+            if (scroll != null && scroll.content != null && scroll.content.childCount > 1)
+            {
+                scroll.horizontalNormalizedPosition = currentPage / (float)(scroll.content.childCount - 1);
             }
         }
     }

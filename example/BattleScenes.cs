@@ -1,0 +1,6 @@
+public static class BattleScenes
+{
+    public static void Layout(string sceneName)
+    {
+    }
+}

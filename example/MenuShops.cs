@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MenuShops
+{
+    public static void Layout(GameObject canvas)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MenuSlotsCrew
+{
+    public static void Layout(GameObject canvas)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MenuSocial
+{
+    public static void Layout(GameObject canvas)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public static class TutorialScenes
+{
+    public static void Layout(string sceneName)
+    {
+    }
+}
