@@ -87,7 +87,7 @@ public class AchievementTests
         var ids = new System.Collections.Generic.List<string>(player.cards.Keys);
         player.cards[ids[0]].unlocked = false;
         player.cards[ids[1]].unlocked = false;
-        var owned = ids.Count - 2;
+        var owned = System.Linq.Enumerable.Count(player.cards.Values, c => c.unlocked);
 
         var collection = new CardCollectionProgress(owned + 1);
         Assert.Equal(owned + "/" + (owned + 1), collection.GetProgressText());
