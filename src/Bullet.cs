@@ -19,7 +19,7 @@ public class Bullet : SimObject
 
         Vector2d direction = target.position - position;
         transform.position = position.ToVector3();
-        transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(direction.y.ToFloat(), direction.x.ToFloat()) * Mathf.Rad2Deg);
+        transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(direction.y.ToFloat(), direction.x.ToFloat()) * Mathf.Rad2Deg - 90f);
 
         BulletAnimator animator = GetComponentInChildren<BulletAnimator>();
         if (animator != null)

@@ -24,16 +24,16 @@ public class CrownBuilding : Building
         alive = false;
         health = 0;
         simulator.RemoveObject(this);
+    }
+
+    protected override void Die(int attackerTeam)
+    {
+        OnCapture(attackerTeam);
 
         Score score = FindObjectOfType<Score>();
         if (score != null)
         {
             score.HandleCrownDestruction(this);
         }
-    }
-
-    protected override void Die(int attackerTeam)
-    {
-        OnCapture(attackerTeam);
     }
 }

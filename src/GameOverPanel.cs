@@ -359,8 +359,6 @@ public class GameOverPanel : MonoBehaviour
 
             if (isOnline)
             {
-                // The state is saved before the cash and chips are added below.
-                player.SaveState();
                 if (playerMatchInfo.RewardedSafe != null)
                 {
                     ReceivedSafeReward.ShowPopup(playerMatchInfo.RewardedSafe, OnSafeBetFinished);
@@ -370,6 +368,7 @@ public class GameOverPanel : MonoBehaviour
                 // are shown but not granted.
                 player.AddCash(playerMatchInfo.RewardedCash);
                 player.AddChips(playerMatchInfo.RewardedChips);
+                player.SaveState();
             }
 
             rewardedCash = playerMatchInfo.RewardedCash;

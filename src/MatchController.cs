@@ -77,6 +77,7 @@ public class MatchController : MonoBehaviour {
     public int[] crownTowersAlive;
     GameResult result;
     JSONObject matchData;
+    PendingMatchResults pendingResults;
 
     [Flags]
     public enum GameResult {
@@ -165,7 +166,8 @@ public class MatchController : MonoBehaviour {
                 gameType = GameType.Coop;
                 break;
             default:
-                gameType = GameType.None;
+                // The tutorial battles load additively over the menu and play as a versus game.
+                gameType = GameContext.Instance.matchType == MatchType.Ftue ? GameType.Versus : GameType.None;
                 break;
         }
      	myPlayer = playerId;
@@ -491,6 +493,9 @@ public class MatchController : MonoBehaviour {
         players[myPlayer].LogMatchResult(result);
         players[myPlayer].LogDeckUsage();
 
+        if (GameContext.Instance.matchType == MatchType.Online) {
+            pendingResults = new PendingMatchResults(GameContext.Instance.Match);
+        }
         MatchResultNotification.ShowMatchResult(gameNotificationResult, 3f);
 
         StartCoroutine(ShowMatchResults());
@@ -873,7 +878,20 @@ public class MatchController : MonoBehaviour {
                                     GameContext.Instance.matchType != MatchType.Offline;
 
         JSONObject gameData = (shouldShowRanking) ? GameContext.Instance.Match : matchData;
-        GameOverPanel.Show(gameData, shouldShowRanking, GameContext.Instance.matchType);
+        if (pendingResults != null) {
+            pendingResults.Execute();
+        } else {
+            GameOverPanel.Show(gameData, shouldShowRanking, GameContext.Instance.matchType);
+        }
+
+        if (GameContext.Instance.matchType == MatchType.Ftue) {
+            FtueFlow ftue = Singleton<FtueFlow>.Instance;
+            int battle = ftue.IsCompleted(FtueFlow.FtuePart.Battle2) ? 2 : ftue.IsCompleted(FtueFlow.FtuePart.Battle1) ? 1 : 0;
+            TutorialSafe safe = new TutorialSafe(Safe.Status.Locked, battle);
+            GameContext.Instance.Player.safeController.safes.Add(safe);
+            ftue.CompletePart(battle == 0 ? FtueFlow.FtuePart.Battle1 : battle == 1 ? FtueFlow.FtuePart.Battle2 : FtueFlow.FtuePart.Battle3);
+            GameOverPanel.gameOverPanel.GetComponent<GameOverPanel>().SetTutorialReward(safe);
+        }
 
         Destroy(GameObject.Find("InfoCanvas"));
     }

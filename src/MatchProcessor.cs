@@ -179,12 +179,12 @@ public class MatchProcessor : CommandProcessor
             Singleton<GameContext>.Instance.matchType == MatchController.MatchType.FakeOnline)
         {
             CreatePlayerCardsFromMatchData(id);
-            GenerateStartingHand();
         }
         else
         {
             SetOfflineCards();
         }
+        GenerateStartingHand();
         SetPlayersName(id);
 
         handController = controller;

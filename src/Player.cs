@@ -436,6 +436,13 @@ public class Player
         }
         json.AddField("friendInvites", invites);
         json.AddField("featuredCardPurchases", FromCounts(featuredCardPurchases));
+        var ftue = Singleton<FtueFlow>.Instance;
+        var ftueJson = new JSONObject(JSONObject.Type.OBJECT);
+        ftueJson.AddField("currentPart", (int)ftue.currentPart);
+        ftueJson.AddField("isGoonCashCollected", ftue.isGoonCashCollected);
+        ftueJson.AddField("ftueSlotsSpin1", ftue.ftueSlotsSpin1);
+        ftueJson.AddField("ftueSlotsSpin2", ftue.ftueSlotsSpin2);
+        json.AddField("ftue", ftueJson);
         return json;
     }
 
@@ -498,6 +505,12 @@ public class Player
             friendInvites[invites.keys[i]] = invites.list[i].b;
         }
         featuredCardPurchases = ToCounts(json["featuredCardPurchases"]);
+        var ftue = Singleton<FtueFlow>.Instance;
+        JSONObject ftueJson = json["ftue"];
+        ftue.currentPart = (FtueFlow.FtuePart)(int)ftueJson["currentPart"].n;
+        ftueJson.GetField(ref ftue.isGoonCashCollected, "isGoonCashCollected");
+        ftueJson.GetField(ref ftue.ftueSlotsSpin1, "ftueSlotsSpin1");
+        ftueJson.GetField(ref ftue.ftueSlotsSpin2, "ftueSlotsSpin2");
     }
 
     static JSONObject FromCounts(Dictionary<string, int> counts)

@@ -125,4 +125,23 @@ public class UI : MonoBehaviour
         coopButton.interactable = player.coopUnlocked;
         deathmatchButton.interactable = player.deathmatchUnlocked;
     }
+
+    /// <summary>
+    /// The battle buttons (Arena/Online, coop, deathmatch): the tutorial's battles come first;
+    /// after them the server is asked for a match of the type (1 versus, 2 coop, 3 deathmatch).
+    /// </summary>
+    public void OnBattleButton(int type)
+    {
+        FtueFlow ftue = Singleton<FtueFlow>.Instance;
+        if (!ftue.IsCompleted(FtueFlow.FtuePart.Battle3))
+        {
+            Singleton<GameContext>.Instance.matchType = MatchController.MatchType.Ftue;
+            ftue.StartBattle();
+            return;
+        }
+        searchingForMatchPopup.SetActive(true);
+        var data = new JSONObject();
+        data.AddField("type", type);
+        Singleton<GameContext>.Instance.Network.socket.Emit("getMatch", data);
+    }
 }

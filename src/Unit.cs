@@ -1,9 +1,21 @@
 using Lockstep;
+using UnityEngine;
 
 public class Unit : MapObject
 {
     [FixedNumber]
     public long speed = FixedMath.One;
+    // Left where the unit dies; its GhostContent's animation event removes it.
+    public GameObject ghost;
+
+    protected override void Die(int attackerTeam)
+    {
+        if (ghost != null)
+        {
+            Instantiate(ghost).transform.position = transform.position;
+        }
+        base.Die(attackerTeam);
+    }
 
     protected override void Move(Vector2d direction, long distance, long delta)
     {
