@@ -52,9 +52,9 @@ public static class MenuScene
         }
 
         var battle = content.transform.Find("Battle").gameObject;
-        Scenes.Button(Scenes.Child(battle, "Arena"), "Online");
-        ui.coopButton = Scenes.Button(battle, "CoopButton");
-        ui.deathmatchButton = Scenes.Button(battle, "DeathmatchButton");
+        Scenes.Button(Scenes.Child(battle, "Arena"), "Online", () => ui.OnBattleButton((int)MatchController.GameType.Versus));
+        ui.coopButton = Scenes.Button(battle, "CoopButton", () => ui.OnBattleButton((int)MatchController.GameType.Coop));
+        ui.deathmatchButton = Scenes.Button(battle, "DeathmatchButton", () => ui.OnBattleButton((int)MatchController.GameType.Deathmatch));
         Scenes.Child(content.transform.Find("Crew").gameObject, "CrewPanel");
 
         var godfather = Scenes.Child(content.transform.Find("Clans").gameObject, "GodfatherUI");
