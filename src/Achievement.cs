@@ -59,7 +59,16 @@ public class Achievement
             {
                 // The popup must run before the increment, because it reads tiers[skulls] as the
                 // tier just completed.
-                ShowAchievementPopup();
+                // A popup that fails must not stop the event that recorded the progress; SilentReward
+                // pays the tier later.
+                try
+                {
+                    ShowAchievementPopup();
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
                 skulls++;
             }
         }

@@ -42,6 +42,7 @@ public class FriendsInvite : MonoBehaviour
 		var chips = n * chipsPerInvite;
 		player.AddChips(chips);
 		player.AppendNewFriendInvites(friends);
+		player.SaveState();
 		GameContext.Instance.ui.Refresh(UI.RefreshTypes.Default);
 		GameContext.Instance.GA.LogEvent(GAWrapper.EventCategory.Invite, "Sent");
 

@@ -27,6 +27,11 @@ public class GFNetwork
         GangLeft
     }
 
+    /// <summary>
+    /// Set once the player's own gang info has arrived after login.
+    /// </summary>
+    public bool hasGangInfo;
+
     private Network network;
 
     public GFNetwork(Network network)
@@ -102,6 +107,11 @@ public class GFNetwork
             gf.notifications = e.data["notifications"].list;
             gf.MarkDirty();
             gf.DismissOldNotifications();
+            hasGangInfo = true;
+            if (Singleton<GameContext>.Instance.ui != null)
+            {
+                Singleton<GameContext>.Instance.ui.godfatherUI.OnGangInfo();
+            }
         }
         else if (userId == gf.GetGodfatherId())
         {

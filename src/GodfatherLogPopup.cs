@@ -151,6 +151,6 @@ public class GodfatherLogPopup : MonoBehaviour
         Singleton<GameContext>.Instance.ui.godfatherUI.RefreshNotificationsButton();
         Singleton<GameContext>.Instance.Player.SaveState();
 
-        PopupController.main.Pop();
+        GetComponent<Popup>().Pop();
     }
 }

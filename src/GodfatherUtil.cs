@@ -184,9 +184,10 @@ public class GodfatherUtil
 
         int amount = 0;
         string playerName = string.Empty;
-        if (Singleton<GameContext>.Instance.Network.playerStates[playerId] != null)
+        var playerStates = Singleton<GameContext>.Instance.Network.playerStates;
+        if (playerStates.ContainsKey(playerId) && playerStates[playerId] != null)
         {
-            playerName = Singleton<GameContext>.Instance.Network.playerStates[playerId]["name"].str;
+            playerName = playerStates[playerId]["name"].str;
         }
         foreach (var noti in notifications)
         {
@@ -212,6 +213,12 @@ public class GodfatherUtil
 
         if (amount > 0)
         {
+            // The sender's name comes with its state: the popup waits until the state has arrived.
+            if (!playerStates.ContainsKey(playerId))
+            {
+                Singleton<GameContext>.Instance.Network.RequestPlayerState(playerId, () => CheckUnclaimedChipsTaxFromPlayer(playerId));
+                return true;
+            }
             unclaimedTaxAmount = amount;
             var popup = PopupController.main.Show(PopupType.UnclaimedCashTax);
             popup.GetComponent<UnclaimedCashTaxPopup>().SetupChips(unclaimedTaxAmount, playerName);

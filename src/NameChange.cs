@@ -47,10 +47,10 @@ public class NameChange : MonoBehaviour
         {
             if (strName.Length > 2)
             {
-                Singleton<GameContext>.Instance.Player.SetName(strName);
+                Singleton<GameContext>.Instance.ui.SetPlayersName(strName);
                 Singleton<GameContext>.Instance.Player.SaveState();
 
-                PopupController.main.Pop();
+                GetComponent<Popup>().Pop();
             }
             else
             {

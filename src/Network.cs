@@ -176,6 +176,10 @@ public class Network
             playerStates[state["userid"].str] = state;
         }
 
+        if (Singleton<GameContext>.Instance.ui != null)
+        {
+            Singleton<GameContext>.Instance.ui.godfatherUI.FillGoons();
+        }
         GodfatherLogPopup logPopup = UnityEngine.Object.FindObjectOfType<GodfatherLogPopup>();
         if (logPopup)
         {

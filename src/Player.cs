@@ -157,15 +157,21 @@ public class Player
     }
 
     /// <summary>
-    /// Experience left over after a level up counts toward the next one.
+    /// Experience left over after a level up counts toward the next one. A level up shows its popup
+    /// when the menu is up.
     /// </summary>
     public void AddXp(int amount)
     {
+        int before = level;
         xp += amount;
         while (level <= LevelXp.Length && xp >= LevelXp[level - 1])
         {
             xp -= LevelXp[level - 1];
             level++;
+        }
+        if (level > before && PopupController.main != null && PopupController.main.GetFirstPopup(PopupType.LevelUp) != null)
+        {
+            PopupController.main.Show(PopupType.LevelUp).GetComponent<LevelUpPopup>().UpdateInfo(level);
         }
     }
 

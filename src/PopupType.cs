@@ -9,4 +9,12 @@ public enum PopupType
     UnclaimedCashTax,
     Profile,
     Generic,
+    LevelUp,
+    GodfatherLog,
+    SearchUser,
+    NameChange,
+    Settings,
+    Exit,
+    ForceRelogin,
+    ForceUpdate,
 }

@@ -36,12 +36,9 @@ public class SettingsPopup : MonoBehaviour
     {
         this.ApplySettings();
 
-        // When logged in, the Off button is shown so the player can log out.
-        if (GameContext.Instance.FB.isLoggedIn)
-        {
-            this.fbOn.SetActive(false);
-            this.fbOff.SetActive(true);
-        }
+        // When logged in, the Off button is shown so the player can log out; otherwise the On button.
+        this.fbOn.SetActive(!GameContext.Instance.FB.isLoggedIn);
+        this.fbOff.SetActive(GameContext.Instance.FB.isLoggedIn);
     }
 
 	public void OnMusicClick()
@@ -80,6 +77,8 @@ public class SettingsPopup : MonoBehaviour
     public void OnFacebookLogoutClick()
     {
         GameContext.Instance.FB.Logout();
+        this.fbOn.SetActive(true);
+        this.fbOff.SetActive(false);
     }
 
     public void OnClose()

@@ -9,7 +9,8 @@ namespace LocalizedString
             {
                 text = fallback;
             }
-            return string.Format(text, args);
+            // With no arguments the text is handed back for the caller to format.
+            return args.Length > 0 ? string.Format(text, args) : text;
         }
     }
 }

@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             Debug.Log("Application.Quit");
             PlayerPrefs.Save();
+            UnityHost.hasQuit = true;
         }
 
         public static void OpenURL(string url)

@@ -59,10 +59,13 @@ namespace UnityEngine
             ProcessDestroys();
         }
 
+        // Set by Application.Quit: the run ends there.
+        public static bool hasQuit { get; internal set; }
+
         public static void Run(float seconds, float deltaTime)
         {
             int frames = Math.Max(1, (int)Math.Ceiling(seconds / deltaTime - 1e-4));
-            for (int i = 0; i < frames; i++)
+            for (int i = 0; i < frames && !hasQuit; i++)
             {
                 Step(deltaTime);
             }
@@ -99,6 +102,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Input.Reset();
             Time.Reset();
+            hasQuit = false;
         }
 
         // A single-mode scene load drops the scene's root objects, except those kept by DontDestroyOnLoad.
