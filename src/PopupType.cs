@@ -14,7 +14,4 @@ public enum PopupType
     SearchUser,
     NameChange,
     Settings,
-    Exit,
-    ForceRelogin,
-    ForceUpdate,
 }

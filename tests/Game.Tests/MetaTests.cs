@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using SocketIO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Achievements, level-up, godfather, goons, search, friends and name change, through the example's
+/// menu layout and the game-server stand-in.
+/// </summary>
+public class MetaTests
+{
+    readonly GameServer server = new GameServer();
+    readonly string device = Path.Combine(Path.GetTempPath(), "MetaTests", Path.GetRandomFileName());
+
+    public MetaTests()
+    {
+        FakeFacebook.userId = null;
+        FakeFacebook.friendIds = new List<string>();
+        FakeFacebook.friendsUsingAppIds = new List<string>();
+    }
+
+    /// <summary>
+    /// Starts (or restarts) the game on this test's device and runs until the menu is up and the
+    /// server's answers are in.
+    /// </summary>
+    string Start()
+    {
+        UnityHost.Reset();
+        Application.persistentDataPath = device;
+        SocketIOComponent.server = server;
+        Scenes.Attach();
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
+        SceneManager.LoadScene("startup");
+        for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
+        {
+            UnityHost.Step(0.1f);
+        }
+        Assert.True(Program.MenuIsUp());
+        UnityHost.Run(0.5f, 0.1f);
+        return GameContext.Instance.Network.GetCredentials().userid;
+    }
+
+    static int SavedChips()
+    {
+        GameContext.Instance.Player.SaveState();
+        return (int)new JSONObject(PlayerPrefs.GetString("player"))["chips"].n;
+    }
+
+    static GameObject Popup(PopupType type)
+    {
+        return PopupController.main.GetFirstPopup(type).gameObject;
+    }
+
+    static string Text(GameObject parent, string path)
+    {
+        return parent.transform.FindDeepChild(path).GetComponent<Text>().text;
+    }
+
+    static void Click(GameObject parent, string path)
+    {
+        parent.transform.FindDeepChild(path).GetComponent<Button>().onClick.Invoke();
+        UnityHost.Run(0.3f, 0.1f);
+    }
+
+    [Fact]
+    public void MatchWinCompletesATierWhosePopupPaysOnceEvenAfterARestart()
+    {
+        string me = Start();
+        int chips = SavedChips();
+        var match = new JSONObject();
+        match.AddField("players", new List<string> { me }.FromEnumerable(null));
+        match.AddField("result", (int)MatchController.GameResult.Player0Won);
+        match.AddField("skulls", new List<int> { 0 }.FromEnumerable(n => new JSONObject(n)));
+        var data = new JSONObject();
+        data.AddField("data", NetworkUtils.Inflate(match.ToString()));
+
+        GameContext.Instance.Player.ReceiveRewardsFromMatch(data);
+        var popup = Object.FindObjectOfType<AchievementPopup>();
+        Assert.Equal("Soldier", Text(popup.gameObject, "Title"));
+        Assert.Equal(chips, SavedChips());
+
+        popup.gameObject.SetActive(false);
+        Assert.Equal(chips + 5, SavedChips());
+        ViceAchievements.Instance.SilentReward();
+        Start();
+        Assert.Equal(chips + 5, SavedChips());
+
+        var screen = GameObject.Find("Canvas").transform.Find("Achievements").gameObject;
+        screen.SetActive(true);
+        var rows = screen.transform.Find("Content");
+        Assert.Equal(ViceAchievements.Instance.achievements.Length, rows.childCount);
+        Assert.Equal("1/10", Text(rows.GetChild(0).gameObject, "ProgressText"));
+    }
+
+    [Fact]
+    public void LevelUpShowsItsPopup()
+    {
+        Start();
+        GameContext.Instance.Player.AddXp(20);
+
+        var popup = Popup(PopupType.LevelUp);
+        Assert.True(popup.activeSelf);
+        Assert.Equal("1", Text(popup, "LevelText"));
+        popup.GetComponent<LevelUpPopup>().OnLevelEvent();
+        Assert.Equal("2", Text(popup, "LevelText"));
+    }
+
+    [Fact]
+    public void UnclaimedGodfatherTaxShowsAtLoginAndIsPaid()
+    {
+        string me = Start();
+        string goon = server.AddUser("Bruno");
+        server.users[goon].godfather = me;
+        var tax = new JSONObject();
+        tax.AddField("cash", 40);
+        server.Notify(me, "GangTax", goon, tax);
+        Start();
+
+        var popup = Popup(PopupType.UnclaimedCashTax);
+        Assert.True(popup.activeSelf);
+        Assert.Equal("40", Text(popup, "AmountText"));
+        Click(popup, "ClaimButton");
+        Assert.Equal(140, GameContext.Instance.Player.GetCash());
+        Assert.False(popup.activeSelf);
+    }
+
+    [Fact]
+    public void GoonsPanelIsFilledFromTheGangSortedAndTapped()
+    {
+        string me = Start();
+        foreach (string name in new[] { "Tony", "Al" })
+        {
+            server.users[server.AddUser(name, 3)].godfather = me;
+        }
+        GameContext.Instance.Network.gfNetwork.GetGangInfo(null);
+        UnityHost.Run(0.5f, 0.1f);
+
+        var panel = Object.FindObjectOfType<GoonsPanel>();
+        var cards = panel.GetComponentsInChildren<GoonCard>();
+        Assert.Equal(new[] { "Tony", "Al" }, cards.Take(2).Select(card => card.GetGoon().name));
+        Assert.Null(cards[2].GetGoon());
+        Click(panel.gameObject, "SortBtn");
+        Assert.Equal("Al", panel.GetComponentsInChildren<GoonCard>()[0].GetGoon().name);
+        var stats = panel.transform.FindDeepChild("StatsGrid").GetComponentsInChildren<GoonStat>(true);
+        Assert.Equal("Al", Text(stats[0].gameObject, "Name"));
+
+        cards[1].OnClick();
+        UnityHost.Run(0.3f, 0.1f);
+        Assert.Equal("Al", Text(Popup(PopupType.Profile), "NameText"));
+        cards[2].OnClick();
+        Assert.Equal("Search for goons", Text(Popup(PopupType.SearchUser), "TitleText"));
+    }
+
+    [Fact]
+    public void SearchListsMatchingUsersAndOpensAProfile()
+    {
+        Start();
+        server.AddUser("Vincenzo", 7, 300);
+        var godfather = GameContext.Instance.ui.godfatherUI.gameObject;
+        Click(godfather, "SearchButton");
+        var search = Popup(PopupType.SearchUser);
+
+        search.GetComponent<SearchUserPopup>().SetText("vi");
+        Click(search, "SearchButton");
+        Assert.Equal("Search text should be at least 3 characters", Text(Popup(PopupType.Generic), "DescriptionText"));
+
+        search.GetComponent<SearchUserPopup>().SetText("vin");
+        Click(search, "SearchButton");
+        var results = search.GetComponentsInChildren<SearchResult>();
+        Assert.Single(results);
+        results[0].OnProfileClick();
+        UnityHost.Run(0.3f, 0.1f);
+        var profile = Popup(PopupType.Profile);
+        Assert.Equal("Vincenzo", Text(profile, "NameText"));
+        Assert.Equal("7", Text(profile, "LevelText"));
+    }
+
+    [Fact]
+    public void InviteAndInstallCheckPayChipsThatSurviveARestart()
+    {
+        Start();
+        int chips = SavedChips();
+        FakeFacebook.userId = "fb-me";
+        FakeFacebook.friendIds = new List<string> { "fb-1", "fb-2" };
+        Click(GameContext.Instance.ui.godfatherUI.gameObject, "InviteButton");
+        Assert.True(GameObject.Find("FriendInviteRewardPopup").activeSelf);
+
+        FakeFacebook.friendsUsingAppIds = new List<string> { "fb-2" };
+        Start();
+        Assert.Equal(chips + 2 + 5, SavedChips());
+        Assert.Equal("You received 5 chips because one or more of your invited friends joined the game", Text(GameObject.Find("FriendInviteRewardPopup"), "Message"));
+    }
+
+    [Fact]
+    public void NameChangeClosesItsPopupAndShowsTheNameInTheHud()
+    {
+        Start();
+        var hud = GameObject.Find("Canvas/Hud");
+        var settings = Popup(PopupType.Settings);
+        Click(hud, "SettingsButton");
+        Click(hud, "NameButton");
+        var popup = Popup(PopupType.NameChange);
+        popup.GetComponent<NameChange>().SetName("Tony");
+        Click(popup, "ConfirmButton");
+
+        Assert.False(popup.activeSelf);
+        Assert.True(settings.activeSelf);
+        Assert.Equal("Tony", Text(hud, "NameText"));
+    }
+}
