@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Lockstep;
 using SocketIO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using GameResult = MatchController.GameResult;
 
-public class BattleTests
+public class BattleTests : IDisposable
 {
     readonly GameServer server = new GameServer();
 
@@ -21,6 +25,11 @@ public class BattleTests
         UnityHost.Run(2f, 0.05f);
     }
 
+    public void Dispose()
+    {
+        Debug.isDebugBuild = false;
+    }
+
     static MatchController StartMatch(MatchController.MatchType type, string scene)
     {
         GameContext.Instance.matchType = type;
@@ -29,25 +38,147 @@ public class BattleTests
         return GameContext.Instance.mc;
     }
 
+    static void DestroyHq(MatchController mc, int team)
+    {
+        var hq = mc.defaultBuildings.Select(b => b.GetComponent<CrownBuilding>()).Single(c => c.team == team && c.headquarters);
+        hq.TakeDamage(hq.health, 0);
+    }
+
+    static Button Find(string path)
+    {
+        return GameObject.Find("Canvas").transform.FindDeepChild(path).GetComponent<Button>();
+    }
+
     [Fact]
     public void TrainingBattlePlaysACardAndEndsWithThePanel()
     {
         var mc = StartMatch(MatchController.MatchType.Training, "game");
         var me = mc.players[0];
         var hand = me.GetHandController().GetHand();
-        Assert.Equal(4, new System.Collections.Generic.HashSet<int>(me.hand).Count);
+        Assert.Equal(4, me.hand.Distinct().Count());
 
         UnityHost.Run(15f, 0.05f);
         int played = me.hand[0];
         Card card = hand[0].card;
         long energy = me.energy;
+        int objects = mc.simulator.objects.Count;
         hand[0].TryToSpawn(new Vector3(0f, -5f, 0f));
         UnityHost.Run(0.2f, 0.05f);
         Assert.NotEqual(played, me.hand[0]);
-        Assert.Equal(energy - card.GetSummonCost(), me.energy, FixedMath.One);
+        Assert.Same(me.GetCardFromHand(0), hand[0].card);
+        Assert.InRange(me.energy, energy - card.GetSummonCost(), energy - card.GetSummonCost() + FixedMath.One);
+        Assert.True(mc.simulator.objects.Count > objects);
 
         UnityHost.Run(300f, 0.5f);
-        Assert.NotEqual(MatchController.GameResult.None, mc.GetResult());
+        Assert.NotEqual(GameResult.None, mc.GetResult());
         Assert.NotNull(GameOverPanel.gameOverPanel);
+    }
+
+    [Fact]
+    public void GameEndRulesForVersusCoopAndDeathmatch()
+    {
+        var mc = StartMatch(MatchController.MatchType.Offline, "game");
+        Assert.True(GameObject.Find("Panel_Player_2").activeSelf);
+        mc.hqsAlive = new[] { true, true };
+        mc.crownTowersAlive = new[] { 3, 2 };
+        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 179));
+        Assert.Equal(GameResult.Player0Won, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 180));
+        mc.crownTowersAlive = new[] { 2, 2 };
+        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 239));
+        Assert.Equal(GameResult.Draw1v1, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 240));
+        mc.hqsAlive = new[] { false, false };
+        Assert.Equal(GameResult.Draw1v1, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 10));
+
+        // The HQ falls: the towers captured at the end do not add to the three it scores.
+        DestroyHq(mc, 1);
+        UnityHost.Run(4f, 0.05f);
+        Assert.Equal(GameResult.Player0Won, mc.GetResult());
+        Assert.Equal("3", GameObject.Find("Canvas/Score/Player_1").GetComponent<Text>().text);
+        Assert.NotNull(GameOverPanel.gameOverPanel.transform.Find("SkullShelfRed"));
+
+        mc = StartMatch(MatchController.MatchType.Offline, "coop");
+        mc.hqsAlive = new[] { true, true, true, true };
+        mc.crownTowersAlive = new[] { 4, 3, 4, 4 };
+        Assert.Equal(GameResult.Player0Won | GameResult.Player3Won, mc.GetGameResultFromMatch(MatchController.GameType.Coop, 240));
+        mc.crownTowersAlive = new[] { 4, 4, 4, 4 };
+        Assert.Equal(GameResult.Draw2v2, mc.GetGameResultFromMatch(MatchController.GameType.Coop, 240));
+        DestroyHq(mc, 0);
+        DestroyHq(mc, 3);
+        UnityHost.Run(4f, 0.05f);
+        Assert.Equal(GameResult.Player1Won | GameResult.Player2Won, mc.GetResult());
+        Assert.NotNull(GameOverPanel.gameOverPanel.transform.Find("SkullShelfBlue"));
+
+        mc = StartMatch(MatchController.MatchType.Offline, "deathmatch");
+        DestroyHq(mc, 3);
+        UnityHost.Run(0.5f, 0.05f);
+        Assert.Equal(GameResult.None, mc.GetResult());
+        DestroyHq(mc, 1);
+        DestroyHq(mc, 2);
+        UnityHost.Run(4f, 0.05f);
+        Assert.Equal(GameResult.Player0Won, mc.GetResult());
+        int[] skulls;
+        mc.GetSkullsFromMatch(out skulls, 4, MatchController.GameType.Deathmatch);
+        Assert.Equal(new[] { 3, 2, 2, 0 }, skulls);
+        Assert.Equal("You got 1st place", mc.gameNotificationResult);
+        Assert.NotNull(GameOverPanel.gameOverPanel.transform.Find("SkullShelf3"));
+    }
+
+    [Fact]
+    public void BotMatchFromTheBattleButtonGrantsItsRewardsOnceAndPaysTheGodfatherOnReturn()
+    {
+        var player = GameContext.Instance.Player;
+        string godfather = server.AddUser("Don");
+        player.gf.SetGodfatherId(godfather);
+        Find("Arena/Online").onClick.Invoke();
+        Assert.True(GameContext.Instance.ui.searchingForMatchPopup.activeSelf);
+        UnityHost.Run(6f, 0.05f);
+
+        var mc = GameContext.Instance.mc;
+        Assert.Equal(MatchController.MatchType.FakeOnline, GameContext.Instance.matchType);
+        Assert.Equal("game", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("AI 1"));
+        int cash = player.GetCash();
+        DestroyHq(mc, 1);
+        UnityHost.Run(4f, 0.05f);
+
+        int victoryCash = ArenaUtil.Arenas[0].victoryCash;
+        Assert.Equal(cash + victoryCash, player.GetCash());
+        Assert.Single(player.safeController.safes);
+        Assert.True(server.savedMatches.ContainsKey(GameContext.Instance.Match["matchId"].str));
+        Assert.Contains("\"cash\":" + (cash + victoryCash), PlayerPrefs.GetString("player"));
+        UnityHost.Run(2f, 0.05f);
+        Assert.Equal(cash + victoryCash, player.GetCash());
+
+        GameOverPanel.gameOverPanel.transform.Find("ReturnToMenu").GetComponent<Button>().onClick.Invoke();
+        UnityHost.Run(0.5f, 0.05f);
+        int cut = GodfatherUtil.GetGodfatherCut(victoryCash);
+        Assert.Equal(cash + victoryCash - cut, player.GetCash());
+        Assert.Equal("menu", SceneManager.GetActiveScene().name);
+        Assert.Single(server.users[godfather].notifications);
+        Assert.Single(player.safeController.safes);
+    }
+
+    [Fact]
+    public void TutorialBattleCompletesItsPartAndGrantsTheTutorialSafe()
+    {
+        var ftue = Singleton<FtueFlow>.Instance;
+        ftue.currentPart = FtueFlow.FtuePart.Battle1;
+        Find("Arena/Online").onClick.Invoke();
+        UnityHost.Run(0.5f, 0.05f);
+        Assert.Equal(MatchController.MatchType.Ftue, GameContext.Instance.matchType);
+
+        DestroyHq(GameContext.Instance.mc, 1);
+        UnityHost.Run(4f, 0.05f);
+        Assert.Equal(FtueFlow.FtuePart.CardUpgrade, ftue.currentPart);
+        var safe = Assert.IsType<TutorialSafe>(Assert.Single(GameContext.Instance.Player.safeController.safes));
+        Assert.Equal(0, safe.tutorialBattle);
+        Assert.Equal(1, GameOverPanel.gameOverPanel.transform.Find("Rewards/List").childCount);
+
+        // The progress comes back with the player on the next start.
+        UnityHost.Reset();
+        ftue.currentPart = FtueFlow.FtuePart.Intro;
+        SceneManager.LoadScene("startup");
+        UnityHost.Run(2f, 0.05f);
+        Assert.Equal(FtueFlow.FtuePart.CardUpgrade, ftue.currentPart);
     }
 }
