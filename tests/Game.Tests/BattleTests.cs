@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Lockstep;
 using SocketIO;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -180,5 +181,59 @@ public class BattleTests : IDisposable
         SceneManager.LoadScene("startup");
         UnityHost.Run(2f, 0.05f);
         Assert.Equal(FtueFlow.FtuePart.CardUpgrade, ftue.currentPart);
+    }
+
+    [Fact]
+    public void BattleVisualsFollowTheirObjects()
+    {
+        var mc = StartMatch(MatchController.MatchType.Offline, "game");
+        var towers = mc.defaultBuildings.Select(b => b.GetComponent<CrownBuilding>()).Where(c => c.team == 0 && !c.headquarters).OrderBy(c => c.position.x).ToArray();
+        var state = towers[0].GetComponent<SkeletonAnimation>().state.GetCurrent(0);
+        Assert.Equal("appear", state.Animation.Name);
+        Assert.Equal("idle", state.Next.Animation.Name);
+
+        // A bullet flying right plays the right-facing animation; one flying left mirrors it.
+        foreach (int direction in new[] { 0, 1 })
+        {
+            var bullet = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Objects/Bullet")).GetComponent<Bullet>();
+            bullet.Setup(towers[direction], towers[1 - direction], 0);
+            var skeleton = bullet.GetComponent<SkeletonAnimation>();
+            Assert.Equal("move_90", skeleton.state.GetCurrent(0).Animation.Name);
+            Assert.Equal(direction == 1, skeleton.skeleton.flipX);
+        }
+
+        var me = mc.players[0];
+        UnityHost.Run(10f, 0.05f);
+        var unitCard = me.GetHandController().GetHand().First(h => h.card.type == CardType.Unit);
+        unitCard.TryToSpawn(new Vector3(0f, -5f, 0f));
+        UnityHost.Run(0.2f, 0.05f);
+        var unit = UnityEngine.Object.FindObjectOfType<Unit>();
+        unit.TakeDamage(unit.health, 1);
+        UnityHost.Run(0.2f, 0.05f);
+        var ghost = UnityEngine.Object.FindObjectOfType<GhostContent>();
+        Assert.Equal(unit.transform.position, ghost.transform.parent.position);
+        ghost.KillObject();
+        UnityHost.Step(0.05f);
+        Assert.Null(GameObject.Find("Ghost(Clone)"));
+    }
+
+    [Fact]
+    public void DebugKeysAutoPlayCardsAndChangeTheSpeed()
+    {
+        Debug.isDebugBuild = true;
+        var mc = StartMatch(MatchController.MatchType.Offline, "game");
+        foreach (KeyCode key in new[] { KeyCode.Equals, KeyCode.N })
+        {
+            UnityHost.PressKey(key);
+            UnityHost.Step(0.05f);
+            UnityHost.ReleaseKey(key);
+        }
+        UnityHost.Run(20f, 0.05f);
+        Assert.NotEmpty(mc.players[0].GetCardUsage());
+
+        uint step = mc.stepManager.SimStep;
+        UnityHost.PressKey(KeyCode.Comma);
+        UnityHost.Run(1f, 0.05f);
+        Assert.InRange(mc.stepManager.SimStep - step, 30u, 42u);
     }
 }
