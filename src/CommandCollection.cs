@@ -44,6 +44,17 @@ public class CommandCollection
 
     foreach (var pair in commands)
     {
+      var stepCommands = new List<object>();
+      foreach (var command in pair.Value)
+      {
+        var useCard = (UseCardCommand)command;
+        stepCommands.Add(new Dictionary<string, object>()
+        {
+          { "id", (int)command.Id }, { "hand", useCard.handId },
+          { "x", useCard.position.x }, { "y", useCard.position.y }, { "player", command.playerId }
+        });
+      }
+      saveData[pair.Key.ToString()] = stepCommands;
     }
 
     return saveData;

@@ -67,6 +67,7 @@ public class MatchController : MonoBehaviour {
 
     public SimStepManager stepManager;
     public MatchNetwork matchNetwork;
+    public Replay replay = new Replay();
     public bool desynced;
 
     public Map map;
@@ -422,6 +423,10 @@ public class MatchController : MonoBehaviour {
             processorsData.AddField(matchData["players"].list[i].str, players[i].GenerateJson());
         }
         matchData.AddField("processorsData", processorsData);
+        replay.SaveRound(commandManager.collection);
+        if (Debug.isDebugBuild) {
+            Replay.DebugSaveReplay(replay);
+        }
 
 
         JSONObject saveMatchData = new JSONObject();

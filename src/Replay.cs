@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Lockstep;
 using MiniJSON;
+using Viceprotocol.Commands;
 
 /// <summary>
 /// Holds session settings plus one input collection per round, saved and loaded as MiniJSON.
@@ -66,7 +68,19 @@ public class Replay {
 	}
 
 	public CommandCollection GetRound(int round) {
-		// Always returns null, whatever the round.
-		return null;
+		var collection = new CommandCollection(null);
+		foreach (var step in inputs[round]) {
+			uint stepNumber = uint.Parse(step.Key);
+			collection.CreateStep(stepNumber);
+			foreach (Dictionary<string, object> data in (List<object>)step.Value) {
+				if (Convert.ToInt32(data["id"]) != (int)Viceprotocol.Commands.Command.UseCard) continue;
+				collection.AddCommand(stepNumber, new UseCardCommand() {
+					handId = Convert.ToInt32(data["hand"]),
+					position = new Vector2d(Convert.ToInt64(data["x"]), Convert.ToInt64(data["y"])),
+					playerId = Convert.ToInt32(data["player"])
+				});
+			}
+		}
+		return collection;
 	}
 }

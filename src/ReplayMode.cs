@@ -1,13 +1,9 @@
 /// <summary>
 /// Hooks around each round of inputs; a live match needs none, a replay feeds recorded inputs.
 /// </summary>
-public class ReplayMode
+public interface ReplayMode
 {
-    public virtual void StartRound(CommandManager inputManager)
-    {
-    }
+    void StartRound(CommandManager inputManager);
 
-    public virtual void FinishRound(CommandManager inputManager)
-    {
-    }
+    void FinishRound(CommandManager inputManager);
 }

@@ -11,6 +11,9 @@ public class SimStepManager : MonoBehaviour
     Simulator simulator;
     CommandManager commandManager;
     MatchNetwork matchNetwork;
+    // A replay feeds its recorded round instead of local inputs.
+    ReplayMode replayMode;
+    bool roundStarted;
 
     bool offline = true;
     bool finished;
@@ -32,6 +35,11 @@ public class SimStepManager : MonoBehaviour
         return FixedMath.Create(STEP_MS) / 1000;
     }
 
+    public void SetReplayMode(ReplayMode replayMode)
+    {
+        this.replayMode = replayMode;
+    }
+
     public Simulator GetSimulator()
     {
         return simulator;
@@ -39,6 +47,10 @@ public class SimStepManager : MonoBehaviour
 
     public void FinishGame()
     {
+        if (roundStarted && !finished)
+        {
+            replayMode.FinishRound(commandManager);
+        }
         finished = true;
     }
 
@@ -72,6 +84,10 @@ public class SimStepManager : MonoBehaviour
     /// </summary>
     public void AddCommand(Command command)
     {
+        if (replayMode != null)
+        {
+            return;
+        }
         if (offline)
         {
             commandManager.collection.AddCommand(SimStep + 1, command);
@@ -111,6 +127,11 @@ public class SimStepManager : MonoBehaviour
             return;
         }
 
+        if (!roundStarted && replayMode != null)
+        {
+            roundStarted = true;
+            replayMode.StartRound(commandManager);
+        }
         pendingMs += Time.deltaTime * 1000f * speed;
         while (!finished && pendingMs >= STEP_MS)
         {
