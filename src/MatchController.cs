@@ -78,6 +78,7 @@ public class MatchController : MonoBehaviour {
     public int[] crownTowersAlive;
     GameResult result;
     JSONObject matchData;
+    PendingMatchResults pendingResults;
 
     [Flags]
     public enum GameResult {
@@ -166,7 +167,8 @@ public class MatchController : MonoBehaviour {
                 gameType = GameType.Coop;
                 break;
             default:
-                gameType = GameType.None;
+                // The tutorial battles load additively over the menu and play as a versus game.
+                gameType = GameContext.Instance.matchType == MatchType.Ftue ? GameType.Versus : GameType.None;
                 break;
         }
      	myPlayer = playerId;
@@ -496,6 +498,9 @@ public class MatchController : MonoBehaviour {
         players[myPlayer].LogMatchResult(result);
         players[myPlayer].LogDeckUsage();
 
+        if (GameContext.Instance.matchType == MatchType.Online) {
+            pendingResults = new PendingMatchResults(GameContext.Instance.Match);
+        }
         MatchResultNotification.ShowMatchResult(gameNotificationResult, 3f);
 
         StartCoroutine(ShowMatchResults());
@@ -878,7 +883,20 @@ public class MatchController : MonoBehaviour {
                                     GameContext.Instance.matchType != MatchType.Offline;
 
         JSONObject gameData = (shouldShowRanking) ? GameContext.Instance.Match : matchData;
-        GameOverPanel.Show(gameData, shouldShowRanking, GameContext.Instance.matchType);
+        if (pendingResults != null) {
+            pendingResults.Execute();
+        } else {
+            GameOverPanel.Show(gameData, shouldShowRanking, GameContext.Instance.matchType);
+        }
+
+        if (GameContext.Instance.matchType == MatchType.Ftue) {
+            FtueFlow ftue = Singleton<FtueFlow>.Instance;
+            int battle = ftue.IsCompleted(FtueFlow.FtuePart.Battle2) ? 2 : ftue.IsCompleted(FtueFlow.FtuePart.Battle1) ? 1 : 0;
+            TutorialSafe safe = new TutorialSafe(Safe.Status.Locked, battle);
+            GameContext.Instance.Player.safeController.safes.Add(safe);
+            ftue.CompletePart(battle == 0 ? FtueFlow.FtuePart.Battle1 : battle == 1 ? FtueFlow.FtuePart.Battle2 : FtueFlow.FtuePart.Battle3);
+            GameOverPanel.gameOverPanel.GetComponent<GameOverPanel>().SetTutorialReward(safe);
+        }
 
         Destroy(GameObject.Find("InfoCanvas"));
     }
