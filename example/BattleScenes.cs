@@ -83,6 +83,7 @@ public static class BattleScenes
         Scenes.Text(score, "Player_1");
         Scenes.Text(score, "Player_2");
         score.AddComponent<Score>();
+        ReplayHud.Layout(canvas);
 
         var debugKeys = Scenes.Root("DebugKeys");
         debugKeys.AddComponent<DebugKeys>();

@@ -1,68 +1,104 @@
 using System.Collections.Generic;
 using System.IO;
-using Lockstep;
+using System.Linq;
+using SocketIO;
 using UnityEngine;
-using Viceprotocol.Commands;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
-public class ReplayTests
+public class ReplayTests : System.IDisposable
 {
-    // Notes each command the simulation runs, with the step it runs at.
-    class StepLog : CommandProcessor
-    {
-        public SimStepManager manager;
-        public List<string> seen = new List<string>();
+    readonly string dataPath = Directory.CreateTempSubdirectory("ReplayTests").FullName;
 
-        public override void ProcessCommand(global::Command command)
-        {
-            var useCard = (UseCardCommand)command;
-            seen.Add(manager.SimStep + ":" + useCard.Id + ":" + useCard.playerId + ":" + useCard.handId + ":" + useCard.position.x + "," + useCard.position.y);
-        }
+    public void Dispose()
+    {
+        Debug.isDebugBuild = false;
     }
 
-    static StepLog Run(ReplayMode replayMode, CommandManager commands, System.Action<SimStepManager> during)
+    // The same start each time, so the battle begins on the same frame and deals the same hands.
+    MatchController Battle(ReplayMode replayMode, List<string> spawned)
     {
         UnityHost.Reset();
-        var manager = new GameObject("Sim").AddComponent<SimStepManager>();
-        var simulator = new Simulator { Started = true };
-        var log = new StepLog { manager = manager };
-        simulator.AddCommandProcessor(0, log);
-        simulator.AddCommandProcessor(1, log);
-        manager.Setup(simulator, commands, null);
-        manager.SetReplayMode(replayMode);
-        UnityHost.Step(0f);
-        during(manager);
-        manager.FinishGame();
-        return log;
+        Application.persistentDataPath = dataPath;
+        SocketIOComponent.server = new GameServer();
+        Scenes.Attach();
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
+        SceneManager.LoadScene("startup");
+        UnityHost.Run(2f, 0.05f);
+        GameContext.Instance.matchType = MatchController.MatchType.Training;
+        GameContext.Instance.GameLoader.LoadMatchScene("game");
+        while (GameContext.Instance.mc == null)
+        {
+            UnityHost.Step(0f);
+        }
+        GameContext.Instance.ssm.SetReplayMode(replayMode);
+        var mc = GameContext.Instance.mc;
+        System.Action<SimObject> note = o => spawned.Add(mc.stepManager.SimStep + " " + o.name + " " + o.position.x + "," + o.position.y);
+        mc.onUnitSpawned += u => note(u);
+        mc.onBuildingSpawned += b => note(b);
+        mc.onSpellSpawned += s => note(s);
+        return mc;
     }
 
     [Fact]
-    public void SavedRoundPlaysBackTheSameCommandsAtTheSameSteps()
+    public void RecordedBattlePlaysBackFromItsSavedFileWithTheSameCommandsAtTheSameSteps()
     {
-        var recorded = new CommandManager();
-        var live = Run(null, recorded, manager =>
+        var live = new List<string>();
+        var mc = Battle(null, live);
+        Debug.isDebugBuild = true;
+        var hand = mc.players[0].GetHandController().GetHand();
+        for (int i = 0; i < 3; i++)
         {
-            UnityHost.Run(0.5f, 0.125f);
-            manager.AddCommand(new UseCardCommand { handId = 2, position = new Vector2d(FixedMath.One, -3), playerId = 0 });
-            UnityHost.Run(1f, 0.125f);
-            manager.AddCommand(new UseCardCommand { handId = 0, position = new Vector2d(7, FixedMath.Half), playerId = 1 });
-            manager.AddCommand(new UseCardCommand { handId = 3, position = Vector2d.zero, playerId = 0 });
-            UnityHost.Run(1f, 0.125f);
-        });
-        var replay = new Replay();
-        replay.SaveRound(recorded.collection);
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        Replay.DebugSaveReplay(replay);
+            UnityHost.Run(8f, 0.05f);
+            hand[i].TryToSpawn(new Vector3(i - 1f, -5f, 0f));
+        }
+        UnityHost.Run(6f, 0.05f);
+        var hq = mc.defaultBuildings.Select(b => b.GetComponent<CrownBuilding>()).Single(c => c.team == 1 && c.headquarters);
+        hq.TakeDamage(hq.health, 0);
+        UnityHost.Run(1f, 0.05f);
+        Assert.NotEqual(MatchController.GameResult.None, mc.GetResult());
+        string file = Assert.Single(Directory.GetFiles(dataPath, "replay_*.txt"));
 
-        var loaded = Replay.Deserialize(File.ReadAllText(Directory.GetFiles(Application.persistentDataPath, "replay_*.txt")[0]));
-        var played = Run(new ReplayPlayback(loaded), new CommandManager(), manager =>
-        {
-            UnityHost.Run(1f, 0.125f);
-            manager.AddCommand(new UseCardCommand { handId = 1, playerId = 1 });
-            UnityHost.Run(1.5f, 0.125f);
-        });
+        var played = new List<string>();
+        mc = Battle(new ReplayPlayback(Replay.Deserialize(File.ReadAllText(file))), played);
+        UnityHost.Run(30f, 0.05f);
+        // Local inputs do not enter a replay: its AI and the hand play nothing.
+        mc.players[0].GetHandController().GetHand()[0].TryToSpawn(Vector3.zero);
+        UnityHost.Run(1f, 0.05f);
 
-        Assert.Equal(3, live.seen.Count);
-        Assert.Equal(live.seen, played.seen);
+        Assert.Contains(live, s => s.Contains("(Clone)"));
+        Assert.Equal(live, played);
+    }
+
+    [Fact]
+    public void ReplayHudPausesChangesSpeedAndTogglesTheReturnPopup()
+    {
+        var mc = Battle(null, new List<string>());
+        var hud = GameObject.Find("Canvas/ReplayHud").transform;
+        var speed = hud.Find("ChangeSpeedButton").GetComponent<Button>();
+        uint step = mc.stepManager.SimStep;
+        UnityHost.Run(2f, 0.05f);
+        uint normal = mc.stepManager.SimStep - step;
+
+        speed.onClick.Invoke();
+        Assert.Equal("2x", speed.GetComponentInChildren<Text>().text);
+        step = mc.stepManager.SimStep;
+        UnityHost.Run(2f, 0.05f);
+        Assert.Equal(2 * normal, mc.stepManager.SimStep - step);
+
+        hud.Find("PauseButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(hud.Find("PauseButton/IconPlay").gameObject.activeSelf);
+        step = mc.stepManager.SimStep;
+        UnityHost.Run(2f, 0.05f);
+        Assert.Equal(step, mc.stepManager.SimStep);
+
+        var popup = GameObject.Find("Canvas").transform.Find("ReturnToMainMenuPopup").gameObject;
+        UnityHost.PressKey(KeyCode.Escape);
+        UnityHost.Step(0.05f);
+        Assert.True(popup.activeSelf);
+        UnityHost.PressKey(KeyCode.Escape);
+        UnityHost.Step(0.05f);
+        Assert.False(popup.activeSelf);
     }
 }
