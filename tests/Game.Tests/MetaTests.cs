@@ -72,14 +72,7 @@ public class MetaTests
     {
         string me = Start();
         int chips = SavedChips();
-        var match = new JSONObject();
-        match.AddField("players", new List<string> { me }.FromEnumerable(null));
-        match.AddField("result", (int)MatchController.GameResult.Player0Won);
-        match.AddField("skulls", new List<int> { 0 }.FromEnumerable(n => new JSONObject(n)));
-        var data = new JSONObject();
-        data.AddField("data", NetworkUtils.Inflate(match.ToString()));
-
-        GameContext.Instance.Player.ReceiveRewardsFromMatch(data);
+        GameContext.Instance.Player.ReceiveRewardsFromMatch(WonMatch(me));
         var popup = Object.FindObjectOfType<AchievementPopup>();
         Assert.Equal("Soldier", Text(popup.gameObject, "Title"));
         Assert.Equal(chips, SavedChips());
@@ -95,6 +88,34 @@ public class MetaTests
         var rows = screen.transform.Find("Content");
         Assert.Equal(ViceAchievements.Instance.achievements.Length, rows.childCount);
         Assert.Equal("1/10", Text(rows.GetChild(0).gameObject, "ProgressText"));
+    }
+
+    [Fact]
+    public void AFailingAchievementPopupLeavesTheMatchRewardsInPlace()
+    {
+        string me = Start();
+        string resources = Resources.folderPath;
+        Resources.folderPath = device;
+        try
+        {
+            Assert.NotNull(GameContext.Instance.Player.ReceiveRewardsFromMatch(WonMatch(me)));
+        }
+        finally
+        {
+            Resources.folderPath = resources;
+        }
+        Assert.Equal(1, ViceAchievements.Instance.achievements[0].skulls);
+    }
+
+    static JSONObject WonMatch(string me)
+    {
+        var match = new JSONObject();
+        match.AddField("players", new List<string> { me }.FromEnumerable(null));
+        match.AddField("result", (int)MatchController.GameResult.Player0Won);
+        match.AddField("skulls", new List<int> { 0 }.FromEnumerable(n => new JSONObject(n)));
+        var data = new JSONObject();
+        data.AddField("data", NetworkUtils.Inflate(match.ToString()));
+        return data;
     }
 
     [Fact]
@@ -130,6 +151,27 @@ public class MetaTests
     }
 
     [Fact]
+    public void GodfatherLogListsARequestWithItsNameAndAcceptingJoinsTheGang()
+    {
+        string me = Start();
+        string goon = server.AddUser("Sal");
+        server.RequestGang(goon, me);
+        GameContext.Instance.Network.gfNetwork.GetGangInfo(null);
+        UnityHost.Run(0.3f, 0.1f);
+        Assert.Equal("1", GameContext.Instance.ui.godfatherUI.notificationsCountText.text);
+
+        Click(GameContext.Instance.ui.godfatherUI.gameObject, "LogButton");
+        var log = Popup(PopupType.GodfatherLog);
+        var message = log.GetComponentInChildren<LogMessage>();
+        Assert.Equal("Sal", message.nameText.text);
+        message.OnYes();
+        Click(log, "CloseButton");
+        Assert.False(log.activeSelf);
+        Assert.Equal(me, server.users[goon].godfather);
+        Assert.Equal(new[] { goon }, GameContext.Instance.Player.gf.gangIds);
+    }
+
+    [Fact]
     public void GoonsPanelIsFilledFromTheGangSortedAndTapped()
     {
         string me = Start();
@@ -137,6 +179,9 @@ public class MetaTests
         {
             server.users[server.AddUser(name, 3)].godfather = me;
         }
+        var gift = new JSONObject();
+        gift.AddField("chips", 3);
+        server.Notify(me, "GangTax", server.users.Values.First(user => user.name == "Tony").userid, gift);
         GameContext.Instance.Network.gfNetwork.GetGangInfo(null);
         UnityHost.Run(0.5f, 0.1f);
 
@@ -148,7 +193,14 @@ public class MetaTests
         Assert.Equal("Al", panel.GetComponentsInChildren<GoonCard>()[0].GetGoon().name);
         var stats = panel.transform.FindDeepChild("StatsGrid").GetComponentsInChildren<GoonStat>(true);
         Assert.Equal("Al", Text(stats[0].gameObject, "Name"));
+        Assert.Matches("^[0-9]s$", Text(stats[1].gameObject, "TimeText"));
 
+        GameContext.Instance.Network.playerStates.Clear();
+        cards[0].OnClick();
+        UnityHost.Run(0.3f, 0.1f);
+        var tax = Popup(PopupType.UnclaimedCashTax);
+        Assert.Equal("3", Text(tax, "AmountText"));
+        Assert.Equal("Tony", Text(tax, "NameText"));
         cards[1].OnClick();
         UnityHost.Run(0.3f, 0.1f);
         Assert.Equal("Al", Text(Popup(PopupType.Profile), "NameText"));
