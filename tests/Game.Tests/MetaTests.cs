@@ -264,4 +264,40 @@ public class MetaTests
         Assert.True(settings.activeSelf);
         Assert.Equal("Tony", Text(hud, "NameText"));
     }
+
+    [Fact]
+    public void SettingsSaveTheSoundsAndFacebookLogoutTurnsItsButtonsBack()
+    {
+        Start();
+        FakeFacebook.userId = "fb-me";
+        Click(GameObject.Find("Canvas/Hud"), "SettingsButton");
+        var settings = Popup(PopupType.Settings);
+        Click(settings, "SFXOnBtn");
+        Click(settings, "FacebookOnBtn");
+        Assert.True(settings.transform.Find("FacebookOffBtn").gameObject.activeSelf);
+        Click(settings, "FacebookOffBtn");
+        Assert.True(settings.transform.Find("FacebookOnBtn").gameObject.activeSelf);
+        Assert.False(settings.transform.Find("FacebookOffBtn").gameObject.activeSelf);
+        Click(settings, "CloseButton");
+
+        Assert.False(AudioManager.Instance.soundsEnabled);
+        Assert.Equal(0, PlayerPrefs.GetInt("soundsEnabled"));
+        AudioManager.Instance.SetSoundsEnabled(true);
+    }
+
+    [Fact]
+    public void ReloginReloadsTheMenuAndExitSavesAndEndsTheRun()
+    {
+        Start();
+        var ui = GameContext.Instance.ui;
+        Click(GameObject.Find("Canvas"), "ForceReloginPopup/Button");
+        UnityHost.Run(2f, 0.1f);
+        Assert.True(Program.MenuIsUp());
+        Assert.NotSame(ui, GameContext.Instance.ui);
+
+        GameContext.Instance.Player.SetName("Tony");
+        GameObject.Find("Canvas").transform.Find("ExitPopup/ExitButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(UnityHost.hasQuit);
+        Assert.Equal("Tony", new JSONObject(PlayerPrefs.GetString("player"))["name"].str);
+    }
 }
