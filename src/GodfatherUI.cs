@@ -45,8 +45,8 @@ public class GodfatherUI : MonoBehaviour
     }
 
     /// <summary>
-    /// One goon a gang member whose state is cached, with this week's tributes; the last activity is
-    /// the member's newest notification.
+    /// One goon for each gang member whose state is cached, with this week's tributes; the last
+    /// activity is the member's newest notification.
     /// </summary>
     public void FillGoons()
     {
