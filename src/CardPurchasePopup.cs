@@ -120,6 +120,7 @@ public class CardPurchasePopup :MonoBehaviour {
         GameContext.Instance.GA.LogEvent(GAWrapper.EventCategory.Cards, "Bought", info.card.id, cards);
         GameContext.Instance.Player.infoStats.numCardsBought.Increment(this.info.card.data.rarity, cards);
         info.card.AddCards(cards);
+        GameContext.Instance.Player.SaveState();
 
         // These run after the cash deduction, so the price colours reflect the new balance.
         UpdateCount();

@@ -47,6 +47,10 @@ public class GreenChipsBank
     public void ExchangeCard(Card card, int numCards)
     {
         var player = Singleton<GameContext>.Instance.Player;
+        if (card.count < numCards)
+        {
+            return;
+        }
         card.count -= numCards;
         player.greenChips += GetCardExchangeRate(card) * numCards;
         player.SaveState();

@@ -37,7 +37,7 @@ public class IAPConfirmationPopup : MonoBehaviour
         {
             GameContext.Instance.ui.ShowSpinner();
             
-            // The spinner stays up; nothing here hides it or grants chips on this path.
+            // InappController hides the spinner when the store answers, and grants chips only when paid.
             GameContext.Instance.InappController.BuyProductID(content.id);
         }
 

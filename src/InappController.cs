@@ -62,6 +62,7 @@ public class InappController : IStoreListener
         player.gf.SetUnsentChipsGift(Mathf.RoundToInt(chips * 0.05f));
         player.SaveState();
 
+        context.ui.spinner.SetActive(false);
         context.ui.Refresh();
         PopupController.main.Pop();
         return PurchaseProcessingResult.Complete;
@@ -70,6 +71,7 @@ public class InappController : IStoreListener
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
         Debug.Log("Purchase failed: " + (product != null ? product.definition.id : "unknown product") + ", " + reason);
+        Singleton<GameContext>.Instance.ui.spinner.SetActive(false);
         Singleton<GameContext>.Instance.ui.ShowMessage("Purchase failed".T("PURCHASE_FAILED"));
     }
 

@@ -118,7 +118,8 @@ public class Player
     }
 
     /// <summary>
-    /// When the cash is short and showPopup is set, the resource purchase popup is shown.
+    /// When the cash is short and showPopup is set, the resource purchase popup offers the cash
+    /// shop's smallest pack that covers the shortfall (or its biggest).
     /// </summary>
     public bool HaveCash(int price, bool showPopup = true)
     {
@@ -128,6 +129,9 @@ public class Player
         }
         if (showPopup)
         {
+            var packs = Singleton<GameContext>.Instance.ui.GetComponentInChildren<CashShop>(true).content;
+            var pack = packs.FirstOrDefault(p => p.value >= price - cash) ?? packs.Last();
+            PopupController.main.GetFirstPopup(PopupType.ResourcePurchase).GetComponent<ResourceConfirmationPopup>().Init(pack);
             PopupController.main.Show(PopupType.ResourcePurchase);
         }
         return false;
@@ -143,6 +147,10 @@ public class Player
         chips -= amount;
     }
 
+    /// <summary>
+    /// When the chips are short and showPopup is set, the menu turns to the shop page, where chips
+    /// are sold.
+    /// </summary>
     public bool HaveChips(int price, bool showPopup = true)
     {
         if (chips >= price)
@@ -151,7 +159,7 @@ public class Player
         }
         if (showPopup)
         {
-            PopupController.main.Show(PopupType.ResourcePurchase);
+            GameObject.Find("HudBottomLayout").GetComponent<MenuButtons>().ChangePage((int)MenuButtons.MenuPages.Shop);
         }
         return false;
     }

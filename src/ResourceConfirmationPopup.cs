@@ -32,6 +32,7 @@ public class ResourceConfirmationPopup : MonoBehaviour
 
             player.PayChips((int) content.priceValue);
             player.AddCash(content.value);
+            player.SaveState();
             GameContext.Instance.ui.SetDirty();
             GameContext.Instance.ui.Refresh();
         }

@@ -198,6 +198,8 @@ public class SafeLootPopup : MonoBehaviour {
 		for (int i = 0; i < rewards.Count; i++) {
 			string item = rewards[i];
 			GameObject card = Instantiate(cardPrefab, deckRoot, false);
+			// Inactive until its item is set, so OnEnable sets up card 0 too.
+			card.SetActive(false);
 			card.GetComponentInChildren<SafeOpeningCard>().SetItem(this, item, loot[item]);
 			// Only the first card shows before the fan. StartAnimatingCards activates the rest
 			// after SetItem has run.
@@ -228,6 +230,10 @@ public class SafeLootPopup : MonoBehaviour {
 		trigger.Play(godfatherCut, card.transform.position, new Vector3(3, 3, 3));
 
 		card.UpdateQuantity(val-godfatherCut);
+		// The safe paid the whole value: the cut goes to the godfather as the game-over panel sends it.
+		Singleton<GameContext>.Instance.Player.DeductCash(godfatherCut);
+		Singleton<GameContext>.Instance.Network.gfNetwork.SendGangTax(godfatherCut);
+		Singleton<GameContext>.Instance.Player.SaveState();
 	}
 
 	public void ShowTapToCloseText()

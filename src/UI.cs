@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,6 +40,28 @@ public class UI : MonoBehaviour
     void Start()
     {
         Refresh();
+        SafeSkull skullSafe = GetComponentInChildren<SafeSkull>(true);
+        if (skullSafe != null)
+        {
+            skullSafe.Init(Singleton<GameContext>.Instance.Player.safeController.skullSafe);
+            StartCoroutine(SecUpdate(skullSafe, GetComponentInChildren<SkullSafeEvent>(true)));
+        }
+    }
+
+    /// <summary>
+    /// Each second the skull safe counts its cooldown and one skull won in a match arrives.
+    /// </summary>
+    IEnumerator SecUpdate(SafeSkull skullSafe, SkullSafeEvent skullEvent)
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds(1);
+            skullSafe.SecUpdate();
+            if (Singleton<GameContext>.Instance.Player.delayedSkulls > 0)
+            {
+                skullEvent.GiveSkull();
+            }
+        }
     }
 
     /// <summary>
@@ -75,7 +98,8 @@ public class UI : MonoBehaviour
         {
             cardShop.Refresh();
         }
-        foreach (FeaturedCard featuredCard in GetComponentsInChildren<FeaturedCard>())
+        // Hidden ones too, so a featured card hidden by its arranger can show again.
+        foreach (FeaturedCard featuredCard in GetComponentsInChildren<FeaturedCard>(true))
         {
             featuredCard.Refresh();
         }
@@ -110,6 +134,20 @@ public class UI : MonoBehaviour
                 slot.safe = null;
                 slot.gameObject.SetActive(false);
             }
+        }
+    }
+
+    /// <summary>
+    /// The SafePanel's button: opens the first safe won and waiting.
+    /// </summary>
+    public void OpenWaitingSafe()
+    {
+        SafeController safes = Singleton<GameContext>.Instance.Player.safeController;
+        if (safes.safes.Count > 0)
+        {
+            safes.OpenSafe(safes.safes[0]);
+            Singleton<GameContext>.Instance.Player.SaveState();
+            Refresh();
         }
     }
 
