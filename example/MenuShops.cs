@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -123,6 +124,7 @@ public static class MenuShops
         var free = Scenes.Child(canvas, "FreeGreenChipsPopup", false);
         free.AddComponent<Popup>();
         Scenes.Button(free, "CloseButton", free.AddComponent<FreeGreenChips>().Close);
+        Scenes.Child(canvas, "EventSystem").AddComponent<EventSystem>();
         var bank = Scenes.Child(slots, "GreenChipsBank", false);
         var green = bank.AddComponent<GreenChipsController>();
         foreach (string name in new[] { "Safes", "SafeExchangeButtons", "SelectedCardContainer" })

@@ -166,7 +166,7 @@ public class Player
         }
         if (showPopup)
         {
-            GameObject.Find("HudBottomLayout").GetComponent<MenuButtons>().ChangePage((int)MenuButtons.MenuPages.Shop);
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ChangePage((int)MenuButtons.MenuPages.Shop);
         }
         return false;
     }

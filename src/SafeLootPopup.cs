@@ -198,9 +198,9 @@ public class SafeLootPopup : MonoBehaviour {
 		for (int i = 0; i < rewards.Count; i++) {
 			string item = rewards[i];
 			GameObject card = Instantiate(cardPrefab, deckRoot, false);
-			// Inactive until its item is set, so OnEnable sets up card 0 too.
-			card.SetActive(false);
 			card.GetComponentInChildren<SafeOpeningCard>().SetItem(this, item, loot[item]);
+			// The card woke before its item was set; enabled again below, card 0 sets itself up.
+			card.SetActive(false);
 			// Only the first card shows before the fan. StartAnimatingCards activates the rest
 			// after SetItem has run.
 			card.SetActive(i == 0);
