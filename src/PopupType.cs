@@ -9,4 +9,9 @@ public enum PopupType
     UnclaimedCashTax,
     Profile,
     Generic,
+    LevelUp,
+    GodfatherLog,
+    SearchUser,
+    NameChange,
+    Settings,
 }
