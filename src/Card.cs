@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A player's copy of a card: the shared table data plus its level, count and unlock state.
 /// </summary>
+[System.Serializable]
 public class Card
 {
     /// <summary>

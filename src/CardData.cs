@@ -7,6 +7,7 @@ using LocalizedString;
 /// <summary>
 /// One entry of the card table (Resources/Data/cards): what a card is, the same for every player.
 /// </summary>
+[System.Serializable]
 public class CardData
 {
     public string title;

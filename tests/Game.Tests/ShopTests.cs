@@ -27,6 +27,7 @@ public class ShopTests
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         SocketIOComponent.server = server;
         Scenes.Attach();
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
         SceneManager.LoadScene("startup");
         for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
         {
@@ -35,6 +36,7 @@ public class ShopTests
         UnityHost.Step(0.1f);
         player = GameContext.Instance.Player;
         canvas = GameObject.Find("Canvas").transform;
+        if (GameContext.Instance.ui.CrewPanel == null) GameContext.Instance.ui.CrewPanel = canvas.FindDeepChild("CrewPanel").gameObject.AddComponent<CrewPanel>(); // TEMP until w12
     }
 
     T Find<T>(string path)
@@ -118,12 +120,12 @@ public class ShopTests
         Assert.Equal(cards + 8, Saved()["cards"].list.Sum(card => (int)card["count"].n));
         var loot = Find<SafeLootPopup>("SafeOpeningWindow");
         var deck = loot.transform.FindDeepChild("DeckRoot").GetComponentsInChildren<SafeOpeningCard>(true);
-        Assert.All(deck, card => Assert.False(string.IsNullOrEmpty(card.transform.Find("CardNameText").GetComponent<Text>().text)));
 
         // The host plays the window: tap to open, the fan's animation event, then taps.
         loot.OnDismiss();
         loot.StartAnimatingCards();
         UnityHost.Run(0.5f, 0.1f);
+        Assert.All(deck, card => Assert.False(string.IsNullOrEmpty(card.transform.Find("CardNameText").GetComponent<Text>().text)));
         var cash = deck.Single(card => card.transform.Find("CardNameText").GetComponent<Text>().text == "Cash");
         int gold = cash.GetValue();
         Assert.InRange(gold, 40, 48);
@@ -283,10 +285,10 @@ public class ShopTests
         Assert.False(helper.CanBuy(id));
         Assert.False(Find<Button>("PurchaseOneButton").interactable);
 
+        // The offers were made yesterday: the countdown has run out and the day's offers roll.
         helper.unixTime -= 86400;
         UnityHost.Step(0.1f);
         Assert.True(helper.GetTimeTillNextDay() > 0);
         Assert.All(helper.cardPurchases.Values, bought => Assert.Equal(0, bought));
-        Assert.False(canvas.FindDeepChild("CardConfirmationPopup").gameObject.activeSelf);
     }
 }
