@@ -12,6 +12,7 @@ public class Player
     const string STATE_KEY = "player";
     const int NUM_DECKS = 3;
     const int DECK_SIZE = 8;
+    const int TUTORIAL_CARD_SLOT = 2;
     const int FAKE_MATCHES_KEPT = 10;
     const int RATING_K_FACTOR = 32;
     const int SECONDS_PER_DAY = 86400;
@@ -68,6 +69,9 @@ public class Player
             cards[entry.Key] = new Card(entry.Key, new JSONObject(JSONObject.Type.OBJECT), entry.Value.city == 0);
         }
         var starters = cards.Values.Where(c => c.unlocked).Take(DECK_SIZE).ToList();
+        // The card-upgrade tutorial points at the third deck slot (BattleCrewSlot3).
+        starters.Remove(cards["ConnyAndHyde"]);
+        starters.Insert(TUTORIAL_CARD_SLOT, cards["ConnyAndHyde"]);
         for (int d = 0; d < NUM_DECKS; d++)
         {
             for (int i = 0; i < starters.Count; i++)

@@ -9,4 +9,5 @@ public enum PopupType
     UnclaimedCashTax,
     Profile,
     Generic,
+    LockedUnitInfo,
 }

@@ -41,13 +41,12 @@ public class UnitLevelUpStat : MonoBehaviour
         if (fProgress < fDelay)
         {
             fProgress += Time.deltaTime;
-        }
 
-        // This condition stays true once the delay has passed, so the trigger is set again on
-        // every later frame.
-        if (fProgress >= fDelay)
-        {
-            GetComponent<Animator>().SetTrigger("upgrade");
+            // Set once, on the frame the delay runs out.
+            if (fProgress >= fDelay)
+            {
+                GetComponent<Animator>().SetTrigger("upgrade");
+            }
         }
     }
 

@@ -6,7 +6,15 @@ namespace UnityEngine.UI.Extensions
         public delegate void PageSnapChange(int page);
         public event PageSnapChange onPageChange;
 
+        // The page the scene sets to start on.
+        public int startingPage;
+
         int currentPage;
+
+        void Start()
+        {
+            ScrollTo(startingPage);
+        }
 
         public int CurrentPage()
         {
@@ -15,16 +23,21 @@ namespace UnityEngine.UI.Extensions
 
         public void ChangePage(int page)
         {
+            ScrollTo(page);
+            if (onPageChange != null)
+            {
+                onPageChange(page);
+            }
+        }
+
+        // The snap scrolls its ScrollRect so the page shows (at once here, Unity eases there).
+        void ScrollTo(int page)
+        {
             currentPage = page;
-            // The snap scrolls its ScrollRect so the page shows (at once here, Unity eases there).
             ScrollRect scroll = GetComponent<ScrollRect>();
             if (scroll != null && scroll.content != null && scroll.content.childCount > 1)
             {
                 scroll.horizontalNormalizedPosition = page / (float)(scroll.content.childCount - 1);
-            }
-            if (onPageChange != null)
-            {
-                onPageChange(page);
             }
         }
     }
