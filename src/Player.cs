@@ -97,6 +97,13 @@ public class Player
         {
             Deserialize(new JSONObject(saved));
         }
+    }
+
+    /// <summary>
+    /// The player is in once the server has logged it in.
+    /// </summary>
+    public void SetInitialized()
+    {
         initialized = true;
     }
 

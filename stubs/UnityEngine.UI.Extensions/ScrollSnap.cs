@@ -6,14 +6,15 @@ namespace UnityEngine.UI.Extensions
         public delegate void PageSnapChange(int page);
         public event PageSnapChange onPageChange;
 
-        // The page the scene sets to start on.
-        public int startingPage;
+        // The page shown when the scene starts, as the scene sets it.
+        public int StartingPage;
 
         int currentPage;
 
         void Start()
         {
-            ScrollTo(startingPage);
+            currentPage = StartingPage;
+            ScrollToPage();
         }
 
         public int CurrentPage()
@@ -23,7 +24,8 @@ namespace UnityEngine.UI.Extensions
 
         public void ChangePage(int page)
         {
-            ScrollTo(page);
+            currentPage = page;
+            ScrollToPage();
             if (onPageChange != null)
             {
                 onPageChange(page);
@@ -31,13 +33,12 @@ namespace UnityEngine.UI.Extensions
         }
 
         // The snap scrolls its ScrollRect so the page shows (at once here, Unity eases there).
-        void ScrollTo(int page)
+        void ScrollToPage()
         {
-            currentPage = page;
             ScrollRect scroll = GetComponent<ScrollRect>();
             if (scroll != null && scroll.content != null && scroll.content.childCount > 1)
             {
-                scroll.horizontalNormalizedPosition = page / (float)(scroll.content.childCount - 1);
+                scroll.horizontalNormalizedPosition = currentPage / (float)(scroll.content.childCount - 1);
             }
         }
     }
