@@ -31,7 +31,7 @@ public static class MenuScene
         snap.StartingPage = (int)MenuButtons.MenuPages.Battle;
         pages.AddComponent<MenuHider>();
 
-        var tabs = Scenes.Child(canvas, "MenuButtons");
+        var tabs = Scenes.Child(canvas, "HudBottomLayout");
         var menuButtons = tabs.AddComponent<MenuButtons>();
         menuButtons.snap = snap;
         foreach (MenuButtons.MenuPages page in Enum.GetValues(typeof(MenuButtons.MenuPages)))
@@ -42,6 +42,10 @@ public static class MenuScene
             {
                 Scenes.Child(pageObject, "ParticlesDust");
                 pageObject.AddComponent<MenuBattleContent>();
+            }
+            else if (page == MenuButtons.MenuPages.Slots)
+            {
+                pageObject.AddComponent<MenuSlotsContent>();
             }
             else
             {

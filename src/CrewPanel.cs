@@ -21,7 +21,7 @@ public class CrewPanel : CrewController
 
     private BasicCardInfo selected;
     private GameObject selectionLayout;
-    private Card cardToUse;
+    private BasicCardInfo cardToUse;
     private Transform crewCards;
     private Transform[] deckSlots;
 
@@ -82,11 +82,14 @@ public class CrewPanel : CrewController
         int slot = System.Array.IndexOf(deckSlots, info.transform.parent);
         if (cardToUse != null && slot >= 0)
         {
+            // The two tiles swap cards: the deck card goes where the used card was.
             Player player = Singleton<GameContext>.Instance.Player;
-            player.decks[player.activeDeck, slot] = cardToUse.id;
+            Card deckCard = info.card;
+            player.decks[player.activeDeck, slot] = cardToUse.card.id;
+            info.SetCard(cardToUse.card, this, true);
+            cardToUse.SetCard(deckCard, this);
             cardToUse = null;
             player.SaveState();
-            Fill();
             return;
         }
 
@@ -105,7 +108,7 @@ public class CrewPanel : CrewController
     {
         if (selected != null && selected.card.unlocked)
         {
-            cardToUse = selected.card;
+            cardToUse = selected;
             Deselect();
         }
     }

@@ -1,0 +1,156 @@
+using System.IO;
+using SocketIO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using Xunit;
+
+/// <summary>
+/// The menu as the example lays it out: slots, crew, card upgrade, tutorial and pages.
+/// </summary>
+public class MenuTests
+{
+    const float FRAME = 1f / 30f;
+
+    public MenuTests()
+    {
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MenuTests" + System.Guid.NewGuid());
+        SocketIOComponent.server = new GameServer();
+        Scenes.Attach();
+        StartGame();
+    }
+
+    static void StartGame()
+    {
+        UnityHost.Reset();
+        SceneManager.LoadScene("startup");
+        for (int i = 0; i < 900 && !Program.MenuIsUp(); i++)
+        {
+            UnityHost.Step(FRAME);
+        }
+        Assert.True(Program.MenuIsUp());
+        UnityHost.Run(0.5f, FRAME);
+    }
+
+    static Player Player
+    {
+        get { return Singleton<GameContext>.Instance.Player; }
+    }
+
+    static void Click(string name)
+    {
+        GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+        UnityHost.Step(FRAME);
+    }
+
+    [Fact]
+    public void SpinPaysAndGrantsAWinningLineOnce()
+    {
+        Click("SlotsButton");
+        var slots = GameObject.Find("Slots").GetComponent<Slots5Reels>();
+        Player.greenChips = 30;
+        int cash = Player.GetCash();
+        Random.InitState(22);
+
+        Click("SpinButton");
+        Assert.Equal(20, Player.greenChips);
+        Assert.Equal(10, Player.infoStats.num5SlotSpentChips);
+        Assert.Equal(1, slots.TotalNumberOfSpins);
+        UnityHost.Run(8f, FRAME);
+
+        var mark = slots.GetComponentInChildren<WinningLineMark>();
+        Assert.NotNull(mark);
+        Assert.Equal(cash + int.Parse(mark.amountLabel.GetComponent<Text>().text), Player.GetCash());
+        UnityHost.Run(2f, FRAME);
+        Assert.Equal(cash + int.Parse(mark.amountLabel.GetComponent<Text>().text), Player.GetCash());
+
+        Click("BattleButton");
+        Assert.Equal(0, slots.TotalNumberOfSpins);
+    }
+
+    [Fact]
+    public void TooFewGreenChipsDoNotSpin()
+    {
+        Player.greenChips = 5;
+        Click("SpinButton");
+        Assert.Equal(5, Player.greenChips);
+        Assert.Equal(0, GameObject.Find("Slots").GetComponent<Slots5Reels>().TotalNumberOfSpins);
+    }
+
+    [Fact]
+    public void PagesOpenOnBattleAndFollowTheTabs()
+    {
+        var pages = GameObject.Find("Pages");
+        Assert.Equal((int)MenuButtons.MenuPages.Battle, pages.GetComponent<ScrollSnap>().CurrentPage());
+        var content = pages.transform.Find("Content");
+        Assert.True(content.GetChild(2).GetComponent<MenuContent>().Enabled);
+        Assert.False(content.GetChild(1).GetComponent<MenuContent>().Enabled);
+
+        Click("CrewButton");
+        Assert.True(content.GetChild(1).GetComponent<MenuContent>().Enabled);
+        Assert.False(content.GetChild(2).GetComponent<MenuContent>().Enabled);
+        Assert.False(content.GetChild(2).transform.Find("ParticlesDust").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void UsedCardReplacesTheDeckCardTappedNext()
+    {
+        Card card = Player.cards["AirStrike"];
+        foreach (Card c in Player.cards.Values)
+        {
+            if (!c.unlocked)
+            {
+                card = c;
+                break;
+            }
+        }
+        card.unlocked = true;
+        var panel = GameObject.Find("CrewPanel").GetComponent<CrewPanel>();
+        panel.Fill();
+        UnityHost.Step(FRAME);
+
+        foreach (CardInfo tile in panel.transform.FindDeepChild("CrewCards").GetComponentsInChildren<CardInfo>())
+        {
+            if (tile.card == card)
+            {
+                tile.OnSelected();
+            }
+        }
+        UnityHost.Step(FRAME);
+        panel.GetComponentInChildren<SelectionLayout>().OnUse();
+        GameObject.Find("BattleCrewSlot1").GetComponentInChildren<CardInfo>().OnSelected();
+        UnityHost.Step(FRAME);
+
+        Assert.Equal(card.id, Player.decks[Player.activeDeck, 0]);
+        Assert.Equal(card, GameObject.Find("BattleCrewSlot1").GetComponentInChildren<CardInfo>().card);
+        var saved = new Player();
+        saved.LoadState();
+        Assert.Equal(card.id, saved.decks[saved.activeDeck, 0]);
+    }
+
+    [Fact]
+    public void DebugPanelWorksInADebugBuild()
+    {
+        Debug.isDebugBuild = true;
+        try
+        {
+            StartGame();
+            var panel = GameObject.Find("MenuDebugPanel").GetComponent<MenuDebugPanel>();
+            panel.EnableFPS();
+            Assert.True(GameObject.Find("FPS").activeSelf);
+            panel.SetWidth("720");
+            panel.SetHeight("1280");
+            panel.SetResolution();
+            Assert.Equal(720, Screen.width);
+            panel.UnlockCoop();
+            Assert.True(Singleton<GameContext>.Instance.ui.coopButton.interactable);
+        }
+        finally
+        {
+            Debug.isDebugBuild = false;
+            Screen.SetResolution(1080, 1920, true);
+        }
+    }
+}
