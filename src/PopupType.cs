@@ -9,5 +9,10 @@ public enum PopupType
     UnclaimedCashTax,
     Profile,
     Generic,
+    LevelUp,
+    GodfatherLog,
+    SearchUser,
+    NameChange,
+    Settings,
     LockedUnitInfo,
 }
