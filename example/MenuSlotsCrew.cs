@@ -48,6 +48,9 @@ public static class MenuSlotsCrew
         Scenes.Text(Scenes.Button(info, "UpgradeButton", crewInfo.OnUpgrade).gameObject, "PrimaryText");
         crewInfo.statPrefab = StatRow(prefabs, "StatRow");
 
+        // An upgrade with too little cash offers cash (the shops' popup, when they lay it out).
+        Popup(canvas, "ResourcesConfirmationPopup", PopupType.ResourcePurchase);
+
         var lockedInfo = Popup(canvas, "LockedUnitInfoPopup", PopupType.LockedUnitInfo);
         var lockedPopup = lockedInfo.AddComponent<LockedCrewInfoPopup>();
         UnitTexts(lockedInfo, "UnlockText", "RarityValueText", "TypeValueText", "SummonCostText");

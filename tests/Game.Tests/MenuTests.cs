@@ -131,6 +131,42 @@ public class MenuTests
     }
 
     [Fact]
+    public void UpgradeNeedsCashThenRaisesTheLevelAndShowsTheLevelUp()
+    {
+        Card card = Player.cards["ConnyAndHyde"];
+        card.count = card.GetUpgCount();
+        var tile = GameObject.Find("BattleCrewSlot3").GetComponentInChildren<CardInfo>();
+        Assert.Equal(card, tile.card);
+        tile.OnSelected();
+        UnityHost.Step(FRAME);
+        GameObject.Find("CrewPanel").GetComponentInChildren<SelectionLayout>().OnInfo();
+        UnityHost.Step(FRAME);
+
+        Player.DeductCash(Player.GetCash());
+        Click("UpgradeButton");
+        Assert.Equal(1, card.level);
+        Assert.True(GameObject.Find("ResourcesConfirmationPopup").activeSelf);
+        PopupController.main.Pop();
+
+        Player.AddCash(UpgradeUtils.UpgradeTables[card.data.rarity][2].reqCash);
+        Click("UpgradeButton");
+        Assert.Equal(2, card.level);
+        Assert.Equal(0, Player.GetCash());
+        var saved = new Player();
+        saved.LoadState();
+        Assert.Equal(2, saved.cards[card.id].level);
+
+        // Each upgraded stat sets its trigger once, when its delay runs out.
+        var levelUp = GameObject.Find("UnitLevelUp");
+        UnityHost.Run(3f, FRAME);
+        var stat = levelUp.GetComponentInChildren<UnitLevelUpStat>().GetComponent<Animator>();
+        Assert.True(stat.GetBool("upgrade"));
+        stat.SetBool("upgrade", false);
+        UnityHost.Run(1f, FRAME);
+        Assert.False(stat.GetBool("upgrade"));
+    }
+
+    [Fact]
     public void DebugPanelWorksInADebugBuild()
     {
         Debug.isDebugBuild = true;
