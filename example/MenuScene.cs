@@ -31,7 +31,7 @@ public static class MenuScene
         snap.StartingPage = (int)MenuButtons.MenuPages.Battle;
         pages.AddComponent<MenuHider>();
 
-        var tabs = Scenes.Child(canvas, "MenuButtons");
+        var tabs = Scenes.Child(canvas, "HudBottomLayout");
         var menuButtons = tabs.AddComponent<MenuButtons>();
         menuButtons.snap = snap;
         foreach (MenuButtons.MenuPages page in Enum.GetValues(typeof(MenuButtons.MenuPages)))
@@ -43,6 +43,10 @@ public static class MenuScene
                 Scenes.Child(pageObject, "ParticlesDust");
                 pageObject.AddComponent<MenuBattleContent>();
             }
+            else if (page == MenuButtons.MenuPages.Slots)
+            {
+                pageObject.AddComponent<MenuSlotsContent>();
+            }
             else
             {
                 pageObject.AddComponent<MenuContent>();
@@ -52,9 +56,9 @@ public static class MenuScene
         }
 
         var battle = content.transform.Find("Battle").gameObject;
-        Scenes.Button(Scenes.Child(battle, "Arena"), "Online");
-        ui.coopButton = Scenes.Button(battle, "CoopButton");
-        ui.deathmatchButton = Scenes.Button(battle, "DeathmatchButton");
+        Scenes.Button(Scenes.Child(battle, "Arena"), "Online", () => ui.OnBattleButton((int)MatchController.GameType.Versus));
+        ui.coopButton = Scenes.Button(battle, "CoopButton", () => ui.OnBattleButton((int)MatchController.GameType.Coop));
+        ui.deathmatchButton = Scenes.Button(battle, "DeathmatchButton", () => ui.OnBattleButton((int)MatchController.GameType.Deathmatch));
         Scenes.Child(content.transform.Find("Crew").gameObject, "CrewPanel");
 
         var godfather = Scenes.Child(content.transform.Find("Clans").gameObject, "GodfatherUI");

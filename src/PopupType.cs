@@ -14,4 +14,5 @@ public enum PopupType
     SearchUser,
     NameChange,
     Settings,
+    LockedUnitInfo,
 }
