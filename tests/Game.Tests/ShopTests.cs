@@ -36,7 +36,6 @@ public class ShopTests
         UnityHost.Step(0.1f);
         player = GameContext.Instance.Player;
         canvas = GameObject.Find("Canvas").transform;
-        if (GameContext.Instance.ui.CrewPanel == null) GameContext.Instance.ui.CrewPanel = canvas.FindDeepChild("CrewPanel").gameObject.AddComponent<CrewPanel>(); // TEMP until w12
     }
 
     T Find<T>(string path)
