@@ -53,7 +53,6 @@ public static class MenuShops
         var fill = Node(cardSlider, "Fill Area/Fill");
         fill.AddComponent<Image>();
         fill.AddComponent<HSVController>();
-        Node(canvas, "Popups/UnitInfoPopup");
 
         // The safe opening window and the window controller that shows it.
         var window = Scenes.Child(canvas, "SafeOpeningWindow", false);

@@ -48,7 +48,6 @@ public class ShopTests
         return new JSONObject(PlayerPrefs.GetString("player", "{}"));
     }
 
-
     List<JSONObject> GodfatherPayments(string godfather)
     {
         return server.users[godfather].notifications.Select(n => new JSONObject(Encoding.UTF8.GetString(Convert.FromBase64String(n["payload"].str)))).ToList();
