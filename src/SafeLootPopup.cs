@@ -199,6 +199,8 @@ public class SafeLootPopup : MonoBehaviour {
 			string item = rewards[i];
 			GameObject card = Instantiate(cardPrefab, deckRoot, false);
 			card.GetComponentInChildren<SafeOpeningCard>().SetItem(this, item, loot[item]);
+			// The card woke before its item was set; enabled again below, card 0 sets itself up.
+			card.SetActive(false);
 			// Only the first card shows before the fan. StartAnimatingCards activates the rest
 			// after SetItem has run.
 			card.SetActive(i == 0);
@@ -228,6 +230,10 @@ public class SafeLootPopup : MonoBehaviour {
 		trigger.Play(godfatherCut, card.transform.position, new Vector3(3, 3, 3));
 
 		card.UpdateQuantity(val-godfatherCut);
+		// The safe paid the whole value: the cut goes to the godfather as the game-over panel sends it.
+		Singleton<GameContext>.Instance.Player.DeductCash(godfatherCut);
+		Singleton<GameContext>.Instance.Network.gfNetwork.SendGangTax(godfatherCut);
+		Singleton<GameContext>.Instance.Player.SaveState();
 	}
 
 	public void ShowTapToCloseText()
