@@ -15,10 +15,18 @@ public class MenuTests
 
     public MenuTests()
     {
-        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MenuTests" + System.Guid.NewGuid());
         SocketIOComponent.server = new GameServer();
         Scenes.Attach();
+        StartAt(FtueFlow.FtuePart.Finished);
+    }
+
+    /// <summary>
+    /// A new player whose tutorial is at the part.
+    /// </summary>
+    static void StartAt(FtueFlow.FtuePart part)
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MenuTests" + System.Guid.NewGuid());
+        Singleton<FtueFlow>.Instance.currentPart = part;
         StartGame();
     }
 
@@ -164,6 +172,34 @@ public class MenuTests
         stat.SetBool("upgrade", false);
         UnityHost.Run(1f, FRAME);
         Assert.False(stat.GetBool("upgrade"));
+    }
+
+    [Fact]
+    public void IntroSlotsAndGodfatherPartsCompleteAtTheirEnds()
+    {
+        StartAt(FtueFlow.FtuePart.Intro);
+        UnityHost.Run(4f, FRAME);
+        Assert.Equal(FtueFlow.FtuePart.Intro, Singleton<FtueFlow>.Instance.currentPart);
+        Click("Cutscenes/CloseButton");
+        UnityHost.Run(4f, FRAME);
+        Assert.Equal(FtueFlow.FtuePart.Battle1, Singleton<FtueFlow>.Instance.currentPart);
+
+        // The tutorial's two spins are free.
+        StartAt(FtueFlow.FtuePart.Slots);
+        Click("SlotsButton");
+        Click("SpinButton");
+        UnityHost.Run(8f, FRAME);
+        Assert.Equal(FtueFlow.FtuePart.Slots, Singleton<FtueFlow>.Instance.currentPart);
+        Click("SpinButton");
+        UnityHost.Run(8f, FRAME);
+        Assert.Equal(FtueFlow.FtuePart.Battle3, Singleton<FtueFlow>.Instance.currentPart);
+        Assert.Equal(0, Player.infoStats.num5SlotSpentChips);
+
+        StartAt(FtueFlow.FtuePart.Godfather);
+        UnityHost.Run(4f, FRAME);
+        PopupController.main.Show(PopupType.UnclaimedCashTax).GetComponent<UnclaimedCashTaxPopup>().OnClaim();
+        UnityHost.Step(FRAME);
+        Assert.Equal(FtueFlow.FtuePart.Finished, Singleton<FtueFlow>.Instance.currentPart);
     }
 
     [Fact]
