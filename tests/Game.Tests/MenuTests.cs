@@ -175,6 +175,35 @@ public class MenuTests
     }
 
     [Fact]
+    public void CardUpgradeTutorialLeadsToBattle2AndSurvivesARestart()
+    {
+        StartAt(FtueFlow.FtuePart.CardUpgrade);
+        Card card = Player.cards["ConnyAndHyde"];
+        card.count = card.GetUpgCount();
+        Player.AddCash(UpgradeUtils.UpgradeTables[card.data.rarity][2].reqCash);
+        Player.safeController.safes.Clear();
+        UnityHost.Run(4f, FRAME);
+
+        Click("CrewButton");
+        Click("FtuePopup3/TapArea");
+        Click("BattleCrewSlot3/CrewCard(Clone)");
+        GameObject.Find("BattleCrewSlot3").GetComponentInChildren<CardInfo>().OnSelected();
+        UnityHost.Step(FRAME);
+        GameObject.Find("CrewPanel").GetComponentInChildren<SelectionLayout>().OnInfo();
+        UnityHost.Step(FRAME);
+        Click("UpgradeButton");
+        Click("UnitLevelUp/CloseButton");
+        Click("FtuePopup7/TapArea");
+        Click("Arena/Online");
+        Assert.Equal(FtueFlow.FtuePart.Battle2, Singleton<FtueFlow>.Instance.currentPart);
+
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Intro;
+        StartGame();
+        Assert.Equal(FtueFlow.FtuePart.Battle2, Singleton<FtueFlow>.Instance.currentPart);
+        Assert.Null(GameObject.Find("ftue_card_upgrade"));
+    }
+
+    [Fact]
     public void IntroSlotsAndGodfatherPartsCompleteAtTheirEnds()
     {
         StartAt(FtueFlow.FtuePart.Intro);
