@@ -27,6 +27,7 @@ public class CommandCollection
     // An existing list is kept, so commands already stored for the step stay.
     if (!commands.ContainsKey(step))
       commands[step] = new List<Command>();
+    BiggestStep = BiggestStep <= step ? step : BiggestStep;
   }
 
   public void AddCommand(uint step, Command command)

@@ -247,6 +247,8 @@ public class MatchNetwork
 
     private void SendBytes(Viceprotocol.Commands.Command id, byte[] buffer)
     {
+        // The receive thread sends too (Reconnect after the Auth ack) and reads what is stored here.
+        lock (sentPackets)
         using (MemoryStream stream = new MemoryStream())
         {
             // Each packet gets a new id, starting at 1, which the server echoes back as its
@@ -278,11 +280,7 @@ public class MatchNetwork
             bodyBuffer[1] = lenPrefix[1];
 
             udpClient.Send(bodyBuffer, bodyBuffer.Length, udpEndPoint);
-
-            lock (sentPackets)
-            {
-                sentPackets[incrementalId] = bodyBuffer;
-            }
+            sentPackets[incrementalId] = bodyBuffer;
             requestIds[incrementalId] = id;
             packetTimestamps[incrementalId] = DateTime.Now;
         }
@@ -304,15 +302,19 @@ public class MatchNetwork
             // acknowledgement.
             if (message.Id > 0)
             {
-                HandleResponses(message.Id);
                 lock (sentPackets)
                 {
+                    HandleResponses(message.Id);
                     sentPackets.Remove(message.Id);
                 }
             }
             if (message.Pack.Count > 0)
             {
-                HandleMessage(message);
+                // SimStepManager reads the command store under the same lock, so a step is seen whole.
+                lock (commandManager)
+                {
+                    HandleMessage(message);
+                }
             }
         }
     }

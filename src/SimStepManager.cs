@@ -88,6 +88,15 @@ public class SimStepManager : MonoBehaviour
         {
             return;
         }
+        // MatchNetwork fills the command store on its receive thread.
+        lock (commandManager)
+        {
+            StepSimulation();
+        }
+    }
+
+    void StepSimulation()
+    {
         if (matchNetwork != null)
         {
             matchNetwork.Update();

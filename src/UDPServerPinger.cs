@@ -91,6 +91,8 @@ public class UDPServerPinger {
 
 
 		if (hosts.Count > 0) {
+			// Locked, so a quick reply waits until the start time is set.
+			lock(this)
 			PingNextServer();
 		}
 
@@ -101,6 +103,8 @@ public class UDPServerPinger {
 			return;
 		}
 
+		// The receive callback finishes hosts too, on another thread.
+		lock(this)
 		if(index >= 0) {
 			var elapsed = (DateTime.Now - hosts[index].startTime).TotalMilliseconds;
 			if(elapsed >= TIMEOUT_MILLISECONDS) {
@@ -172,7 +176,8 @@ public class UDPServerPinger {
 			Byte[] receiveBytes = udpClient.EndReceive(result, ref e);
 
 			//compare if correct end point for current index
-			if(e.Equals(this.hosts[this.index].endPoint) && receiveBytes.Length == 1 && receiveBytes[0] == PING_DATA[0]) {
+			lock(this)
+			if(index >= 0 && e.Equals(this.hosts[this.index].endPoint) && receiveBytes.Length == 1 && receiveBytes[0] == PING_DATA[0]) {
 				FinishPingingCurrentServer(DateTime.Now);
 			}
 
