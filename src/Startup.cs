@@ -10,6 +10,8 @@ public class Startup : MonoBehaviour
     private const string STORE_URL = "https://www.publisher.example/store";
 
     public bool enableTutorial = true;
+    // Started once the config is loaded; the battle button reads its best host.
+    public UDPServerPinger pinger = new UDPServerPinger();
 
     void Awake()
     {
@@ -32,6 +34,7 @@ public class Startup : MonoBehaviour
     {
         var context = Singleton<GameContext>.Instance;
         context.Config.Load();
+        pinger.PingServers();
         ArenaUtil.ParseArenaTable();
         SafeUtils.FillPrices();
         SafeUtils.ParseDropTable();
@@ -47,6 +50,11 @@ public class Startup : MonoBehaviour
 
         context.InappController.Initialize();
         context.Network.Login(LoadMenuScene);
+    }
+
+    void Update()
+    {
+        pinger.Update(Time.deltaTime);
     }
 
     public void LoadMenuScene()
