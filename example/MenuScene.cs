@@ -21,6 +21,10 @@ public static class MenuScene
         ui.cashText = Scenes.Text(hud, "CashText");
         ui.spinner = Scenes.Child(canvas, "Spinner", false);
         ui.searchingForMatchPopup = Scenes.Child(canvas, "SearchingForMatchPopup", false);
+        // Its exit clip ends in the DisablePopup event, which the host calls.
+        var searching = ui.searchingForMatchPopup.AddComponent<SearchingOpponents>();
+        ui.searchingForMatchPopup.AddComponent<Animator>();
+        Scenes.Button(ui.searchingForMatchPopup, "CancelButton", () => { searching.CancelSearch(); searching.PlayExitAnimation(); });
 
         ui.mainMenu = Scenes.Child(canvas, "MainMenu");
         var pages = Scenes.Child(ui.mainMenu, "Pages");

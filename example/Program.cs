@@ -15,7 +15,9 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        SocketIOComponent.server = new GameServer();
+        var gameServer = new GameServer();
+        SocketIOComponent.server = gameServer;
+        MatchServer.Serve(gameServer);
         Scenes.Attach();
         SceneManager.LoadScene("startup");
 

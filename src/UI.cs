@@ -142,6 +142,8 @@ public class UI : MonoBehaviour
         searchingForMatchPopup.SetActive(true);
         var data = new JSONObject();
         data.AddField("type", type);
+        // The pinger's fastest of the configured match hosts (-1 while unknown).
+        data.AddField("host", Singleton<GameContext>.Instance.Startup.pinger.GetBestHostIndex());
         Singleton<GameContext>.Instance.Network.socket.Emit("getMatch", data);
     }
 }

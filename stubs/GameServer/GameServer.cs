@@ -230,6 +230,13 @@ public class GameServer : ISocketServer
         }
         sessions[client] = userid;
         SendCredentials(client, user);
+        // A user back while a match of its runs, unsaved and within the match server's timeout, hears of it again.
+        Match active = matches.Values.LastOrDefault(m => m.bot == null && m.players.Contains(userid) && !savedMatches.ContainsKey(m.matchid)
+            && DateTimeOffset.UtcNow.ToUnixTimeSeconds() - long.Parse(m.createdTs) < 300);
+        if (active != null)
+        {
+            Send(client, "matchInfo", MatchInfo(active, active.players.IndexOf(userid)));
+        }
     }
 
     // The social id is linked to the account that first logs in with it; later it logs in to that account.

@@ -44,6 +44,7 @@ public class MatchServer
     readonly Dictionary<IPEndPoint, HashSet<int>> seenIds = new Dictionary<IPEndPoint, HashSet<int>>();
     readonly DateTime started = DateTime.Now;
     readonly int idleTimeoutSec;
+    readonly Thread thread;
     volatile bool stopped;
 
     public int Port { get; private set; }
@@ -68,13 +69,34 @@ public class MatchServer
             Debug.Log("MatchServer: ping port taken, pings go unanswered");
             pingSocket = null;
         }
-        new Thread(Run) { IsBackground = true, Name = "MatchServer" }.Start();
+        thread = new Thread(Run) { IsBackground = true, Name = "MatchServer" };
+        thread.Start();
     }
 
-    public void AddMatch(string matchId, IList<string> tokens, int timeoutSec = 300)
+    // Plays the game server's matches (bot-filled ones are played offline): each match it creates is added
+    // here, on its udp host and port; a server that stopped is started anew, and port 0 takes a free one.
+    public static void Serve(GameServer gameServer)
+    {
+        MatchServer server = new MatchServer(gameServer.udpHost, gameServer.udpPort);
+        gameServer.udpPort = server.Port;
+        gameServer.matchCreated += match =>
+        {
+            if (match.bot != null) return;
+            if (!server.AddMatch(match.matchid, match.tokens))
+            {
+                server.thread.Join();
+                server = new MatchServer(gameServer.udpHost, gameServer.udpPort);
+                server.AddMatch(match.matchid, match.tokens);
+            }
+        };
+    }
+
+    // False once the server has stopped.
+    public bool AddMatch(string matchId, IList<string> tokens, int timeoutSec = 300)
     {
         lock (matches)
         {
+            if (stopped) return false;
             matches[matchId] = new Match
             {
                 id = matchId,
@@ -83,6 +105,7 @@ public class MatchServer
                 clients = new IPEndPoint[tokens.Count],
                 heard = new DateTime[tokens.Count],
             };
+            return true;
         }
     }
 
