@@ -14,7 +14,8 @@ using Viceprotocol.Commands;
 public class MatchServer
 {
     public const int PING_PORT = 54322;
-    public const int STEP_MS = 125;
+    // A step every 125 ms; a setting, so tests play a match faster.
+    public static int stepMs = 125;
     // A match ends once every client was silent this long (the client sends no end message).
     public static int silentSeconds = 5;
 
@@ -181,16 +182,12 @@ public class MatchServer
             if (!matches.TryGetValue(auth.MatchId, out match) || match.over) return;
             int index = Array.IndexOf(match.tokens, auth.Token);
             if (index < 0) return;
-            if (!from.Equals(match.clients[index]))
-            {
-                // A new socket of the same player (a restart): its request ids start again.
-                if (match.clients[index] != null) byClient.Remove(match.clients[index]);
-                match.clients[index] = from;
-                byClient[from] = match;
-                seenIds[from] = new HashSet<int>();
-            }
+            if (match.clients[index] != null) byClient.Remove(match.clients[index]);
+            match.clients[index] = from;
+            byClient[from] = match;
+            // A client that authenticates (again, after a restart) numbers its requests from 1 anew.
+            seenIds[from] = new HashSet<int> { request.Id };
             match.heard[index] = DateTime.Now;
-            seenIds[from].Add(request.Id);
             Send(from, new ServerMessage { Id = request.Id });
             if (!match.Running && match.clients.All(c => c != null))
             {
@@ -278,7 +275,7 @@ public class MatchServer
         step.Pack.AddRange(match.pending);
         match.pending.Clear();
         match.log.Add(step);
-        match.nextStep = match.nextStep.AddMilliseconds(STEP_MS);
+        match.nextStep = match.nextStep.AddMilliseconds(stepMs);
         SendAll(match, StepMessage(step));
     }
 
