@@ -2,7 +2,6 @@
 // (2-byte big-endian length, then the protobuf body), on one loopback socket; it also answers the pinger's byte.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -21,7 +20,6 @@ public class MatchServer
 
     class Match
     {
-        public string id;
         public string[] tokens;
         public DateTime created = DateTime.Now;
         public int timeoutSec;
@@ -49,7 +47,6 @@ public class MatchServer
     volatile bool stopped;
 
     public int Port { get; private set; }
-    public bool Running { get { return !stopped; } }
 
     // port 0 takes a free one; the pinger's port is taken when free. With no match added within
     // idleTimeoutSec, or once every match added is over, the server stops by itself.
@@ -100,7 +97,6 @@ public class MatchServer
             if (stopped) return false;
             matches[matchId] = new Match
             {
-                id = matchId,
                 tokens = tokens.ToArray(),
                 timeoutSec = timeoutSec,
                 clients = new IPEndPoint[tokens.Count],
@@ -108,11 +104,6 @@ public class MatchServer
             };
             return true;
         }
-    }
-
-    public void Stop()
-    {
-        stopped = true;
     }
 
     void Run()
@@ -143,7 +134,14 @@ public class MatchServer
                     }
                     else
                     {
-                        lock (matches) Receive(buffer, length, (IPEndPoint)from);
+                        try
+                        {
+                            lock (matches) Receive(buffer, length, (IPEndPoint)from);
+                        }
+                        catch (InvalidProtocolBufferException)
+                        {
+                            // A malformed request is dropped.
+                        }
                     }
                 }
                 lock (matches) Tick();
@@ -163,15 +161,7 @@ public class MatchServer
         if (length < 2) return;
         int size = (data[0] << 8) | data[1];
         if (size > length - 2) return;
-        ClientRequest request;
-        try
-        {
-            request = ClientRequest.Parser.ParseFrom(data, 2, size);
-        }
-        catch (InvalidProtocolBufferException)
-        {
-            return;
-        }
+        ClientRequest request = ClientRequest.Parser.ParseFrom(data, 2, size);
         if (request.Pack == null) return;
         ByteString msg = request.Pack.Msg;
 
