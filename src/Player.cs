@@ -12,6 +12,7 @@ public class Player
     const string STATE_KEY = "player";
     const int NUM_DECKS = 3;
     const int DECK_SIZE = 8;
+    const int TUTORIAL_CARD_SLOT = 2;
     const int FAKE_MATCHES_KEPT = 10;
     const int RATING_K_FACTOR = 32;
     const int SECONDS_PER_DAY = 86400;
@@ -68,6 +69,9 @@ public class Player
             cards[entry.Key] = new Card(entry.Key, new JSONObject(JSONObject.Type.OBJECT), entry.Value.city == 0);
         }
         var starters = cards.Values.Where(c => c.unlocked).Take(DECK_SIZE).ToList();
+        // The card-upgrade tutorial points at the third deck slot (BattleCrewSlot3).
+        starters.Remove(cards["ConnyAndHyde"]);
+        starters.Insert(TUTORIAL_CARD_SLOT, cards["ConnyAndHyde"]);
         for (int d = 0; d < NUM_DECKS; d++)
         {
             for (int i = 0; i < starters.Count; i++)
@@ -125,7 +129,8 @@ public class Player
     }
 
     /// <summary>
-    /// When the cash is short and showPopup is set, the resource purchase popup is shown.
+    /// When the cash is short and showPopup is set, the resource purchase popup offers the cash
+    /// shop's smallest pack that covers the shortfall (or its biggest).
     /// </summary>
     public bool HaveCash(int price, bool showPopup = true)
     {
@@ -135,6 +140,9 @@ public class Player
         }
         if (showPopup)
         {
+            var packs = Singleton<GameContext>.Instance.ui.GetComponentInChildren<CashShop>(true).content;
+            var pack = packs.FirstOrDefault(p => p.value >= price - cash) ?? packs.Last();
+            PopupController.main.GetFirstPopup(PopupType.ResourcePurchase).GetComponent<ResourceConfirmationPopup>().Init(pack);
             PopupController.main.Show(PopupType.ResourcePurchase);
         }
         return false;
@@ -150,6 +158,10 @@ public class Player
         chips -= amount;
     }
 
+    /// <summary>
+    /// When the chips are short and showPopup is set, the menu turns to the shop page, where chips
+    /// are sold.
+    /// </summary>
     public bool HaveChips(int price, bool showPopup = true)
     {
         if (chips >= price)
@@ -158,7 +170,7 @@ public class Player
         }
         if (showPopup)
         {
-            PopupController.main.Show(PopupType.ResourcePurchase);
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ChangePage((int)MenuButtons.MenuPages.Shop);
         }
         return false;
     }
