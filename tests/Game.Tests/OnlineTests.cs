@@ -47,7 +47,7 @@ public class OnlineTests : IDisposable
 
     public void Dispose()
     {
-        if (Mc) Mc.matchNetwork.Cleanup();
+        if (Mc && Mc.matchNetwork != null) Mc.matchNetwork.Cleanup();
         UnityHost.Reset();
         MatchServer.stepMs = 125;
         Singleton<FtueFlow>.Instance.isEnabled = true;
