@@ -56,6 +56,9 @@ public class GameServer : ISocketServer
 
     readonly Dictionary<SocketIOComponent, string> sessions = new Dictionary<SocketIOComponent, string>();
     readonly Dictionary<int, List<string>> queues = new Dictionary<int, List<string>>();
+    // Each user's latest search, so a search cancelled and asked again waits anew for others.
+    readonly Dictionary<string, int> searches = new Dictionary<string, int>();
+    int searchCount;
     readonly System.Random random = new System.Random();
     List<string> defaultDeck;
 
@@ -142,7 +145,7 @@ public class GameServer : ISocketServer
                 GetMatch(me, type);
                 if (queues[type].Contains(me))
                 {
-                    client.StartCoroutine(FillWithBots(me, type));
+                    client.StartCoroutine(FillWithBots(me, type, searches[me]));
                 }
                 break;
             case "cancelMatch":
@@ -198,6 +201,7 @@ public class GameServer : ISocketServer
         }
         List<string> queue = queues[type];
         queue.Add(userid);
+        searches[userid] = ++searchCount;
         int size = type == 1 ? 2 : 4;
         if (queue.Count >= size)
         {
@@ -315,10 +319,10 @@ public class GameServer : ISocketServer
         return info;
     }
 
-    IEnumerator FillWithBots(string userid, int type)
+    IEnumerator FillWithBots(string userid, int type, int search)
     {
         yield return new WaitForSeconds(botWaitSeconds);
-        if (!queues[type].Contains(userid))
+        if (!queues[type].Contains(userid) || searches[userid] != search)
         {
             yield break;
         }

@@ -45,8 +45,11 @@ public class StartupTests
     }
 
     [Fact]
-    public void AServerThatNeverAnswersLeavesTheLoadingErrorShown()
+    public void AServerThatNeverAnswersLeavesTheLoadingErrorShownThoughAStateIsSaved()
     {
+        StartGame(2f);
+        GameContext.Instance.Player.SaveState();
+        UnityHost.Reset();
         SocketIOComponent.server = null;
         StartGame(10f);
 
