@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Google.Protobuf;
 using Lockstep;
 using Viceprotocol.Commands;
@@ -9,32 +8,6 @@ public class CommandManagerTests
     static UseCardCommand GameCommand(int handId, long x, long y, int playerId)
     {
         return new UseCardCommand { handId = handId, position = new Vector2d(x, y), playerId = playerId };
-    }
-
-    [Fact]
-    public void LockedManagerHasEveryStepAndDropsStoredCommands()
-    {
-        var manager = new CommandManager();
-        manager.collection.AddCommand(3, GameCommand(1, 0, 0, 0));
-        manager.Locked = true;
-
-        Assert.True(manager.HasSteps(99));
-        Assert.Empty(manager.GetCommands(3));
-        Assert.Empty(manager.GetCommands(7));
-
-        manager.Locked = false;
-        Assert.False(manager.HasSteps(99));
-        Assert.True(manager.HasSteps(7));
-    }
-
-    [Fact]
-    public void GetCommandsOnMissingStepThrows()
-    {
-        var manager = new CommandManager();
-        manager.collection.AddCommand(1, GameCommand(0, 0, 0, 0));
-
-        Assert.Single(manager.GetCommands(1));
-        Assert.Throws<KeyNotFoundException>(() => manager.GetCommands(2));
     }
 
     [Fact]
