@@ -42,16 +42,13 @@ public static class MenuSlotsCrew
         crewPanel.selectionLayoutPrefab = selection;
 
         // The card popups: unit info with its upgrade, locked unit info and the level-up.
-        var info = Popup(canvas, "UnitInfoPopup", PopupType.UnitInfo);
+        var info = MenuScene.AddPopup(canvas, "UnitInfoPopup", PopupType.UnitInfo);
         var crewInfo = info.AddComponent<CrewInfoPopup>();
         UnitTexts(info, "RarityValueText", "TypeValueText", "SummonCostText");
         Scenes.Text(Scenes.Button(info, "UpgradeButton", crewInfo.OnUpgrade).gameObject, "PrimaryText");
         crewInfo.statPrefab = StatRow(prefabs, "StatRow");
 
-        // An upgrade with too little cash offers cash (the shops' popup, when they lay it out).
-        Popup(canvas, "ResourcesConfirmationPopup", PopupType.ResourcePurchase);
-
-        var lockedInfo = Popup(canvas, "LockedUnitInfoPopup", PopupType.LockedUnitInfo);
+        var lockedInfo = MenuScene.AddPopup(canvas, "LockedUnitInfoPopup", PopupType.LockedUnitInfo);
         var lockedPopup = lockedInfo.AddComponent<LockedCrewInfoPopup>();
         UnitTexts(lockedInfo, "UnlockText", "RarityValueText", "TypeValueText", "SummonCostText");
         Scenes.Child(lockedInfo, "ImageBackground").AddComponent<Image>();
@@ -59,7 +56,7 @@ public static class MenuSlotsCrew
         Scenes.Button(lockedInfo, "CloseButton", lockedPopup.Close);
         lockedPopup.statPrefab = crewInfo.statPrefab;
 
-        var levelUp = Popup(canvas, "UnitLevelUp", PopupType.UnitLevelUp);
+        var levelUp = MenuScene.AddPopup(canvas, "UnitLevelUp", PopupType.UnitLevelUp);
         CardTile(levelUp, "UnlockedCrewCard");
         Scenes.Text(levelUp, "TitleText");
         Scenes.Child(levelUp, "StatsGrid");
@@ -154,21 +151,6 @@ public static class MenuSlotsCrew
             t = t.Find(name) ?? Scenes.Child(t.gameObject, name).transform;
         }
         return t.gameObject;
-    }
-
-    static GameObject Popup(GameObject canvas, string name, PopupType type)
-    {
-        var popup = canvas.transform.Find("Popups/" + name);
-        if (popup == null)
-        {
-            return MenuScene.AddPopup(canvas, name, type);
-        }
-        popup.gameObject.SetActive(false);
-        if (popup.GetComponent<Popup>() == null)
-        {
-            popup.gameObject.AddComponent<Popup>().type = type;
-        }
-        return popup.gameObject;
     }
 
     static void UnitTexts(GameObject popup, params string[] names)

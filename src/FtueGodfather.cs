@@ -2,7 +2,7 @@
 /// The godfather tutorial: the part is completed once the goons' cash has been collected from
 /// the unclaimed cash popup.
 /// </summary>
-public class FtueGodfather : FtueUIController
+public class FtueGodfather : FtueController
 {
     private Popup cashPopup;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// The slots tutorial: the part is completed once both tutorial spins have been made.
 /// </summary>
-public class FtueSlots : FtueUIController
+public class FtueSlots : FtueController
 {
     protected override void StartFtue()
     {

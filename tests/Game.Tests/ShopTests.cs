@@ -203,12 +203,6 @@ public class ShopTests
     [Fact]
     public void GreenChipsPayForChipsSafesAndCardsHeld()
     {
-        // The slot machine is laid out with the slots.
-        var slots = GameObject.Find("Slots");
-        if (slots.GetComponent<Slots5Reels>() == null)
-        {
-            slots.AddComponent<Slots5Reels>();
-        }
         player.safeController.safes.Add(new Safe(Safe.Type.Regular, 0, Safe.Status.Locked));
         var card = player.cards["ConnyAndHyde"];
         card.count = 3;
