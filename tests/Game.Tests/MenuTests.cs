@@ -145,6 +145,8 @@ public class MenuTests
         card.count = card.GetUpgCount();
         var tile = GameObject.Find("BattleCrewSlot3").GetComponentInChildren<CardInfo>();
         Assert.Equal(card, tile.card);
+        tile.UpdateInfo();
+        Assert.True(tile.transform.Find("XpSlider/UpgradeIcon").gameObject.activeSelf);
         tile.OnSelected();
         UnityHost.Step(FRAME);
         GameObject.Find("CrewPanel").GetComponentInChildren<SelectionLayout>().OnInfo();
