@@ -25,8 +25,8 @@ public class GodfatherUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The player's gang info arrived: badge, goons (asking for the states not cached yet) and,
-    /// once after login, a waiting cash tax.
+    /// The player's gang info arrived: badge, goons (asking for the states not cached yet), once
+    /// after login a waiting cash tax, and otherwise a chip gift from the godfather's side.
     /// </summary>
     public void OnGangInfo()
     {
@@ -41,7 +41,12 @@ public class GodfatherUI : MonoBehaviour
         }
         FillGoons();
 
-        Singleton<GameContext>.Instance.Player.gf.CheckShowUnclaimedCashTaxOnLogin();
+        GodfatherUtil gf = Singleton<GameContext>.Instance.Player.gf;
+        gf.CheckShowUnclaimedCashTaxOnLogin();
+        if (!PopupController.main.GetFirstPopup(PopupType.UnclaimedCashTax).gameObject.activeSelf)
+        {
+            gf.CheckUnclaimedChipsTaxFromGodfatherGang();
+        }
     }
 
     /// <summary>

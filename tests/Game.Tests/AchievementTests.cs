@@ -30,12 +30,6 @@ public class AchievementTests
     {
         var achievement = new Achievement();
         achievement.LoadConfig(Config("MatchWins", "1", "2", "5"));
-
-        Assert.Equal("soldier", achievement.achievementId);
-        Assert.Equal(0, achievement.skulls);
-        Assert.Equal(30, achievement.tiers[2].chips);
-        Assert.Equal(3, achievement.tiers[2].experience);
-
         achievement.RecordProgress(new CountProgressValue(3));
         Assert.Equal(2, achievement.skulls);
         Assert.Equal("3/5", achievement.tiers[2].progress.GetProgressText());

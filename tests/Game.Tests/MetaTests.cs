@@ -132,7 +132,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void UnclaimedGodfatherTaxShowsAtLoginAndIsPaid()
+    public void UnclaimedGodfatherTaxAndChipGiftShowAndArePaid()
     {
         string me = Start();
         string goon = server.AddUser("Bruno");
@@ -148,6 +148,17 @@ public class MetaTests
         Click(popup, "ClaimButton");
         Assert.Equal(140, GameContext.Instance.Player.GetCash());
         Assert.False(popup.activeSelf);
+
+        var gift = new JSONObject();
+        gift.AddField("chips", 4);
+        gift.AddField("name", "Don");
+        server.Notify(me, "GangTax", server.AddUser("Don"), gift);
+        int chips = SavedChips();
+        GameContext.Instance.Network.gfNetwork.GetGangInfo(null);
+        UnityHost.Run(0.3f, 0.1f);
+        Assert.Equal("Don", Text(popup, "NameText"));
+        Click(popup, "ClaimButton");
+        Assert.Equal(chips + 4, SavedChips());
     }
 
     [Fact]
