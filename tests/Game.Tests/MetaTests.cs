@@ -91,7 +91,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void AFailingAchievementPopupLeavesTheMatchRewardsInPlace()
+    public void AFailingAchievementPopupLeavesTheMatchRewardsInPlaceAndTheTierIsPaidAtTheNextStart()
     {
         string me = Start();
         string resources = Resources.folderPath;
@@ -105,6 +105,9 @@ public class MetaTests
             Resources.folderPath = resources;
         }
         Assert.Equal(1, ViceAchievements.Instance.achievements[0].skulls);
+        int chips = SavedChips();
+        Start();
+        Assert.Equal(chips + 5, SavedChips());
     }
 
     static JSONObject WonMatch(string me)
