@@ -49,6 +49,9 @@ public static class MenuSocial
             logPopup.Setup();
         });
 
+        // The godfather screen's tab that the godfather tutorial's glow (GlowAnimatorCreator) copies.
+        Scenes.Button(At(godfather, "GodfatherBG/Godfather/Tabs"), "ButtonMyGF").gameObject.AddComponent<Image>();
+
         var goons = Scenes.Child(godfather, "GoonsPanel");
         var panel = goons.AddComponent<GoonsPanel>();
         var tabs = Scenes.Child(goons, "Buttons");

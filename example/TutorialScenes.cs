@@ -34,15 +34,16 @@ public static class TutorialScenes
                 Controller<FtueSlots>(sceneName);
                 break;
             case "ftue_godfather":
-                Controller<FtueGodfather>(sceneName);
+                Controller<FtueGodfather>(sceneName).AddComponent<GlowAnimatorCreator>().mat = new Material();
                 break;
         }
     }
 
-    static void Controller<T>(string sceneName) where T : FtueController
+    static GameObject Controller<T>(string sceneName) where T : FtueController
     {
         var controller = Scenes.Root(sceneName);
         controller.AddComponent<T>();
         controller.SetActive(true);
+        return controller;
     }
 }

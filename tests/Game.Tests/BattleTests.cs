@@ -149,6 +149,8 @@ public class BattleTests : IDisposable
         Assert.Contains("\"cash\":" + (cash + victoryCash), PlayerPrefs.GetString("player"));
         UnityHost.Run(2f, 0.05f);
         Assert.Equal(cash + victoryCash, player.GetCash());
+        // Collecting the won safe adds no cash: it waits unopened in the safe panel.
+        UnityEngine.Object.FindObjectOfType<ReceivedSafeReward>().OnCollect();
 
         GameOverPanel.gameOverPanel.transform.Find("ReturnToMenu").GetComponent<Button>().onClick.Invoke();
         UnityHost.Run(0.5f, 0.05f);
@@ -186,6 +188,15 @@ public class BattleTests : IDisposable
     [Fact]
     public void BattleVisualsFollowTheirObjects()
     {
+        // The godfather tutorial lays a glowing copy, with no button, over the godfather tab.
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Godfather;
+        Singleton<FtueFlow>.Instance.Start();
+        UnityHost.Run(0.1f, 0.05f);
+        var tab = GameObject.Find("Canvas").transform.FindDeepChild("GodfatherBG/Godfather/Tabs/ButtonMyGF");
+        var glow = tab.parent.GetChild(tab.GetSiblingIndex() + 1);
+        Assert.True(glow.GetComponent<GlowPulse>() && !glow.GetComponent<Button>() && !glow.GetComponent<Image>().raycastTarget);
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
+
         var mc = StartMatch(MatchController.MatchType.Offline, "game");
         var towers = mc.defaultBuildings.Select(b => b.GetComponent<CrownBuilding>()).Where(c => c.team == 0 && !c.headquarters).OrderBy(c => c.position.x).ToArray();
         var state = towers[0].GetComponent<SkeletonAnimation>().state.GetCurrent(0);
