@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Popup over the game-over panel showing the safe won. Collecting it hands the safe back to the
-/// caller, with no cash or chips added.
+/// caller with no cash or chips: the safe is already the player's and waits unopened in the safe
+/// panel, so nothing more is won here.
 /// </summary>
 public class ReceivedSafeReward : MonoBehaviour
 {
