@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Lockstep;
-using SocketIO;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,12 +16,7 @@ public class BattleTests : IDisposable
 
     public BattleTests()
     {
-        UnityHost.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "BattleTests-" + Guid.NewGuid().ToString("N"));
-        SocketIOComponent.server = server;
-        Scenes.Attach();
-        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
-        SceneManager.LoadScene("startup");
+        Host.StartGame(server, Path.Combine(Path.GetTempPath(), "BattleTests-" + Guid.NewGuid().ToString("N")));
         UnityHost.Run(2f, 0.05f);
     }
 

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Facebook.Unity;
-using SocketIO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -30,12 +28,7 @@ public class MetaTests
     /// </summary>
     string Start()
     {
-        UnityHost.Reset();
-        Application.persistentDataPath = device;
-        SocketIOComponent.server = server;
-        Scenes.Attach();
-        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
-        SceneManager.LoadScene("startup");
+        Host.StartGame(server, device);
         for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
         {
             UnityHost.Step(0.1f);

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using SocketIO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -19,12 +17,7 @@ public class ReplayTests : System.IDisposable
     // The same start each time, so the battle begins on the same frame and deals the same hands.
     MatchController Battle(ReplayMode replayMode, List<string> spawned)
     {
-        UnityHost.Reset();
-        Application.persistentDataPath = dataPath;
-        SocketIOComponent.server = new GameServer();
-        Scenes.Attach();
-        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
-        SceneManager.LoadScene("startup");
+        Host.StartGame(new GameServer(), dataPath);
         UnityHost.Run(2f, 0.05f);
         GameContext.Instance.matchType = MatchController.MatchType.Training;
         GameContext.Instance.GameLoader.LoadMatchScene("game");

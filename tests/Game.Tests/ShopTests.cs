@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using SocketIO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -22,13 +20,8 @@ public class ShopTests
 
     public ShopTests()
     {
-        UnityHost.Reset();
         FakeStore.paid = false;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        SocketIOComponent.server = server;
-        Scenes.Attach();
-        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
-        SceneManager.LoadScene("startup");
+        Host.StartGame(server, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
         for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
         {
             UnityHost.Step(0.1f);

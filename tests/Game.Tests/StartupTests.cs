@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using SocketIO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -8,25 +7,18 @@ using Xunit;
 public class StartupTests
 {
     readonly GameServer server = new GameServer();
+    readonly string device = Path.Combine(Path.GetTempPath(), "StartupTests-" + Guid.NewGuid().ToString("N"));
 
-    public StartupTests()
+    void StartGame(GameServer answering, float seconds)
     {
-        UnityHost.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartupTests-" + Guid.NewGuid().ToString("N"));
-        SocketIOComponent.server = server;
-        Scenes.Attach();
-    }
-
-    static void StartGame(float seconds)
-    {
-        SceneManager.LoadScene("startup");
+        Host.StartGame(answering, device);
         UnityHost.Run(seconds, 0.05f);
     }
 
     [Fact]
     public void StartUpLogsInAndReachesTheMenuAsTheSameUserEachTime()
     {
-        StartGame(2f);
+        StartGame(server, 2f);
 
         var context = GameContext.Instance;
         Assert.Equal("menu", SceneManager.GetActiveScene().name);
@@ -36,8 +28,7 @@ public class StartupTests
         string userid = PlayerPrefs.GetString("userid");
         Assert.Equal(server.users[userid].secret, PlayerPrefs.GetString("secret"));
 
-        UnityHost.Reset();
-        StartGame(2f);
+        StartGame(server, 2f);
 
         Assert.Equal("menu", SceneManager.GetActiveScene().name);
         Assert.Equal(userid, GameContext.Instance.Network.GetCredentials().userid);
@@ -47,11 +38,9 @@ public class StartupTests
     [Fact]
     public void AServerThatNeverAnswersLeavesTheLoadingErrorShownThoughAStateIsSaved()
     {
-        StartGame(2f);
+        StartGame(server, 2f);
         GameContext.Instance.Player.SaveState();
-        UnityHost.Reset();
-        SocketIOComponent.server = null;
-        StartGame(10f);
+        StartGame(null, 10f);
 
         Transform loading = GameContext.Instance.GameLoader.loadingGameScreen.transform;
         Assert.Equal("startup", SceneManager.GetActiveScene().name);

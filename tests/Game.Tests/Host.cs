@@ -1,0 +1,19 @@
+using SocketIO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The host's start of a run on a device, as the example starts it, with the tutorial done.
+/// </summary>
+static class Host
+{
+    public static void StartGame(GameServer server, string device)
+    {
+        UnityHost.Reset();
+        Application.persistentDataPath = device;
+        SocketIOComponent.server = server;
+        Scenes.Attach();
+        Singleton<FtueFlow>.Instance.currentPart = FtueFlow.FtuePart.Finished;
+        SceneManager.LoadScene("startup");
+    }
+}
