@@ -122,7 +122,7 @@ public static class MenuShops
         Node(slots, "SlotsBG").AddComponent<FreeGreenChipsTracker>();
         var free = Scenes.Child(canvas, "FreeGreenChipsPopup", false);
         free.AddComponent<Popup>();
-        Scenes.Button(free, "CloseButton", free.AddComponent<FreeGreenChips>().Close);
+        free.AddComponent<FreeGreenChips>();
         Scenes.Child(canvas, "EventSystem").AddComponent<EventSystem>();
         var bank = Scenes.Child(slots, "GreenChipsBank", false);
         var green = bank.AddComponent<GreenChipsController>();

@@ -38,7 +38,6 @@ public static class MenuSlotsCrew
         var selection = Scenes.Child(prefabs, "SelectionLayout");
         var selectionLayout = selection.AddComponent<SelectionLayout>();
         selectionLayout.useBtn = Scenes.Button(selection, "UseButton", selectionLayout.OnUse).gameObject;
-        Scenes.Button(selection, "InfoButton", selectionLayout.OnInfo);
         crewPanel.selectionLayoutPrefab = selection;
 
         // The card popups: unit info with its upgrade, locked unit info and the level-up.

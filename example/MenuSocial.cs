@@ -18,8 +18,6 @@ public static class MenuSocial
         var achievements = Scenes.Child(canvas, "Achievements", false);
         Scenes.Child(achievements, "Content").AddComponent<RectTransform>();
         achievements.AddComponent<AchievementsController>();
-        Scenes.Button(achievements, "CloseButton", () => achievements.SetActive(false));
-        Scenes.Button(hud, "AchievementsButton", () => achievements.SetActive(true));
 
         var levelUp = MenuScene.AddPopup(canvas, "LevelUpPopup", PopupType.LevelUp);
         Texts(levelUp, "LevelText");
@@ -29,7 +27,6 @@ public static class MenuSocial
                 "TowerPanel/StatsGrid/" + stat + "/ValueText", "TowerPanel/StatsGrid/" + stat + "/ValueAddText");
         }
         levelUp.AddComponent<LevelUpPopup>();
-        Scenes.Button(levelUp, "OkButton", () => levelUp.GetComponent<Popup>().Pop());
 
         var log = MenuScene.AddPopup(canvas, "GodfatherLogPopup", PopupType.GodfatherLog);
         At(log, "Viewport/Content");
@@ -81,7 +78,6 @@ public static class MenuSocial
         At(search, "Viewport/Content");
         var searchPopup = search.AddComponent<SearchUserPopup>();
         Scenes.Button(search, "SearchButton", searchPopup.OnSearch);
-        Scenes.Button(search, "CloseButton", () => search.GetComponent<Popup>().Pop());
         Scenes.Button(godfather, "SearchButton", () => PopupController.main.Show(PopupType.SearchUser).GetComponent<SearchUserPopup>().SetSearchTarget());
         searchPopup.result = Scenes.Child(prefabs, "SearchResult");
         Texts(searchPopup.result, "NameText", "RepText", "XpIcon/XpText");
@@ -91,7 +87,6 @@ public static class MenuSocial
         var profile = MenuScene.AddPopup(canvas, "ProfilePopup", PopupType.Profile);
         Texts(profile, "NameText", "LevelText", "RepText");
         profile.AddComponent<PlayerProfile>();
-        Scenes.Button(profile, "CloseButton", () => profile.GetComponent<Popup>().Pop());
 
         var tax = MenuScene.AddPopup(canvas, "UnclaimedCashTaxPopup", PopupType.UnclaimedCashTax);
         Texts(tax, "NameText", "AmountText");
@@ -101,7 +96,6 @@ public static class MenuSocial
 
         var inviteReward = Scenes.Child(canvas, "FriendInviteRewardPopup", false);
         Scenes.Text(inviteReward, "Message");
-        Scenes.Button(inviteReward, "OkButton", () => inviteReward.SetActive(false));
         var friends = Scenes.Child(godfather, "Friends");
         Scenes.Button(friends, "InviteButton", friends.AddComponent<FriendsInvite>().SendFriendInvites);
         friends.AddComponent<FriendsInviteInstallCheck>();
