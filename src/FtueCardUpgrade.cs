@@ -198,7 +198,6 @@ public class FtueCardUpgrade : FtueUIController
                 battleBtn.onClick.RemoveAllListeners();
                 HidePopup((int)PopupId.GotoBattle2);
 
-                // This is the last step: the card-upgrade part is completed here.
                 Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.FTUE, "FTUE Card Upgrade: Goto 2nd Battle Hidden");
                 Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.FTUE, "FTUE Card Upgrade: Finished");
                 Singleton<FtueFlow>.Instance.CompletePart(FtueFlow.FtuePart.CardUpgrade);

@@ -36,7 +36,7 @@ public class SettingsPopup : MonoBehaviour
     {
         this.ApplySettings();
 
-        // When logged in, the Off button is shown so the player can log out; otherwise the On button.
+        // When logged in, the Off button is shown so the player can log out.
         this.fbOn.SetActive(!GameContext.Instance.FB.isLoggedIn);
         this.fbOff.SetActive(GameContext.Instance.FB.isLoggedIn);
     }

@@ -42,7 +42,6 @@ public class UnitLevelUpStat : MonoBehaviour
         {
             fProgress += Time.deltaTime;
 
-            // Set once, on the frame the delay runs out.
             if (fProgress >= fDelay)
             {
                 GetComponent<Animator>().SetTrigger("upgrade");
