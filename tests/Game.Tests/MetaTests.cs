@@ -28,12 +28,7 @@ public class MetaTests
     /// </summary>
     string Start()
     {
-        Host.StartGame(server, device);
-        for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
-        {
-            UnityHost.Step(0.1f);
-        }
-        Assert.True(Program.MenuIsUp());
+        Host.StartToMenu(server, device);
         UnityHost.Run(0.5f, 0.1f);
         return GameContext.Instance.Network.GetCredentials().userid;
     }

@@ -21,11 +21,7 @@ public class ShopTests
     public ShopTests()
     {
         FakeStore.paid = false;
-        Host.StartGame(server, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-        for (int i = 0; i < 300 && !Program.MenuIsUp(); i++)
-        {
-            UnityHost.Step(0.1f);
-        }
+        Host.StartToMenu(server, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
         UnityHost.Step(0.1f);
         player = GameContext.Instance.Player;
         canvas = GameObject.Find("Canvas").transform;
