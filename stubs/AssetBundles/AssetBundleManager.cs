@@ -7,14 +7,11 @@ namespace AssetBundles
 {
     public class AssetBundleManager : MonoBehaviour
     {
-        public static string BaseDownloadingURL { get; set; }
-
         public static string[] ActiveVariants { get; set; } = new string[0];
 
-        // Unity prefixes the streaming assets folder; the stand-in has none, so the path is kept as given.
+        // No bundles ship, so there is no folder to read them from.
         public static void SetSourceAssetBundleDirectory(string relativePath)
         {
-            BaseDownloadingURL = relativePath;
         }
 
         // Unity would load the bundle manifest here; there is none, so the operation is already done.

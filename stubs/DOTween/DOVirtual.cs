@@ -6,7 +6,6 @@ namespace DG.Tweening
         public static Tween DelayedCall(float delay, TweenCallback callback)
         {
             Tweener tween = new Tweener(null, delay, () => { }, t => { });
-            tween.ease = Ease.Linear;
             tween.onComplete = callback;
             return DOTween.Add(tween);
         }

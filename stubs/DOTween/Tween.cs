@@ -58,8 +58,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
                 case Ease.OutSine:
                     return MathF.Sin(t * MathF.PI * 0.5f);
                 case Ease.OutExpo:

@@ -1,7 +1,7 @@
 // Stand-in for the game's socket server (not rebuilt): an in-process server behind SocketIOComponent.server. It keeps its
 // users, gangs, notifications, match queues and saved matches, answers each request from that state on a later frame,
 // and pairs users into matches that point at the UDP match server on this machine. Users other than the player are
-// added by the caller through AddUser, InviteToGang, RequestGang, Notify and GetMatch.
+// added by the caller through AddUser, RequestGang, Notify and GetMatch.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +34,6 @@ public class GameServer : ISocketServer
         public int type;
         public List<string> players;
         public List<string> tokens;
-        public int numPlayers;
         public string createdTs;
         // The match type the client plays a match filled with bots as; null for users only.
         public string bot;
@@ -159,11 +158,6 @@ public class GameServer : ISocketServer
         var user = new User { userid = NewId(), secret = NewId(), name = name, level = level, rating = rating, deck = DefaultDeck() };
         users[user.userid] = user;
         return user.userid;
-    }
-
-    public void InviteToGang(string godfatherId, string userId)
-    {
-        Notify(userId, "GangInvite", godfatherId, null);
     }
 
     public void RequestGang(string userId, string godfatherId)
@@ -346,7 +340,6 @@ public class GameServer : ISocketServer
             type = type,
             players = players,
             tokens = players.Select(p => NewId()).ToList(),
-            numPlayers = players.Count,
             createdTs = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(),
             bot = bot
         };

@@ -8,7 +8,7 @@ using System.Text.Json;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
     public Type type = Type.NULL;
     public List<JSONObject> list;
@@ -338,9 +338,6 @@ public class JSONObject
     {
         switch (type)
         {
-            case Type.BAKED:
-                builder.Append(str);
-                break;
             case Type.STRING:
                 PrintString(builder, str ?? "");
                 break;

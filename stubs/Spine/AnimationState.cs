@@ -18,7 +18,7 @@ namespace Spine
             {
                 tracks.Add(null);
             }
-            TrackEntry entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
+            TrackEntry entry = new TrackEntry { Animation = new Animation(animationName) };
             tracks[trackIndex] = entry;
             return entry;
         }
@@ -29,15 +29,13 @@ namespace Spine
             TrackEntry last = GetCurrent(trackIndex);
             if (last == null)
             {
-                TrackEntry first = SetAnimation(trackIndex, animationName, loop);
-                first.Delay = delay;
-                return first;
+                return SetAnimation(trackIndex, animationName, loop);
             }
             while (last.Next != null)
             {
                 last = last.Next;
             }
-            last.Next = new TrackEntry { Animation = new Animation(animationName), Loop = loop, Delay = delay };
+            last.Next = new TrackEntry { Animation = new Animation(animationName) };
             return last.Next;
         }
     }

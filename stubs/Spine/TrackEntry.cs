@@ -4,8 +4,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
-        public float Delay { get; internal set; }
         public TrackEntry Next { get; internal set; }
     }
 }

@@ -48,11 +48,6 @@ namespace UnityEngine.Purchasing
             products = new ProductCollection(found.ToArray());
         }
 
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId));
-        }
-
         public void InitiatePurchase(Product product)
         {
             if (product == null || !product.availableToPurchase)
