@@ -371,6 +371,10 @@ public class GameServer : ISocketServer
             players.Add(userid);
             JSONObject state = BasicState(user);
             state.AddField("rating", user.rating);
+            if (users.ContainsKey(user.godfather))
+            {
+                state.AddField("godfather", BasicState(users[user.godfather]));
+            }
             var cards = new JSONObject(JSONObject.Type.ARRAY);
             foreach (string card in user.deck)
             {
