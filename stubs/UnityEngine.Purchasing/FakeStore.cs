@@ -6,7 +6,8 @@ namespace UnityEngine.Purchasing
 {
     public class FakeStore : IStoreController, IExtensionProvider
     {
-        // Only a test may switch this on; the game never does, so purchases stay unpaid.
+        // Only a test may switch this on; the game never does, so purchases stay unpaid. Each store (each game
+        // start) begins unpaid, so a test's setting does not carry over into the next test's game.
         public static bool paid;
 
         private const string CATALOG_PATH = "Data/config";
@@ -18,6 +19,7 @@ namespace UnityEngine.Purchasing
         public FakeStore(IStoreListener listener, List<ProductDefinition> definitions)
         {
             this.listener = listener;
+            paid = false;
 
             var catalog = new Dictionary<string, JSONObject>();
             var textAsset = Resources.Load<TextAsset>(CATALOG_PATH);
