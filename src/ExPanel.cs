@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A panel that is shown and hidden by a controller and tells listeners when it happens.
-/// </summary>
 public class ExPanel : MonoBehaviour
 {
     public event Action OnPanelShown;

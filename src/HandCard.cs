@@ -2,9 +2,6 @@ using Lockstep;
 using UnityEngine;
 using Viceprotocol.Commands;
 
-/// <summary>
-/// One slot of a player's hand.
-/// </summary>
 public class HandCard
 {
     public int handIndex;

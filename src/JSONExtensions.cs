@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Saves collections as JSON and fills them back from it.
-/// </summary>
 public static class JSONExtensions
 {
     /// <summary>

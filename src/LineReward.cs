@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// What one winning line pays.
-/// </summary>
 public class LineReward
 {
     /// <summary>
