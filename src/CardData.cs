@@ -52,7 +52,7 @@ public class CardData
     static void LoadTable()
     {
         table = new Dictionary<string, CardData>();
-        var json = new JSONObject(GSResources.Load<TextAsset>("Data/cards").text)["cards"];
+        var json = new JSONObject(SafeUtils.LoadResourceTextfile("Data/cards"))["cards"];
         var spritesheet = new Spritesheet(Spritesheet.Name.Cards);
         for (int i = 0; i < json.keys.Count; i++)
         {

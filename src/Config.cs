@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class Config
 {
     public bool isInitialized;
@@ -8,8 +6,7 @@ public class Config
 
     public void Load()
     {
-        var textAsset = Resources.Load<TextAsset>("Data/config");
-        data = new JSONObject(textAsset.text);
+        data = new JSONObject(SafeUtils.LoadResourceTextfile("Data/config"));
         isInitialized = true;
     }
 
