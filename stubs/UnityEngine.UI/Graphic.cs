@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic (engine is not rebuilt): values are held, nothing is drawn.
+// Stand-in for Unity's UnityEngine.UI.Graphic (engine is not rebuilt): values are held, nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,9 +8,5 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public Material material;
         public bool raycastTarget = true;
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
 

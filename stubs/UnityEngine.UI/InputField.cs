@@ -5,11 +5,8 @@ namespace UnityEngine.UI
     {
         public string text = "";
 
-        public bool isFocused { get; private set; }
-
         public void ActivateInputField()
         {
-            isFocused = true;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Animator (engine is not rebuilt): holds parameters and the state last played per layer; no clips run, so animation events are not fired.
+// Stand-in for Unity's UnityEngine.Animator (engine is not rebuilt): holds parameters; no clips run, so animation events are not fired.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,9 +6,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
-
-        public float speed = 1f;
 
         public void SetBool(string name, bool value)
         {
@@ -32,26 +29,8 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public void Play(string stateName)
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
-            Play(stateName, -1, 0f);
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName, layer, 0f);
-        }
-
-        // Layer -1 means the first layer that has the state; with no controller that is layer 0.
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            states[layer < 0 ? 0 : layer] = new AnimatorStateInfo(stateName, normalizedTime);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            AnimatorStateInfo info;
-            return states.TryGetValue(layerIndex, out info) ? info : new AnimatorStateInfo(null, 0f);
         }
     }
 }

@@ -1,20 +1,15 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction (engine is not rebuilt).
+// Stand-in for Unity's coroutine types: Coroutine, WaitForSeconds, CustomYieldInstruction (engine is not rebuilt).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal float resumeTime = -1f;
-        internal bool waitEndOfFrame;
         internal Coroutine waitFor;
         internal int lastStepFrame;
 
@@ -25,7 +20,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -33,10 +28,6 @@ namespace UnityEngine
         {
             this.seconds = seconds;
         }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 
     // As in Unity, a custom instruction is a nested enumerator that waits while keepWaiting.

@@ -16,11 +16,6 @@ namespace UnityEngine
             return UnityHost.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            UnityHost.StopCoroutine(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             UnityHost.StopAllCoroutines(this);

@@ -72,7 +72,7 @@ namespace UnityEngine
             return Values.strings.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static void DeleteKey(string key)
+        static void DeleteKey(string key)
         {
             Store s = Values;
             s.ints.Remove(key);

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite sprite = new Sprite();
-            sprite.texture = texture;
             sprite.rect = rect;
             sprite.name = texture != null ? texture.name : "";
             return sprite;

@@ -6,9 +6,8 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
         public static int renderedFrameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
@@ -17,7 +16,6 @@ namespace UnityEngine
             realtimeSinceStartup = 0f;
             frameCount = 0;
             renderedFrameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -16,10 +16,10 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        // Advances one frame: time, scene loads, Start, Update, coroutines, LateUpdate, end of frame, destroys.
+        // Advances one frame: time, scene loads, Start, Update, coroutines, destroys.
         public static void Step(float deltaTime)
         {
-            Time.deltaTime = deltaTime * Time.timeScale;
+            Time.deltaTime = deltaTime;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.frameCount++;
@@ -37,21 +37,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (!c.done && !c.waitEndOfFrame && c.lastStepFrame != Time.frameCount && IsReady(c))
-                {
-                    Advance(c);
-                }
-            }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.started && mb.isActiveAndEnabled)
-                {
-                    Send(mb, "LateUpdate");
-                }
-            }
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (!c.done && c.waitEndOfFrame)
+                if (!c.done && c.lastStepFrame != Time.frameCount && IsReady(c))
                 {
                     Advance(c);
                 }
@@ -403,14 +389,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine coroutine)
-        {
-            if (coroutine != null && ReferenceEquals(coroutine.owner, owner))
-            {
-                Finish(coroutine);
-            }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -446,7 +424,6 @@ namespace UnityEngine
         {
             c.lastStepFrame = Time.frameCount;
             c.resumeTime = -1f;
-            c.waitEndOfFrame = false;
             c.waitFor = null;
             while (!c.done)
             {
@@ -487,10 +464,6 @@ namespace UnityEngine
                 if (wait != null)
                 {
                     c.resumeTime = Time.time + wait.seconds;
-                }
-                else if (current is WaitForEndOfFrame)
-                {
-                    c.waitEndOfFrame = true;
                 }
                 else if (current is Coroutine)
                 {

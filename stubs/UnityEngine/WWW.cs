@@ -3,16 +3,11 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction
     {
+        readonly string url;
+
         public WWW(string url)
         {
             this.url = url;
-        }
-
-        public string url { get; private set; }
-
-        public bool isDone
-        {
-            get { return true; }
         }
 
         public string error
@@ -32,7 +27,7 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return !isDone; }
+            get { return false; }
         }
     }
 }
