@@ -1,25 +1,23 @@
-// Stand-in for Unity's UnityEngine.UI.Slider (engine is not rebuilt): the value is held, kept within its range as in Unity.
+// Stand-in for Unity's UnityEngine.UI.Slider (engine is not rebuilt): the value is held, kept within the range 0 to 1 as in Unity.
 using System;
 
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        public float minValue = 0f;
-        public float maxValue = 1f;
-
         float valueHeld;
 
         public float value
         {
             get { return valueHeld; }
-            set { valueHeld = Math.Clamp(value, minValue, maxValue); }
+            set { valueHeld = Math.Clamp(value, 0f, 1f); }
         }
 
+        // The range is 0 to 1, so the normalized value is the value.
         public float normalizedValue
         {
-            get { return minValue == maxValue ? 0f : (value - minValue) / (maxValue - minValue); }
-            set { this.value = minValue + (maxValue - minValue) * value; }
+            get { return value; }
+            set { this.value = value; }
         }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Log(string.Format(format, args));
@@ -31,11 +26,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)

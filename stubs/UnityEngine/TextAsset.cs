@@ -15,10 +15,5 @@ namespace UnityEngine
         {
             get { return content; }
         }
-
-        public override string ToString()
-        {
-            return content;
-        }
     }
 }

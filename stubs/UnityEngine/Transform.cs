@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentValue; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
