@@ -18,18 +18,7 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject sourceRoot = original as GameObject;
-            if (sourceRoot == null && original is Component)
-            {
-                sourceRoot = ((Component)original).gameObject;
-            }
-            if (sourceRoot == null)
-            {
-                Object asset = (Object)NewInstance(original.GetType());
-                CopyFields(original, asset, original.GetType(), map, 0);
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
+            GameObject sourceRoot = original as GameObject ?? ((Component)original).gameObject;
 
             GameObject root = CloneTree(sourceRoot, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))

@@ -158,7 +158,7 @@ namespace UnityEngine
             }
         }
 
-        // Finds an active object by name, or by path "a/b" ("/a/b" starts at a root).
+        // Finds an active object by name, or by path "a/b".
         internal static GameObject FindActiveGameObject(string name)
         {
             if (name.IndexOf('/') < 0)
@@ -172,18 +172,16 @@ namespace UnityEngine
                 }
                 return null;
             }
-            bool rooted = name.StartsWith("/");
-            string path = rooted ? name.Substring(1) : name;
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            string rest = slash < 0 ? null : path.Substring(slash + 1);
+            int slash = name.IndexOf('/');
+            string first = name.Substring(0, slash);
+            string rest = name.Substring(slash + 1);
             foreach (GameObject go in SceneObjects())
             {
-                if (go.name != first || (rooted && go.transform.parentValue != null))
+                if (go.name != first)
                 {
                     continue;
                 }
-                Transform t = rest == null ? go.transform : go.transform.Find(rest);
+                Transform t = go.transform.Find(rest);
                 if (t != null && t.gameObject.activeInHierarchy)
                 {
                     return t.gameObject;
