@@ -10,8 +10,4 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute
     {
     }
-
-    public abstract class PropertyAttribute : Attribute
-    {
-    }
 }

@@ -119,15 +119,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if (go != null)
-            {
-                go.transform.root.gameObject.dontDestroyOnLoad = true;
-            }
+            ((GameObject)target).transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object

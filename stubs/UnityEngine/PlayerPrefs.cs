@@ -79,7 +79,7 @@ namespace UnityEngine
             s.strings.Remove(key);
         }
 
-        // Unity writes on Save and on quit; the stand-in has no quit of its own, so Save is where the file is written.
+        // As in Unity, the file is written on Save and on quit (Application.Quit calls Save).
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

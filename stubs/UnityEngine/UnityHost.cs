@@ -498,11 +498,6 @@ namespace UnityEngine
                 return;
             }
             Component c = obj as Component;
-            if (c is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
             if (c != null)
             {
                 MonoBehaviour mb = c as MonoBehaviour;
