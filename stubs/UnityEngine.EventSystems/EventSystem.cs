@@ -3,7 +3,7 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
 

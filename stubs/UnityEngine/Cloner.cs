@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        const int MaxDepth = 10;
-
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Object.Pose? pose)
         {
             if (ReferenceEquals(original, null) || original.destroyed)
@@ -25,7 +23,7 @@ namespace UnityEngine
             {
                 if (pair.Key is Component)
                 {
-                    CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
+                    CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
                     Behaviour b = pair.Key as Behaviour;
                     if (b != null)
                     {
@@ -94,7 +92,7 @@ namespace UnityEngine
             return type.Assembly == typeof(Object).Assembly;
         }
 
-        static void CopyFields(object source, object target, Type type, Dictionary<object, object> map, int depth)
+        static void CopyFields(object source, object target, Type type, Dictionary<object, object> map)
         {
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
@@ -110,7 +108,7 @@ namespace UnityEngine
                         continue;
                     }
                     object value;
-                    if (TryCopy(f.GetValue(source), f.FieldType, map, depth, out value))
+                    if (TryCopy(f.GetValue(source), f.FieldType, map, out value))
                     {
                         f.SetValue(target, value);
                     }
@@ -118,7 +116,7 @@ namespace UnityEngine
             }
         }
 
-        static bool TryCopy(object value, Type fieldType, Dictionary<object, object> map, int depth, out object result)
+        static bool TryCopy(object value, Type fieldType, Dictionary<object, object> map, out object result)
         {
             result = null;
             if (typeof(Delegate).IsAssignableFrom(fieldType))
@@ -142,10 +140,6 @@ namespace UnityEngine
                 result = map.TryGetValue(o, out mapped) ? mapped : o;
                 return true;
             }
-            if (depth >= MaxDepth)
-            {
-                return false;
-            }
             if (type.IsArray)
             {
                 Type elementType = type.GetElementType();
@@ -154,7 +148,7 @@ namespace UnityEngine
                 for (int i = 0; i < source.Length; i++)
                 {
                     object element;
-                    if (!TryCopy(source.GetValue(i), elementType, map, depth + 1, out element))
+                    if (!TryCopy(source.GetValue(i), elementType, map, out element))
                     {
                         return false;
                     }
@@ -170,7 +164,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value)
                 {
                     object element;
-                    if (!TryCopy(item, elementType, map, depth + 1, out element))
+                    if (!TryCopy(item, elementType, map, out element))
                     {
                         return false;
                     }
@@ -183,7 +177,7 @@ namespace UnityEngine
             if (type.IsSerializable && (type.Namespace == null || !type.Namespace.StartsWith("System")))
             {
                 object copy = NewInstance(type);
-                CopyFields(value, copy, type, map, depth + 1);
+                CopyFields(value, copy, type, map);
                 result = copy;
                 return true;
             }
