@@ -6,7 +6,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        internal static int frameCount { get; set; }
         public static int renderedFrameCount { get; internal set; }
 
         internal static void Reset()
@@ -14,7 +13,6 @@ namespace UnityEngine
             time = 0f;
             deltaTime = 0f;
             realtimeSinceStartup = 0f;
-            frameCount = 0;
             renderedFrameCount = 0;
         }
     }

@@ -22,7 +22,6 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += deltaTime;
-            Time.frameCount++;
             Time.renderedFrameCount++;
             Input.BeginFrame();
 
@@ -37,7 +36,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (!c.done && c.lastStepFrame != Time.frameCount && IsReady(c))
+                if (!c.done && c.lastStepFrame != Time.renderedFrameCount && IsReady(c))
                 {
                     Advance(c);
                 }
@@ -420,7 +419,7 @@ namespace UnityEngine
         // Runs a coroutine up to its next yield; nested enumerators run at once, as in Unity.
         static void Advance(Coroutine c)
         {
-            c.lastStepFrame = Time.frameCount;
+            c.lastStepFrame = Time.renderedFrameCount;
             c.resumeTime = -1f;
             c.waitFor = null;
             while (!c.done)
