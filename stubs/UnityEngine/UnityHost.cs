@@ -143,10 +143,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
-                }
                 foreach (Component c in go.components.ToArray())
                 {
                     if (!c.destroyed && type.IsInstanceOfType(c))
