@@ -72,14 +72,14 @@ namespace UnityEngine
             return Values.strings.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static void DeleteKey(string key)
+        static void DeleteKey(string key)
         {
             Store s = Values;
             s.ints.Remove(key);
             s.strings.Remove(key);
         }
 
-        // Unity writes on Save and on quit; the stand-in has no quit of its own, so Save is where the file is written.
+        // As in Unity, the file is written on Save and on quit (Application.Quit calls Save).
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
