@@ -7,7 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public class PlayerProfile : MonoBehaviour
 {
-    private string userId;
     private Text nameText;
     private Text levelText;
     private Text reputationText;
@@ -35,7 +34,6 @@ public class PlayerProfile : MonoBehaviour
     public PlayerProfile SetUserId(string userId)
     {
         Init();
-        this.userId = userId;
         nameText.text = string.Empty;
         levelText.text = string.Empty;
         reputationText.text = string.Empty;

@@ -152,12 +152,11 @@ public class SlotsRewardProvider5Reels : SlotsRewardProvider
         {
             Player player = Singleton<GameContext>.Instance.Player;
             Rarity rarity = (Rarity)(reward.rewardType - RewardType.CommonCard);
-            List<Card> cards = player.cards.Values.Where(c => c.data.rarity == rarity && c.data.city <= player.currentCity).ToList();
-            if (cards.Count == 0)
+            if (!player.cards.Values.Any(c => c.data.rarity == rarity && c.data.city <= player.currentCity && c.enabled))
             {
                 return null;
             }
-            reward.cards[cards[Random.Range(0, cards.Count)].id] = reward.amount;
+            reward.cards[SafeUtils.GetRandomCardTypeFromRarity(rarity, player.currentCity)] = reward.amount;
             reward.amount = reward.cards.Count;
         }
         return reward;
