@@ -6,18 +6,14 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static int renderedFrameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
             time = 0f;
             deltaTime = 0f;
             realtimeSinceStartup = 0f;
-            frameCount = 0;
             renderedFrameCount = 0;
-            timeScale = 1f;
         }
     }
 }

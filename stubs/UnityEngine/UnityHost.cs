@@ -16,13 +16,12 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        // Advances one frame: time, scene loads, Start, Update, coroutines, LateUpdate, end of frame, destroys.
+        // Advances one frame: time, scene loads, Start, Update, coroutines, destroys.
         public static void Step(float deltaTime)
         {
-            Time.deltaTime = deltaTime * Time.timeScale;
+            Time.deltaTime = deltaTime;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += deltaTime;
-            Time.frameCount++;
             Time.renderedFrameCount++;
             Input.BeginFrame();
 
@@ -37,21 +36,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (!c.done && !c.waitEndOfFrame && c.lastStepFrame != Time.frameCount && IsReady(c))
-                {
-                    Advance(c);
-                }
-            }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.started && mb.isActiveAndEnabled)
-                {
-                    Send(mb, "LateUpdate");
-                }
-            }
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (!c.done && c.waitEndOfFrame)
+                if (!c.done && c.lastStepFrame != Time.renderedFrameCount && IsReady(c))
                 {
                     Advance(c);
                 }
@@ -158,10 +143,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
-                }
                 foreach (Component c in go.components.ToArray())
                 {
                     if (!c.destroyed && type.IsInstanceOfType(c))
@@ -172,7 +153,7 @@ namespace UnityEngine
             }
         }
 
-        // Finds an active object by name, or by path "a/b" ("/a/b" starts at a root).
+        // Finds an active object by name, or by path "a/b".
         internal static GameObject FindActiveGameObject(string name)
         {
             if (name.IndexOf('/') < 0)
@@ -186,18 +167,16 @@ namespace UnityEngine
                 }
                 return null;
             }
-            bool rooted = name.StartsWith("/");
-            string path = rooted ? name.Substring(1) : name;
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            string rest = slash < 0 ? null : path.Substring(slash + 1);
+            int slash = name.IndexOf('/');
+            string first = name.Substring(0, slash);
+            string rest = name.Substring(slash + 1);
             foreach (GameObject go in SceneObjects())
             {
-                if (go.name != first || (rooted && go.transform.parentValue != null))
+                if (go.name != first)
                 {
                     continue;
                 }
-                Transform t = rest == null ? go.transform : go.transform.Find(rest);
+                Transform t = go.transform.Find(rest);
                 if (t != null && t.gameObject.activeInHierarchy)
                 {
                     return t.gameObject;
@@ -403,14 +382,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine coroutine)
-        {
-            if (coroutine != null && ReferenceEquals(coroutine.owner, owner))
-            {
-                Finish(coroutine);
-            }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -444,9 +415,8 @@ namespace UnityEngine
         // Runs a coroutine up to its next yield; nested enumerators run at once, as in Unity.
         static void Advance(Coroutine c)
         {
-            c.lastStepFrame = Time.frameCount;
+            c.lastStepFrame = Time.renderedFrameCount;
             c.resumeTime = -1f;
-            c.waitEndOfFrame = false;
             c.waitFor = null;
             while (!c.done)
             {
@@ -488,10 +458,6 @@ namespace UnityEngine
                 {
                     c.resumeTime = Time.time + wait.seconds;
                 }
-                else if (current is WaitForEndOfFrame)
-                {
-                    c.waitEndOfFrame = true;
-                }
                 else if (current is Coroutine)
                 {
                     c.waitFor = (Coroutine)current;
@@ -527,11 +493,6 @@ namespace UnityEngine
                 return;
             }
             Component c = obj as Component;
-            if (c is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
             if (c != null)
             {
                 MonoBehaviour mb = c as MonoBehaviour;
