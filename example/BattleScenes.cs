@@ -34,22 +34,24 @@ public static class BattleScenes
         for (int team = 0; team < (fourPlayers ? 4 : 2); team++)
         {
             // Versus: team 0 at the bottom, team 1 at the top, a headquarters and two towers each.
-            // Four players: a corner each, the coop teams (0 and 3, 1 and 2) on one side, four
-            // crowns each as coop's skulls count them.
+            // Four players, on a square map: a corner each, the coop teams (0 and 3, 1 and 2) on
+            // one side, four crowns each as coop's skulls count them. At the start no tower
+            // reaches another player's crowns nor the crate in the middle.
             float sy = team == 0 || team == 3 ? -1f : 1f;
             if (fourPlayers)
             {
+                map.width = map.height;
                 float sx = team < 2 ? -1f : 1f;
-                AddCrown(mapObjects, "CrownBuilding", team, sx * 5f, sy * 12f);
-                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 2f, sy * 9f);
-                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 8f, sy * 9f);
-                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 5f, sy * 6f);
+                AddCrown(mapObjects, "CrownBuilding", team, sx * 10f, sy * 12f);
+                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 7f, sy * 9f);
+                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 13f, sy * 9f);
+                AddCrown(mapObjects, "SideCrownBuilding", team, sx * 10f, sy * 6f);
             }
             else
             {
                 AddCrown(mapObjects, "CrownBuilding", team, 0f, sy * 12f);
-                AddCrown(mapObjects, "SideCrownBuilding", team, -5f, sy * 8f);
-                AddCrown(mapObjects, "SideCrownBuilding", team, 5f, sy * 8f);
+                AddCrown(mapObjects, "SideCrownBuilding", team, -6f, sy * 9f);
+                AddCrown(mapObjects, "SideCrownBuilding", team, 6f, sy * 9f);
             }
         }
 

@@ -150,10 +150,16 @@ public class MatchController : MonoBehaviour {
         uint time;
         if (GameContext.Instance.matchType == MatchType.Online || GameContext.Instance.matchType == MatchType.FakeOnline) {
             time = (uint)int.Parse(GameContext.Instance.Match["created_ts"].str);
-            Rand.Seed(time);
         } else {
-            Rand.Seed((uint)Time.renderedFrameCount);
+            time = (uint)Time.renderedFrameCount;
         }
+        // A playback deals from the seed of the battle it recorded.
+        ReplayPlayback playback = stepManager.GetReplayMode() as ReplayPlayback;
+        if (playback != null) {
+            time = playback.GetSeed();
+        }
+        replay.SetSeed(time);
+        Rand.Seed(time);
 
         var scene = SceneManager.GetActiveScene();
         switch (scene.name) {
@@ -662,7 +668,7 @@ public class MatchController : MonoBehaviour {
                 if (result == GameResult.None && secondsPassed >= SECONDS_BEFORE_MATCH_OVER || hqs == 1) {
 
                     playersSurvived.Add(new HashSet<int>());
-                    for (int crownTeam = 0; crownTeam < hqsAlive.Length; crownTeam++) {
+                    foreach (int crownTeam in Enumerable.Range(0, hqsAlive.Length).OrderByDescending(p => crownTowersAlive[p])) {
                         if (hqsAlive[crownTeam]) {
                             if (!playersSurvived.Any(s => s.Contains(crownTeam))) {
                                 int towers = crownTowersAlive[crownTeam];
@@ -682,7 +688,7 @@ public class MatchController : MonoBehaviour {
                     }
 
 
-                    // the first element is the group with most living HQs
+                    // the first element is the group with most crown towers alive
                     int ind = 0;
                     foreach (var item in playersSurvived) {
                         foreach (var item2 in item) {

@@ -63,6 +63,14 @@ public class Replay {
         return Json.Serialize(replay);
     }
 
+    public void SetSeed(uint seed) {
+        sessionSettings = new Dictionary<string, object>() { { "seed", seed } };
+    }
+
+    public uint GetSeed() {
+        return Convert.ToUInt32(sessionSettings["seed"]);
+    }
+
     public void SaveRound(CommandCollection input) {
 		inputs.Add (input.SaveData());
 	}

@@ -7,6 +7,10 @@ public class ReplayPlayback : ReplayMode
 		this.replay = replay;
 	}
 
+	public uint GetSeed() {
+		return replay.GetSeed();
+	}
+
 	public virtual void StartRound(CommandManager inputManager) {
 		// The round counter starts at 0 and advances by one on each StartRound.
 		inputManager.collection = replay.GetRound(round);

@@ -40,6 +40,11 @@ public class SimStepManager : MonoBehaviour
         this.replayMode = replayMode;
     }
 
+    public ReplayMode GetReplayMode()
+    {
+        return replayMode;
+    }
+
     public Simulator GetSimulator()
     {
         return simulator;

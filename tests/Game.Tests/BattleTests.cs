@@ -116,6 +116,15 @@ public class BattleTests : IDisposable
         Assert.Equal(new[] { 3, 2, 2, 0 }, skulls);
         Assert.Equal("You got 1st place", mc.gameNotificationResult);
         Assert.NotNull(GameOverPanel.gameOverPanel.transform.Find("SkullShelf3"));
+
+        // At the timeout the survivors are placed by the crown towers they hold, most first.
+        mc = StartMatch(MatchController.MatchType.Offline, "deathmatch");
+        mc.hqsAlive = new[] { true, true, false, false };
+        mc.crownTowersAlive = new[] { 1, 3, 0, 0 };
+        Assert.Equal(GameResult.Player1Won, mc.GetGameResultFromMatch(MatchController.GameType.Deathmatch, MatchController.SECONDS_BEFORE_MATCH_OVER));
+        Assert.Equal("You got 2nd place", mc.gameNotificationResult);
+        mc.GetSkullsFromMatch(out skulls, 4, MatchController.GameType.Deathmatch);
+        Assert.Equal(new[] { 2, 3, 1, 1 }, skulls);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,18 +15,21 @@ public class ReplayTests : System.IDisposable
         Debug.isDebugBuild = false;
     }
 
-    // The same start each time, so the battle begins on the same frame and deals the same hands.
-    MatchController Battle(ReplayMode replayMode, List<string> spawned)
+    // The battle starts after the menu seconds; a replay is handed to the step manager as the scene
+    // loads, before the battle deals its hands.
+    MatchController Battle(ReplayMode replayMode, List<string> spawned, float menuSeconds = 2f)
     {
         Host.StartGame(new GameServer(), dataPath);
-        UnityHost.Run(2f, 0.05f);
+        UnityHost.Run(menuSeconds, 0.05f);
         GameContext.Instance.matchType = MatchController.MatchType.Training;
+        System.Action<Scene, LoadSceneMode> handOver = (scene, mode) => Object.FindObjectOfType<SimStepManager>().SetReplayMode(replayMode);
+        SceneManager.sceneLoaded += handOver;
         GameContext.Instance.GameLoader.LoadMatchScene("game");
         while (GameContext.Instance.mc == null)
         {
             UnityHost.Step(0f);
         }
-        GameContext.Instance.ssm.SetReplayMode(replayMode);
+        SceneManager.sceneLoaded -= handOver;
         var mc = GameContext.Instance.mc;
         System.Action<SimObject> note = o => spawned.Add(mc.stepManager.SimStep + " " + o.name + " " + o.position.x + "," + o.position.y);
         mc.onUnitSpawned += u => note(u);
@@ -54,7 +58,7 @@ public class ReplayTests : System.IDisposable
         string file = Assert.Single(Directory.GetFiles(dataPath, "replay_*.txt"));
 
         var played = new List<string>();
-        mc = Battle(new ReplayPlayback(Replay.Deserialize(File.ReadAllText(file))), played);
+        mc = Battle(new ReplayPlayback(Replay.Deserialize(File.ReadAllText(file))), played, 3f);
         UnityHost.Run(30f, 0.05f);
         // Local inputs do not enter a replay: its AI and the hand play nothing.
         mc.players[0].GetHandController().GetHand()[0].TryToSpawn(Vector3.zero);
