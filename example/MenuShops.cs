@@ -107,6 +107,7 @@ public static class MenuShops
         var skullSafe = Scenes.Child(battle, "SkullSafe");
         skullSafe.AddComponent<CanvasGroup>();
         var safeSkull = skullSafe.AddComponent<SafeSkull>();
+        skullSafe.AddComponent<Button>().onClick.AddPersistentListener(safeSkull.OnClick);
         Scenes.Text(Scenes.Button(skullSafe, "OpenButton", safeSkull.OnClick).gameObject, "OpenText");
         var bottom = Scenes.Child(battle, "SkullSafeBottom");
         Scenes.Child(bottom, "SkullIcon");
@@ -119,13 +120,14 @@ public static class MenuShops
 
         // The slots page: the free green chips tracker, its popup and the green chips screen.
         var slots = pages.Find("Slots").gameObject;
-        Node(slots, "SlotsBG").AddComponent<FreeGreenChipsTracker>();
         var free = Scenes.Child(canvas, "FreeGreenChipsPopup", false);
-        free.AddComponent<Popup>();
-        free.AddComponent<FreeGreenChips>();
+        Node(slots, "SlotsBG").AddComponent<FreeGreenChipsTracker>().popup = free.AddComponent<Popup>();
+        Scenes.Button(free, "CloseButton", free.AddComponent<FreeGreenChips>().Close);
         Scenes.Child(canvas, "EventSystem").AddComponent<EventSystem>();
         var bank = Scenes.Child(slots, "GreenChipsBank", false);
         var green = bank.AddComponent<GreenChipsController>();
+        Scenes.Button(slots, "GreenChipsButton").onClick.AddPersistentListener(bank.SetActive, true);
+        Scenes.Button(bank, "CloseButton").onClick.AddPersistentListener(bank.SetActive, false);
         foreach (string name in new[] { "Safes", "SafeExchangeButtons", "SelectedCardContainer" })
         {
             Scenes.Child(bank, name);

@@ -30,14 +30,15 @@ public static class MenuSlotsCrew
         crewPanel.unlockedCardPrefab = CardTile(prefabs, "CrewCard");
         var locked = Scenes.Child(prefabs, "LockedCrewCard");
         locked.AddComponent<Animator>();
-        locked.AddComponent<Button>();
+        var lockedButton = locked.AddComponent<Button>();
         Scenes.Child(locked, "UnitImage").AddComponent<Image>();
         Scenes.Text(locked, "LevelText");
-        locked.AddComponent<LockedCardInfo>();
+        lockedButton.onClick.AddPersistentListener(locked.AddComponent<LockedCardInfo>().OnSelected, true);
         crewPanel.lockedCardPrefab = locked;
         var selection = Scenes.Child(prefabs, "SelectionLayout");
         var selectionLayout = selection.AddComponent<SelectionLayout>();
         selectionLayout.useBtn = Scenes.Button(selection, "UseButton", selectionLayout.OnUse).gameObject;
+        Scenes.Button(selection, "InfoButton", selectionLayout.OnInfo);
         crewPanel.selectionLayoutPrefab = selection;
 
         // The card popups: unit info with its upgrade, locked unit info and the level-up.
@@ -131,11 +132,13 @@ public static class MenuSlotsCrew
         Scenes.Child(Scenes.Child(content, "Safe", false), "Safe Icon").AddComponent<Image>();
         Scenes.Button(rewardPopup, "CloseButton", rewardPopup.AddComponent<RewardPopup>().OnClose);
 
-        // The debug panel, in debug builds only.
+        // The debug panel and keys, in debug builds only; the G key toggles GodFatherTest.
+        Scenes.Child(canvas, "GodFatherTest", false);
         if (Debug.isDebugBuild)
         {
             Scenes.Child(Scenes.Child(canvas, "EntryCanvas"), "FPS", false);
             Scenes.Child(canvas, "MenuDebugPanel").AddComponent<MenuDebugPanel>();
+            Scenes.Child(canvas, "DebugKeys").AddComponent<DebugKeys>();
         }
     }
 
@@ -190,7 +193,7 @@ public static class MenuSlotsCrew
     {
         var tile = Scenes.Child(parent, name);
         tile.AddComponent<Animator>();
-        tile.AddComponent<Button>();
+        var button = tile.AddComponent<Button>();
         Scenes.Child(tile, "UnitImage").AddComponent<Image>();
         Scenes.Child(tile, "PaperBackground").AddComponent<Image>();
         Scenes.Text(tile, "LevelTxt");
@@ -200,7 +203,7 @@ public static class MenuSlotsCrew
         Scenes.Text(slider, "CardCount");
         Scenes.Child(slider, "UpgradeIcon");
         Scenes.Child(slider, "Fill Area");
-        tile.AddComponent<CardInfo>();
+        button.onClick.AddPersistentListener(tile.AddComponent<CardInfo>().OnSelected, true);
         return tile;
     }
 }

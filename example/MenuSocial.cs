@@ -36,9 +36,10 @@ public static class MenuSocial
         Texts(logPopup.logMessagePrefab, "Name", "LevelText", "Message");
         var answers = Scenes.Child(logPopup.logMessagePrefab, "Buttons", false);
         answers.AddComponent<RectTransform>();
-        Scenes.Button(answers, "No");
-        Scenes.Button(answers, "Yes");
-        logPopup.logMessagePrefab.AddComponent<LogMessage>();
+        var logMessage = logPopup.logMessagePrefab.AddComponent<LogMessage>();
+        Scenes.Button(answers, "No", logMessage.OnNo);
+        Scenes.Button(answers, "Yes", logMessage.OnYes);
+        Scenes.Button(logPopup.logMessagePrefab, "ProfileButton", logMessage.OnProfileButton);
         Scenes.Button(log, "CloseButton", logPopup.Close);
         Scenes.Button(godfather, "LogButton", () =>
         {
@@ -67,8 +68,9 @@ public static class MenuSocial
         Texts(panel.goonPrefab, "UserPanel/CashText", "UserPanel/ChipText", "UserPanel/NameText", "UserPanel/LevelText");
         At(panel.goonPrefab, "UserPanel/Gift");
         At(panel.goonPrefab, "UserPanel/UserImage").AddComponent<Image>();
-        At(panel.goonPrefab, "AddNew");
-        panel.goonPrefab.AddComponent<GoonCard>();
+        var goonCard = panel.goonPrefab.AddComponent<GoonCard>();
+        panel.goonPrefab.AddComponent<Button>().onClick.AddPersistentListener(goonCard.OnClick);
+        At(panel.goonPrefab, "AddNew").AddComponent<Button>().onClick.AddPersistentListener(goonCard.OnAddNew);
         panel.statPrefab = Scenes.Child(prefabs, "GoonStat");
         Texts(panel.statPrefab, "Cash/Text", "Chip/Text", "Name", "Rep/Text", "LevelText", "TimeText");
         panel.statPrefab.AddComponent<GoonStat>();
@@ -82,7 +84,7 @@ public static class MenuSocial
         searchPopup.result = Scenes.Child(prefabs, "SearchResult");
         Texts(searchPopup.result, "NameText", "RepText", "XpIcon/XpText");
         Scenes.Child(searchPopup.result, "BG").AddComponent<Image>();
-        searchPopup.result.AddComponent<SearchResult>();
+        searchPopup.result.AddComponent<Button>().onClick.AddPersistentListener(searchPopup.result.AddComponent<SearchResult>().OnProfileClick);
 
         var profile = MenuScene.AddPopup(canvas, "ProfilePopup", PopupType.Profile);
         Texts(profile, "NameText", "LevelText", "RepText");

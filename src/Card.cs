@@ -70,6 +70,11 @@ public class Card
     public void AddCards(int amount)
     {
         count += amount;
+        UI ui = Singleton<GameContext>.Instance.ui;
+        if (ui)
+        {
+            ui.SetDirty();
+        }
         justUnclocked = !unlocked;
         if (!unlocked)
         {

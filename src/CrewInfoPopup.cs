@@ -100,7 +100,7 @@ public class CrewInfoPopup : CardStatsHandler
         ViceAchievements.Instance.RecordProgress(ViceAchievements.Type.CardUpgrade, new CardCollectionProgressValue(card));
         player.SaveState();
 
-        info.UpdateInfo();
+        // The crew panel is filled again, so the tile this popup was opened from is drawn anew.
         Singleton<GameContext>.Instance.ui.SetDirty();
         Singleton<GameContext>.Instance.ui.Refresh();
         UpdatePanel();

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Hands out free green chips once every interval; the time they were last taken is kept in
-/// PlayerPrefs.
+/// Hands out free green chips once every interval: once it has passed, the popup offering them
+/// shows, unless the tracker is disabled. The time they were last taken is kept in PlayerPrefs.
 /// </summary>
 public class FreeGreenChipsTracker : MonoBehaviour
 {
@@ -10,12 +10,26 @@ public class FreeGreenChipsTracker : MonoBehaviour
 
     public int freeGreenChips = 10;
     public int interval = 14400;
+    public Popup popup;
+
+    void Update()
+    {
+        if (!popup.gameObject.activeSelf && IsDue())
+        {
+            popup.Show();
+        }
+    }
+
+    bool IsDue()
+    {
+        return Singleton<GameContext>.Instance.Time - PlayerPrefs.GetInt(LAST_TAKEN_KEY, 0) >= interval;
+    }
 
     public void TakeFreeGreenChips()
     {
-        int now = Singleton<GameContext>.Instance.Time;
-        if (now - PlayerPrefs.GetInt(LAST_TAKEN_KEY, 0) >= interval)
+        if (IsDue())
         {
+            int now = Singleton<GameContext>.Instance.Time;
             PlayerPrefs.SetInt(LAST_TAKEN_KEY, now);
             PlayerPrefs.Save();
             var player = Singleton<GameContext>.Instance.Player;

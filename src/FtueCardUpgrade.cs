@@ -311,7 +311,7 @@ public class FtueCardUpgrade : FtueUIController
     /// </summary>
     void OnUnitLevelUpPopupShown()
     {
-        HidePopup((int)PopupId.ClickOnCard);
+        HidePopup((int)PopupId.UpgradeCard);
         unitInfoPopup.OnPanelShown -= OnUnitInfoPopupShown;
         unitInfoPopup.OnPanelHide -= OnUnitInfoPopupHid;
     }

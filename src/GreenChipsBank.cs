@@ -54,6 +54,7 @@ public class GreenChipsBank
         card.count -= numCards;
         player.greenChips += GetCardExchangeRate(card) * numCards;
         player.SaveState();
+        Singleton<GameContext>.Instance.ui.SetDirty();
     }
 
     public int GetSafeExchangeRate(Safe safe)

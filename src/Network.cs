@@ -31,6 +31,8 @@ public class Network
     public SocketIOComponent socket;
     public GFNetwork gfNetwork;
     public Dictionary<string, JSONObject> playerStates = new Dictionary<string, JSONObject>();
+    // Set when the server refuses this version; the menu then shows the update popup.
+    public bool updateRequired;
 
     private Credentials credentials;
     private MatchNetwork matchNetwork;
@@ -57,6 +59,8 @@ public class Network
         socket.On("playerBasicStates", OnPlayerBasicStates);
         socket.On("usersInfo", OnUsersInfo);
         socket.On("matchInfo", OnMatchInfo);
+        socket.On("close", OnClose);
+        socket.On("forceUpdate", OnForceUpdate);
 
         gfNetwork = new GFNetwork(this);
     }
@@ -73,6 +77,7 @@ public class Network
         var data = new JSONObject();
         data.AddField("userid", credentials.userid);
         data.AddField("secret", credentials.secret);
+        data.AddField("version", MatchController.BALANCE_VERSION);
         socket.Emit("login", data);
     }
 
@@ -152,6 +157,28 @@ public class Network
             onLoggedIn = null;
             callback();
         }
+    }
+
+    /// <summary>
+    /// The connection to the server dropped: while the menu is up, its relogin popup logs in again.
+    /// </summary>
+    private void OnClose(SocketIOEvent e)
+    {
+        UI ui = Singleton<GameContext>.Instance.ui;
+        if (ui)
+        {
+            ui.transform.FindDeepChild("ForceReloginPopup").gameObject.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// The server refuses a login from a version older than it serves: the menu loads under the
+    /// update popup, which leads to the store.
+    /// </summary>
+    private void OnForceUpdate(SocketIOEvent e)
+    {
+        updateRequired = true;
+        GoonSquadSceneManager.active.LoadScene("menu");
     }
 
     private void OnPlayerState(SocketIOEvent e)

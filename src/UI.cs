@@ -28,7 +28,7 @@ public class UI : MonoBehaviour
     public Button deathmatchButton;
 
     /// <summary>
-    /// Set when card counts or levels changed, so the next full refresh redraws the crew cards.
+    /// Set when card counts or levels changed, so the crew panel is filled again on the next frame.
     /// </summary>
     private bool dirty;
 
@@ -40,11 +40,30 @@ public class UI : MonoBehaviour
     void Start()
     {
         Refresh();
+        if (Singleton<GameContext>.Instance.Network.updateRequired)
+        {
+            transform.FindDeepChild("ForceUpdatePopup").gameObject.SetActive(true);
+        }
         SafeSkull skullSafe = GetComponentInChildren<SafeSkull>(true);
         if (skullSafe != null)
         {
             skullSafe.Init(Singleton<GameContext>.Instance.Player.safeController.skullSafe);
             StartCoroutine(SecUpdate(skullSafe, GetComponentInChildren<SkullSafeEvent>(true)));
+        }
+    }
+
+    void Update()
+    {
+        if (dirty)
+        {
+            CrewPanel.Fill();
+            dirty = false;
+        }
+        // Back opens the exit popup and closes it again.
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            GameObject exit = transform.FindDeepChild("ExitPopup").gameObject;
+            exit.SetActive(!exit.activeSelf);
         }
     }
 
@@ -65,8 +84,8 @@ public class UI : MonoBehaviour
     }
 
     /// <summary>
-    /// TopHud redraws only the player's name, level and cash; Default redraws the shops, the
-    /// match buttons and, when dirty, the crew as well.
+    /// TopHud redraws only the player's name, level and cash; Default redraws the shops and the
+    /// match buttons as well.
     /// </summary>
     public void Refresh(RefreshTypes type = RefreshTypes.Default)
     {
@@ -78,15 +97,6 @@ public class UI : MonoBehaviour
         if (type == RefreshTypes.TopHud)
         {
             return;
-        }
-
-        if (dirty)
-        {
-            foreach (BasicCardInfo info in CrewPanel.GetComponentsInChildren<BasicCardInfo>())
-            {
-                info.UpdateInfo();
-            }
-            dirty = false;
         }
 
         // Only active shops: an inactive one has not run Awake yet.

@@ -40,11 +40,13 @@ public class GameServer : ISocketServer
     }
 
     // Settings: where the UDP match server listens (this machine), how long a user waits for others before the
-    // server's bots fill the match, and which match type such a match is played as (FakeOnline or Training).
+    // server's bots fill the match, which match type such a match is played as (FakeOnline or Training), and the
+    // lowest client version whose login is accepted (older ones hear forceUpdate).
     public string udpHost = "127.0.0.1";
     public int udpPort = 41234;
     public float botWaitSeconds = 5f;
     public string botMatchType = "FakeOnline";
+    public int minVersion;
 
     public readonly Dictionary<string, User> users = new Dictionary<string, User>();
     public readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
@@ -65,6 +67,11 @@ public class GameServer : ISocketServer
     {
         if (ev == "login")
         {
+            if (data["version"].n < minVersion)
+            {
+                Send(client, "forceUpdate", new JSONObject());
+                return;
+            }
             Login(client, data["userid"].str, data["secret"].str);
             return;
         }
@@ -158,6 +165,16 @@ public class GameServer : ISocketServer
         var user = new User { userid = NewId(), secret = NewId(), name = name, level = level, rating = rating, deck = DefaultDeck() };
         users[user.userid] = user;
         return user.userid;
+    }
+
+    // Drops a user's connection: its client hears "close", as from a socket, and is a stranger until it logs in again.
+    public void DropConnection(string userid)
+    {
+        foreach (KeyValuePair<SocketIOComponent, string> session in sessions.Where(s => s.Value == userid).ToList())
+        {
+            sessions.Remove(session.Key);
+            Send(session.Key, "close", new JSONObject());
+        }
     }
 
     public void RequestGang(string userId, string godfatherId)

@@ -2,4 +2,6 @@
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
 }

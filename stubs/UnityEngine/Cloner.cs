@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -178,6 +179,11 @@ namespace UnityEngine
             {
                 object copy = NewInstance(type);
                 CopyFields(value, copy, type, map);
+                UnityEvent unityEvent = copy as UnityEvent;
+                if (unityEvent != null)
+                {
+                    unityEvent.CopyPersistentCalls((UnityEvent)value, map);
+                }
                 result = copy;
                 return true;
             }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using SocketIO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -103,33 +104,20 @@ public class MenuTests
     }
 
     [Fact]
-    public void UsedCardReplacesTheDeckCardTappedNext()
+    public void CardGainedInTheMenuJoinsTheCrewAndItsUseButtonSwapsItIntoTheDeck()
     {
-        Card card = Player.cards["AirStrike"];
-        foreach (Card c in Player.cards.Values)
-        {
-            if (!c.unlocked)
-            {
-                card = c;
-                break;
-            }
-        }
-        card.unlocked = true;
+        Card card = Player.cards["DockEnforcer"];
         var panel = GameObject.Find("CrewPanel").GetComponent<CrewPanel>();
-        panel.Fill();
+        Assert.IsType<LockedCardInfo>(panel.GetComponentsInChildren<CardInfo>().Single(tile => tile.card == card));
+        card.AddCards(1);
         UnityHost.Step(FRAME);
 
-        foreach (CardInfo tile in panel.transform.FindDeepChild("CrewCards").GetComponentsInChildren<CardInfo>())
-        {
-            if (tile.card == card)
-            {
-                tile.OnSelected();
-            }
-        }
+        var gained = panel.transform.FindDeepChild("CrewCards").GetComponentsInChildren<CardInfo>().Single(tile => tile.card == card);
+        Assert.IsType<CardInfo>(gained);
+        gained.GetComponent<Button>().onClick.Invoke();
         UnityHost.Step(FRAME);
-        panel.GetComponentInChildren<SelectionLayout>().OnUse();
-        GameObject.Find("BattleCrewSlot1").GetComponentInChildren<CardInfo>().OnSelected();
-        UnityHost.Step(FRAME);
+        Click("UseButton");
+        Click("BattleCrewSlot1/CrewCard(Clone)");
 
         Assert.Equal(card.id, Player.decks[Player.activeDeck, 0]);
         Assert.Equal(card, GameObject.Find("BattleCrewSlot1").GetComponentInChildren<CardInfo>().card);
@@ -147,10 +135,8 @@ public class MenuTests
         Assert.Equal(card, tile.card);
         tile.UpdateInfo();
         Assert.True(tile.transform.Find("XpSlider/UpgradeIcon").gameObject.activeSelf);
-        tile.OnSelected();
-        UnityHost.Step(FRAME);
-        GameObject.Find("CrewPanel").GetComponentInChildren<SelectionLayout>().OnInfo();
-        UnityHost.Step(FRAME);
+        Click("BattleCrewSlot3/CrewCard(Clone)");
+        Click("InfoButton");
 
         Player.DeductCash(Player.GetCash());
         Click("UpgradeButton");
@@ -185,15 +171,14 @@ public class MenuTests
         Player.AddCash(UpgradeUtils.UpgradeTables[card.data.rarity][2].reqCash);
         Player.safeController.safes.Clear();
         UnityHost.Run(4f, FRAME);
+        Assert.Null(GameObject.Find("FreeGreenChipsPopup"));
 
         Click("CrewButton");
         Click("FtuePopup3/TapArea");
         Click("BattleCrewSlot3/CrewCard(Clone)");
-        GameObject.Find("BattleCrewSlot3").GetComponentInChildren<CardInfo>().OnSelected();
-        UnityHost.Step(FRAME);
-        GameObject.Find("CrewPanel").GetComponentInChildren<SelectionLayout>().OnInfo();
-        UnityHost.Step(FRAME);
+        Click("InfoButton");
         Click("UpgradeButton");
+        Assert.Null(GameObject.Find("FtuePopup6"));
         Click("UnitLevelUp/CloseButton");
         Click("FtuePopup7/TapArea");
         Click("Arena/Online");
@@ -249,6 +234,13 @@ public class MenuTests
             Assert.Equal(720, Screen.width);
             panel.UnlockCoop();
             Assert.True(Singleton<GameContext>.Instance.ui.coopButton.interactable);
+            foreach (KeyCode key in new[] { KeyCode.Equals, KeyCode.G })
+            {
+                UnityHost.PressKey(key);
+                UnityHost.Step(FRAME);
+                UnityHost.ReleaseKey(key);
+            }
+            Assert.True(GameObject.Find("Canvas/GodFatherTest").activeSelf);
         }
         finally
         {

@@ -51,7 +51,12 @@ public class MetaTests
 
     static void Click(GameObject parent, string path)
     {
-        parent.transform.FindDeepChild(path).GetComponent<Button>().onClick.Invoke();
+        Click(parent.transform.FindDeepChild(path));
+    }
+
+    static void Click(Component target)
+    {
+        target.GetComponent<Button>().onClick.Invoke();
         UnityHost.Run(0.3f, 0.1f);
     }
 
@@ -166,7 +171,9 @@ public class MetaTests
         var log = Popup(PopupType.GodfatherLog);
         var message = log.GetComponentInChildren<LogMessage>();
         Assert.Equal("Sal", message.nameText.text);
-        message.OnYes();
+        Click(message.gameObject, "ProfileButton");
+        Assert.Equal("Sal", Text(Popup(PopupType.Profile), "NameText"));
+        Click(message.gameObject, "Yes");
         Click(log, "CloseButton");
         Assert.False(log.activeSelf);
         Assert.Equal(me, server.users[goon].godfather);
@@ -198,15 +205,13 @@ public class MetaTests
         Assert.Matches("^[0-9]s$", Text(stats[1].gameObject, "TimeText"));
 
         GameContext.Instance.Network.playerStates.Clear();
-        cards[0].OnClick();
-        UnityHost.Run(0.3f, 0.1f);
+        Click(cards[0]);
         var tax = Popup(PopupType.UnclaimedCashTax);
         Assert.Equal("3", Text(tax, "AmountText"));
         Assert.Equal("Tony", Text(tax, "NameText"));
-        cards[1].OnClick();
-        UnityHost.Run(0.3f, 0.1f);
+        Click(cards[1]);
         Assert.Equal("Al", Text(Popup(PopupType.Profile), "NameText"));
-        cards[2].OnClick();
+        Click(cards[2].gameObject, "AddNew");
         Assert.Equal("Search for goons", Text(Popup(PopupType.SearchUser), "TitleText"));
     }
 
@@ -227,8 +232,7 @@ public class MetaTests
         Click(search, "SearchButton");
         var results = search.GetComponentsInChildren<SearchResult>();
         Assert.Single(results);
-        results[0].OnProfileClick();
-        UnityHost.Run(0.3f, 0.1f);
+        Click(results[0]);
         var profile = Popup(PopupType.Profile);
         Assert.Equal("Vincenzo", Text(profile, "NameText"));
         Assert.Equal("7", Text(profile, "LevelText"));
@@ -288,18 +292,30 @@ public class MetaTests
     }
 
     [Fact]
-    public void ReloginReloadsTheMenuAndExitSavesAndEndsTheRun()
+    public void LostConnectionOffersReloginBackOffersExitAndAnOldVersionIsSentToTheStore()
     {
-        Start();
+        string me = Start();
         var ui = GameContext.Instance.ui;
+        server.DropConnection(me);
+        UnityHost.Run(0.3f, 0.1f);
+        Assert.NotNull(GameObject.Find("Canvas/ForceReloginPopup"));
         Click(GameObject.Find("Canvas"), "ForceReloginPopup/Button");
         UnityHost.Run(2f, 0.1f);
         Assert.True(Program.MenuIsUp());
         Assert.NotSame(ui, GameContext.Instance.ui);
+        Assert.False(GameObject.Find("Canvas").transform.Find("ForceReloginPopup").gameObject.activeSelf);
 
         GameContext.Instance.Player.SetName("Tony");
-        GameObject.Find("Canvas").transform.Find("ExitPopup/ExitButton").GetComponent<Button>().onClick.Invoke();
+        UnityHost.PressKey(KeyCode.Escape);
+        UnityHost.Step(0.1f);
+        Assert.True(GameObject.Find("Canvas/ExitPopup").activeSelf);
+        Click(GameObject.Find("Canvas"), "ExitPopup/ExitButton");
         Assert.True(UnityHost.hasQuit);
         Assert.Equal("Tony", new JSONObject(PlayerPrefs.GetString("player"))["name"].str);
+
+        server.minVersion = MatchController.BALANCE_VERSION + 1;
+        Start();
+        Assert.False(GameContext.Instance.Player.IsInitialized());
+        Assert.NotNull(GameObject.Find("Canvas/ForceUpdatePopup"));
     }
 }

@@ -171,6 +171,8 @@ public class ShopTests
         Assert.InRange(Saved()["chips"].n, 24, 26);
         var skullSafe = player.safeController.skullSafe;
         Assert.Equal(Safe.Status.Unlocking, skullSafe.status);
+        Find<Button>("SkullSafe").onClick.Invoke();
+        Assert.Equal("Skull safe is available once every 6 hours", Find<Text>("GenericPopup/DescriptionText").text);
 
         skullSafe.startTime -= SafeUtils.UnlockTimes[Safe.Type.Skull];
         UnityHost.Run(1.1f, 0.1f);
@@ -195,8 +197,9 @@ public class ShopTests
         player.safeController.safes.Add(new Safe(Safe.Type.Regular, 0, Safe.Status.Locked));
         var card = player.cards["ConnyAndHyde"];
         card.count = 3;
+        Find<Button>("GreenChipsButton").onClick.Invoke();
         var bank = canvas.FindDeepChild("GreenChipsBank").gameObject;
-        bank.SetActive(true);
+        Assert.True(bank.activeSelf);
 
         Find<Button>("BuyForChips").onClick.Invoke();
         Assert.Equal(50, player.greenChips);
@@ -215,13 +218,24 @@ public class ShopTests
         Assert.Equal(2, card.count);
         Assert.Equal(71, Saved()["greenChips"].n);
         Assert.Equal(15, Saved()["chips"].n);
+        Find<Button>("GreenChipsBank/CloseButton").onClick.Invoke();
+        Assert.False(bank.activeSelf);
+    }
 
-        var free = canvas.Find("FreeGreenChipsPopup").GetComponent<Popup>();
-        free.Show();
-        free.GetComponent<FreeGreenChips>().Close();
-        free.Show();
-        free.GetComponent<FreeGreenChips>().Close();
-        Assert.Equal(81, Saved()["greenChips"].n);
+    [Fact]
+    public void FreeGreenChipsAreOfferedOncePerIntervalAndPaidOnClose()
+    {
+        var free = canvas.Find("FreeGreenChipsPopup").gameObject;
+        Assert.True(free.activeSelf);
+        int greenChips = player.greenChips;
+        Find<Button>("FreeGreenChipsPopup/CloseButton").onClick.Invoke();
+        UnityHost.Run(1f, 0.1f);
+        Assert.False(free.activeSelf);
+        Assert.Equal(greenChips + 10, Saved()["greenChips"].n);
+
+        PlayerPrefs.SetInt("freeGreenChipsTime", GameContext.Instance.Time - 14400);
+        UnityHost.Step(0.1f);
+        Assert.True(free.activeSelf);
     }
 
     [Fact]
