@@ -221,7 +221,7 @@ public class DebugKeys : MonoBehaviour
 
 		if (Input.GetKeyDown(KeyCode.G))
 		{
-			var godFatherGo = TransformDeepChildExtension.FindDeepChild(GameObject.Find("Canvas").transform, "GodFatherTest").gameObject;
+			var godFatherGo = TransformDeepChildExtension.FindDeepChild(GameObject.Find("Canvas").transform, "GodFatherTest")?.gameObject;
 			if (godFatherGo)
 				godFatherGo.SetActive(!godFatherGo.activeSelf);
 		}

@@ -201,7 +201,7 @@ public class MatchController : MonoBehaviour {
                 var myRating = (int)GameContext.Instance.Match["initdata"][myUserid]["rating"].n;
                 city = GameContext.Instance.Player.GetCityFromReputation(myRating);
             }
-            if(GameContext.Instance.matchType == MatchType.Training){
+            else if(GameContext.Instance.matchType == MatchType.Training){
                 city = 0;
             }
             else{
@@ -665,7 +665,12 @@ public class MatchController : MonoBehaviour {
 
                 // resolve tie when both players died or won (mostly when passed enough time)
                 var hqs = hqsAlive.Count(c => c);
-                if (result == GameResult.None && secondsPassed >= SECONDS_BEFORE_MATCH_OVER || hqs == 1) {
+                if (hqs == 0) {
+                    // The last headquarters fell in the same step: those players share first place.
+                    foreach (int p in playersDestroyed.Last()) {
+                        result |= (GameResult)(1 << p);
+                    }
+                } else if (result == GameResult.None && secondsPassed >= SECONDS_BEFORE_MATCH_OVER || hqs == 1) {
 
                     playersSurvived.Add(new HashSet<int>());
                     foreach (int crownTeam in Enumerable.Range(0, hqsAlive.Length).OrderByDescending(p => crownTowersAlive[p])) {

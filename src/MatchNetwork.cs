@@ -215,8 +215,7 @@ public class MatchNetwork
             {
                 TryReadUdpMessage(receivedBytes);
             }
-            // Receiving is re-armed after every datagram; an exception thrown before this point
-            // stops all further receives.
+            // Receiving is re-armed after every datagram, and below after one that fails.
             udpClient.BeginReceive(ReceiveUdpData, this);
 
         }
@@ -226,7 +225,7 @@ public class MatchNetwork
         }
         catch (Exception)
         {
-            
+            udpClient.BeginReceive(ReceiveUdpData, this);
         }
     }
 

@@ -467,7 +467,7 @@ public class MatchProcessor : CommandProcessor
                 List<MapObject> summonedUnits = new List<MapObject>();
                 summonedUnits.Add(b);
 
-                activator.Setup(card.GetDeployTime(), summonedUnits, matchController.myPlayer);
+                activator.Setup(card.GetDeployTime(), summonedUnits, playerId);
                 activator.transform.position = matchController.map.FindClosestPlacablePosition(position, building, playerId).ToVector3();
             }
             else if (card.type == CardType.Spell)

@@ -46,7 +46,7 @@ public class SimInputTranslator : MonoBehaviour
   public void Reset ()
   {
     CurrentStep = stepManager.SimStep;
-    PadEmptyInputs(CurrentStep, Delay+1);
+    PadEmptyInputs(CurrentStep, CurrentStep + Delay + 1);
   }
 
   public virtual void Update()

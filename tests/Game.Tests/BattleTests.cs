@@ -125,6 +125,14 @@ public class BattleTests : IDisposable
         Assert.Equal("You got 2nd place", mc.gameNotificationResult);
         mc.GetSkullsFromMatch(out skulls, 4, MatchController.GameType.Deathmatch);
         Assert.Equal(new[] { 2, 3, 1, 1 }, skulls);
+
+        // The last two headquarters fall in the same step: their players share first place.
+        mc = StartMatch(MatchController.MatchType.Offline, "deathmatch");
+        mc.hqsAlive = new[] { true, true, false, false };
+        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Deathmatch, 10));
+        mc.hqsAlive = new[] { false, false, false, false };
+        Assert.Equal(GameResult.Player0Won | GameResult.Player1Won, mc.GetGameResultFromMatch(MatchController.GameType.Deathmatch, 10));
+        Assert.Equal("You share 1st/2nd place", mc.gameNotificationResult);
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class OnlineTests : IDisposable
     readonly List<KeyValuePair<int, uint>> spawned = new List<KeyValuePair<int, uint>>();
     Func<ServerMessage, bool> drop = message => false;
     GameServer.Match match;
+    IPEndPoint client;
     int serverPort;
     int peerIndex;
 
@@ -59,7 +60,6 @@ public class OnlineTests : IDisposable
     async Task Relay()
     {
         var server = new IPEndPoint(IPAddress.Loopback, serverPort);
-        IPEndPoint client = null;
         _ = Task.Run(async () =>
         {
             while (true)
@@ -171,6 +171,8 @@ public class OnlineTests : IDisposable
     public void OnlineVersusPlaysCardsAtTheServersStepsRefillsADroppedStepAndEndsOnTheGameOverPanel()
     {
         StartMatch();
+        // A datagram that does not parse is dropped, and the ones after it are still read.
+        outer.Send(new byte[] { 0, 2, 0xFF, 0xFF }, 4, client);
         PlayCard();
         PeerSend(Wire.UseCard, new UseCardCommand { HandId = UnitInHand(peerIndex), PosY = (peerIndex == 0 ? -6 : 6) * Lockstep.FixedMath.One, PlayerId = peerIndex });
         RunUntil(() => spawned.Select(s => s.Key).Distinct().Count() == 2);
