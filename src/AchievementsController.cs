@@ -23,6 +23,8 @@ public class AchievementsController : MonoBehaviour
         {
             for (int i = 0; i < achievements.transform.childCount; i++)
                 Destroy(achievements.transform.GetChild(i).gameObject);
+            // Destroy waits for the end of the frame; the old rows must not be counted below.
+            achievements.transform.DetachChildren();
 
             for (int i = 0; i < ViceAchievements.Instance.achievements.Length; i++)
                 Instantiate(achievementPrefab, achievements.transform, false);

@@ -298,10 +298,14 @@ public class FtueCardUpgrade : FtueUIController
 
     /// <summary>
     /// Info closed without upgrading goes back to ClickOnCard, whose shown handler re-attaches the
-    /// card slot listener.
+    /// card slot listener, and with it these handlers.
     /// </summary>
     void OnUnitInfoPopupHid()
     {
+        unitInfoPopup.OnPanelShown -= OnUnitInfoPopupShown;
+        unitInfoPopup.OnPanelHide -= OnUnitInfoPopupHid;
+        unitLevelUpPopup.OnPanelShown -= OnUnitLevelUpPopupShown;
+        unitLevelUpPopup.OnPanelHide -= OnUnitLevelUpPopupHid;
         HidePopup((int)PopupId.UpgradeCard);
         ShowPopup((int)PopupId.ClickOnCard);
     }

@@ -75,8 +75,7 @@ public class GoonCard : MonoBehaviour
 			chips.text = goon.chips.ToString();
 			level.text = goon.level.ToString();
 
-			// Each refresh starts a new download; an earlier one finishing later can overwrite the
-			// newer picture.
+			// Each refresh starts a new download; one for an older address is dropped when it ends.
 			StartCoroutine(LoadAvatar(goon.avatarUrl));
 			gift.SetActive(goon.gift);
 		}
@@ -120,7 +119,7 @@ public class GoonCard : MonoBehaviour
 			var www = new WWW(url);
 			yield return www;
 			// On a failed download the previous sprite stays in place.
-			if (string.IsNullOrEmpty(www.error))
+			if (string.IsNullOrEmpty(www.error) && goon != null && goon.avatarUrl == url)
 			{
 				var texture = www.texture;
 				avatar.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));

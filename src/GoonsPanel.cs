@@ -129,8 +129,8 @@ public class GoonsPanel : MonoBehaviour
 
 	public GoonCard GetGoonCard(string id)
 	{
-		// Assumes every card holds a goon; a card given null would make GetGoon().id fail.
-		return myGoons.Find(g => g.GetGoon().id == id);
+		// Cards beyond the number of goons hold null.
+		return myGoons.Find(g => g.GetGoon() != null && g.GetGoon().id == id);
 	}
 
 	public void ClearGoons()

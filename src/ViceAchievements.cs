@@ -93,7 +93,8 @@ public class ViceAchievements : Singleton<ViceAchievements>
     public void Deserialize(JSONObject json)
     {
         var achievementsArray = json.list;
-        for (int i = 0; i < achievementsArray.Count; i++)
+        // Entries past the loaded achievements, or all of them when none loaded, are not restored.
+        for (int i = 0; isLoaded && i < achievementsArray.Count && i < achievements.Length; i++)
         {
             achievements[i].Deserialize(achievementsArray[i]);
         }

@@ -132,6 +132,21 @@ public class AchievementTests
     }
 
     [Fact]
+    public void SavedEntriesBeyondTheLoadedAchievementsAreSkipped()
+    {
+        var achievements = ViceAchievements.Instance;
+        achievements.Initialize();
+        achievements.achievements[0].RecordProgress(new CountProgressValue(1));
+        var saved = achievements.Serialize();
+        saved.Add(saved.list[0]);
+
+        achievements.Initialize();
+        achievements.Deserialize(saved);
+        Assert.Equal(1, achievements.achievements[0].skulls);
+        new ViceAchievements().Deserialize(saved);
+    }
+
+    [Fact]
     public void FactoryBuildsProgressByTypeAndNothingForAnUnknownType()
     {
         var factory = AchievementProgressFactory.Instance;

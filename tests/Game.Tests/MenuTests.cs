@@ -175,6 +175,12 @@ public class MenuTests
 
         Click("CrewButton");
         Click("FtuePopup3/TapArea");
+        // Info closed without upgrading points at the card again.
+        Click("BattleCrewSlot3/CrewCard(Clone)");
+        Click("InfoButton");
+        PopupController.main.Pop();
+        UnityHost.Step(FRAME);
+        Assert.NotNull(GameObject.Find("FtuePopup4"));
         Click("BattleCrewSlot3/CrewCard(Clone)");
         Click("InfoButton");
         Click("UpgradeButton");

@@ -77,8 +77,9 @@ public class MetaTests
         Assert.Equal(chips + 5, SavedChips());
 
         var screen = GameObject.Find("Canvas").transform.Find("Achievements").gameObject;
-        screen.SetActive(true);
         var rows = screen.transform.Find("Content");
+        new GameObject("SceneRow").transform.SetParent(rows, false);
+        screen.SetActive(true);
         Assert.Equal(ViceAchievements.Instance.achievements.Length, rows.childCount);
         Assert.Equal("1/10", Text(rows.GetChild(0).gameObject, "ProgressText"));
     }
@@ -198,6 +199,7 @@ public class MetaTests
         var cards = panel.GetComponentsInChildren<GoonCard>();
         Assert.Equal(new[] { "Tony", "Al" }, cards.Take(2).Select(card => card.GetGoon().name));
         Assert.Null(cards[2].GetGoon());
+        Assert.Null(panel.GetGoonCard("nobody"));
         Click(panel.gameObject, "SortBtn");
         Assert.Equal("Al", panel.GetComponentsInChildren<GoonCard>()[0].GetGoon().name);
         var stats = panel.transform.FindDeepChild("StatsGrid").GetComponentsInChildren<GoonStat>(true);
