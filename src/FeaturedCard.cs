@@ -86,10 +86,10 @@ public class FeaturedCard : MonoBehaviour
 
     public void OnBuyFeaturedCard()
     {
-        // Re-reads config before charging, so a promo turned off or used up since the last Refresh
-        // only redraws the panel instead of selling.
+        // Re-reads config before charging, so a promo turned off, used up or given another card
+        // since the last Refresh only redraws the panel instead of selling.
         UpdateConfig();
-        if (!isEnabled || numPurchased >= maxPurchases)
+        if (!isEnabled || numPurchased >= maxPurchases || card.card.id != featuredCard)
         {
             Refresh();
             return;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Lockstep;
 using UnityEngine;
@@ -473,7 +474,7 @@ public class GodfatherUtil
             return 0;
         }
 
-        float percentCut = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_protection_cash_cost"));
+        float percentCut = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_protection_cash_cost"), CultureInfo.InvariantCulture);
         // Rounds up, so with a 0.1 cut an amount of 15 gives 2, and any positive amount with a
         // positive cut costs at least 1.
         return Mathf.CeilToInt(amount * percentCut);
@@ -497,8 +498,8 @@ public class GodfatherUtil
 
         int city = Singleton<GameContext>.Instance.Player.GetCityFromReputation(rep);
 
-        float initialCashBonus = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_initial_cash_bonus"));
-        float cashBonusPerLevel = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_cash_bonus_per_level"));
+        float initialCashBonus = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_initial_cash_bonus"), CultureInfo.InvariantCulture);
+        float cashBonusPerLevel = float.Parse(Singleton<GameContext>.Instance.Config.GetCustom("godfather_cash_bonus_per_level"), CultureInfo.InvariantCulture);
 
         return initialCashBonus + cashBonusPerLevel * city;
     }

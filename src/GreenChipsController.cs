@@ -188,6 +188,7 @@ public class GreenChipsController : MonoBehaviour {
     CardInfo cardInfo = cardInfoObj.GetComponent<CardInfo>();
     greenChipsBank.ExchangeCard(cardInfo.card, numCards);
     cardInfo.UpdateInfo();
+    cardInfoObj.Find("ExchangeButton2").GetComponent<Button>().interactable = cardInfo.card.count >= 10;
     UpdateGreenChipsAmountIncr();
 
     // The card row is removed once no copies remain.

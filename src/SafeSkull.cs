@@ -91,6 +91,9 @@ public class SafeSkull : SafeBase {
 
 			skullTimeIcon.SetActive(true);
 			skullIcon.SetActive(false);
+
+			chestSlider.gameObject.SetActive(true);
+			chestTimer.gameObject.SetActive(true);
 			
 			skullTimerText.alpha = 1;
 			skullSafeGroup.alpha = 0;
@@ -114,9 +117,9 @@ public class SafeSkull : SafeBase {
 
 	public void OnClick() {
 		if (safe != null) {
-			// Status is re-derived here only when the skull count equals the requirement.
+			// Status is re-derived here only when the skulls reach the requirement.
 			// Otherwise the stored status decides.
-			if (Singleton<GameContext>.Instance.Player.skulls == SafeUtils.GetNumSkullsToUnlock()) {
+			if (Singleton<GameContext>.Instance.Player.skulls >= SafeUtils.GetNumSkullsToUnlock()) {
 				safe.status = Safe.Status.Unlocked;
 				if (safe.GetRemainingUnlockTime() > 0) {
 					safe.status = Safe.Status.Unlocking;

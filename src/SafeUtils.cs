@@ -3,6 +3,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using LocalizedString;
 
 public static class SafeUtils
@@ -248,7 +249,7 @@ public static class SafeUtils
 				DropTables[type][city] = new CityDrops();
 			}
 			var safeContentList = new SafeContentList();
-			safeContentList.chance = float.Parse(row["chance"].str);
+			safeContentList.chance = float.Parse(row["chance"].str, CultureInfo.InvariantCulture);
 			string majorString = row["list"].str;
 			// Each bracketed group is "[amount, rarity]" or "[amount, rarity, chance]". A missing
 			// chance means 1.0.
@@ -261,7 +262,7 @@ public static class SafeUtils
 				var stringList = name.Split(',');
 				safeContent.amount = int.Parse(stringList[0].Trim());
 				safeContent.rarity = CardDisplayUtil.GetRarityFromString(stringList[1].Trim());
-				safeContent.chance = stringList.Length <= 2 ? 1.0f : float.Parse(stringList[2].Trim());
+				safeContent.chance = stringList.Length <= 2 ? 1.0f : float.Parse(stringList[2].Trim(), CultureInfo.InvariantCulture);
 				safeContentList.list.Add(safeContent);
 			}
 			DropTables[type][city].content.Add(safeContentList);

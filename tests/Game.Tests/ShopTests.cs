@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -177,6 +178,43 @@ public class ShopTests
         skullSafe.startTime -= SafeUtils.UnlockTimes[Safe.Type.Skull];
         UnityHost.Run(1.1f, 0.1f);
         Assert.Equal(Safe.Status.Locked, skullSafe.status);
+
+        // Skulls beyond the need, gathered while the safe still shows locked, open it.
+        player.skulls = SafeUtils.GetNumSkullsToUnlock() + 2;
+        Find<Button>("SkullSafe").onClick.Invoke();
+        Assert.Equal(0, player.skulls);
+    }
+
+    [Fact]
+    public void ConfigDecimalsReadTheSameOnADeviceWithADecimalComma()
+    {
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        string resources = Resources.folderPath;
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(Path.Combine(folder, "Data"));
+        File.WriteAllText(Path.Combine(folder, "Data", "config.json"), "{\"custom\":{\"godfather_protection_cash_cost\":\"0.1\"}," +
+            "\"safe_content\":[{\"type\":\"rsafe\",\"city\":\"0\",\"chance\":\"0.5\",\"list\":\"[2, common, 0.25]\"}]}");
+        CultureInfo.CurrentCulture = comma;
+        Resources.folderPath = folder;
+        try
+        {
+            GameContext.Instance.Config.Load();
+            SafeUtils.ParseDropTable();
+            Assert.Equal(10, GodfatherUtil.GetGodfatherCut(100));
+            var content = SafeUtils.DropTables[Safe.Type.Regular][0].content[0];
+            Assert.Equal(0.5f, content.chance);
+            Assert.Equal(0.25f, content.list[0].chance);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            Resources.folderPath = resources;
+            GameContext.Instance.Config.Load();
+            SafeUtils.ParseDropTable();
+        }
     }
 
     [Fact]
@@ -196,7 +234,7 @@ public class ShopTests
     {
         player.safeController.safes.Add(new Safe(Safe.Type.Regular, 0, Safe.Status.Locked));
         var card = player.cards["ConnyAndHyde"];
-        card.count = 3;
+        card.count = 12;
         Find<Button>("GreenChipsButton").onClick.Invoke();
         var bank = canvas.FindDeepChild("GreenChipsBank").gameObject;
         Assert.True(bank.activeSelf);
@@ -212,11 +250,14 @@ public class ShopTests
         var tile = Find<Transform>("Cards").GetComponentsInChildren<CardInfo>().Single(info => info.card == card);
         EventSystem.current.SetSelectedGameObject(tile.transform.Find("ExchangeButton2").gameObject);
         bank.GetComponent<GreenChipsController>().OnExchangeCards(10);
-        Assert.Equal(3, card.count);
+        Assert.Equal(2, card.count);
+        Assert.False(tile.transform.Find("ExchangeButton2").GetComponent<Button>().interactable);
+        bank.GetComponent<GreenChipsController>().OnExchangeCards(10);
+        Assert.Equal(2, card.count);
         EventSystem.current.SetSelectedGameObject(tile.transform.Find("ExchangeButton").gameObject);
         bank.GetComponent<GreenChipsController>().OnExchangeCards(1);
-        Assert.Equal(2, card.count);
-        Assert.Equal(71, Saved()["greenChips"].n);
+        Assert.Equal(1, card.count);
+        Assert.Equal(81, Saved()["greenChips"].n);
         Assert.Equal(15, Saved()["chips"].n);
         Find<Button>("GreenChipsBank/CloseButton").onClick.Invoke();
         Assert.False(bank.activeSelf);
