@@ -54,11 +54,11 @@ public class DebugKeys : MonoBehaviour
 					if (player.IsAlive())
 					{
 						var hc = player.GetHandController();
-						var p = mc.gameType == MatchController.GameType.Versus ? new Vector3(UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0) : new Vector3(UnityEngine.Random.Range(-15f, 15f), UnityEngine.Random.Range(-15f, 15f), 0);
-						var c = hc.GetHand()[Random.Range(0, 4)];
-						var card = player.GetCardFromHand(c.handIndex);
+						var spawnPosition = mc.gameType == MatchController.GameType.Versus ? new Vector3(UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0) : new Vector3(UnityEngine.Random.Range(-15f, 15f), UnityEngine.Random.Range(-15f, 15f), 0);
+						var handCard = hc.GetHand()[Random.Range(0, 4)];
+						var card = player.GetCardFromHand(handCard.handIndex);
 						if (player.energy >= card.data.summonCost)
-							c.TryToSpawn(p);
+							handCard.TryToSpawn(spawnPosition);
 					}
 				}
 			}
@@ -148,15 +148,14 @@ public class DebugKeys : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.A))
 		{
 			var safe = new Safe(Safe.Type.Regular, 1, Safe.Status.Unlocked);
-			var cards = safe.Open();
+			safe.Open();
 		}
 		if (Input.GetKeyDown(KeyCode.S))
 			GameContext.Instance.Player.safeController.ReceiveRandomSafe();
 
 		if (Input.GetKeyDown(KeyCode.T))
 		{
-			var all = gameObject;
-			var systems = all.GetComponentsInChildren<ParticleSystem>();
+			var systems = gameObject.GetComponentsInChildren<ParticleSystem>();
 			foreach (var ps in systems)
 			{
 				ps.Play();
@@ -193,7 +192,7 @@ public class DebugKeys : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.R))
 		{
 			string test = "{\"oldUser\":true,\"name\":\"You\",\"cash\":100,\"chips\":100,\"greenChips\":1000,\"skulls\":0";
-			var testres = NetworkUtils.Inflate(test);
+			NetworkUtils.Compress(test);
 		}
 		if (Input.GetKeyDown(KeyCode.F))
 		{
@@ -202,10 +201,10 @@ public class DebugKeys : MonoBehaviour
 		}
 		if (Input.GetKeyDown(KeyCode.H))
 		{
-			var cred = MiscUtils.RandomString(24);
-			PlayerPrefs.SetString("fakematch", cred);
+			var fakeMatchId = MiscUtils.RandomString(24);
+			PlayerPrefs.SetString("fakematch", fakeMatchId);
 			PlayerPrefs.Save();
-			var data = JSONObject.Create("{\"matchid\":\"" + cred + "\",\"type\":1,\"players\":[\"" + GameContext.Instance.Network.GetCredentials().userid + "\"], \"udp\":\"127.0.0.1\",\"timeout_sec\":300,\"status\":1}");
+			var data = JSONObject.Create("{\"matchid\":\"" + fakeMatchId + "\",\"type\":1,\"players\":[\"" + GameContext.Instance.Network.GetCredentials().userid + "\"], \"udp\":\"127.0.0.1\",\"timeout_sec\":300,\"status\":1}");
 			var evt = new SocketIO.SocketIOEvent("matchInfo", data);
 			GameContext.Instance.Network.socket.EmitEvent( evt);
 		}

@@ -59,13 +59,13 @@ public class GameOverPanel : MonoBehaviour
     {
         // This different handling is here because online matches have their info wrapped up in a base64 string
         // while offline matches it is still in plain json
-        JSONObject matchStateJson = (isOnline) ? JSONObject.Create(NetworkUtils.Deflate(data["data"].str)) : data;
+        JSONObject matchStateJson = (isOnline) ? JSONObject.Create(NetworkUtils.Decompress(data["data"].str)) : data;
         // The game type comes from the match state, not from the player count, and it picks which
         // prefab CreatePanel loads.
-        MatchController.GameType matchType2 = (MatchController.GameType)(int)matchStateJson["type"].n;
+        MatchController.GameType gameType = (MatchController.GameType)(int)matchStateJson["type"].n;
 
         // With the new status of pvp reputation, player amount can not be used for the gametype determination
-        GameOverPanel gameOverScreen = CreatePanel(matchType2);
+        GameOverPanel gameOverScreen = CreatePanel(gameType);
         // matchType must be assigned before ShowGameEndScreen, since ReadMatchResultsData only
         // grants the safe and victory cash for Online or FakeOnline matches.
         gameOverScreen.matchType = matchType;
@@ -142,9 +142,7 @@ public class GameOverPanel : MonoBehaviour
 
     void UpdateWinner(MatchResultsData matchData)
     {
-        var gameType = matchData.GameType;
-
-        switch (gameType)
+        switch (matchData.GameType)
         {
             case MatchController.GameType.Versus:
                 SetVersusNamesAndSkulls(matchData);
@@ -157,10 +155,10 @@ public class GameOverPanel : MonoBehaviour
                 SetCoopNamesAndSkulls(0, playerId, teammateId, matchData.PlayerNames, matchData.PlayerSkullAmount[playerId]);
 
                 var enemies = GameUtil.Instance.GetEnemyTeamIds(playerId);
-                var teamAlphaIndex= enemies.Key;
-                var teamBetaIndex= enemies.Value;
+                var firstEnemyId= enemies.Key;
+                var secondEnemyId= enemies.Value;
                 // The enemy team's skull count is read from the first id of the enemy pair.
-                SetCoopNamesAndSkulls(1, teamAlphaIndex, teamBetaIndex, matchData.PlayerNames, matchData.PlayerSkullAmount[teamAlphaIndex]);
+                SetCoopNamesAndSkulls(1, firstEnemyId, secondEnemyId, matchData.PlayerNames, matchData.PlayerSkullAmount[firstEnemyId]);
                 break;
             case MatchController.GameType.Deathmatch:
                 var playerCount = matchData.PlayerNames.Length;
@@ -216,9 +214,9 @@ public class GameOverPanel : MonoBehaviour
             // unearned and slot 0 stays earned.
             for (int j = 3; j > data.PlayerSkullAmount[i]; j--)
             {
-                string scale = "Skull"+ (j-1) + "/SkullImage";
+                string skullPath = "Skull"+ (j-1) + "/SkullImage";
 
-                var skull = parent.FindDeepChild(scale);
+                var skull = parent.FindDeepChild(skullPath);
                 if(skull)
                     skull.gameObject.GetComponent<SkullGamePanel>().SetEarnedSkull(false);
             }
@@ -349,7 +347,7 @@ public class GameOverPanel : MonoBehaviour
         if (data)
         {
             MatchResultsData playerMatchInfo;
-            // The isOnline flag is passed as the deflate argument, so online data is unpacked from
+            // The isOnline flag is passed as the decompress argument, so online data is unpacked from
             // its base64 "data" field again here.
             ReadMatchResultsData(out playerMatchInfo, data, isOnline);
 
@@ -380,14 +378,14 @@ public class GameOverPanel : MonoBehaviour
         returnToMenuButton.SetActive(true);
     }
 
-    void ReadMatchResultsData(out MatchResultsData resultData, JSONObject data, bool deflate = true)
+    void ReadMatchResultsData(out MatchResultsData resultData, JSONObject data, bool decompress = true)
     {
         resultData = new MatchResultsData();
 
         JSONObject matchState = data;
-        if (deflate)
+        if (decompress)
         {
-            matchState = JSONObject.Create(NetworkUtils.Deflate(matchState["data"].str));
+            matchState = JSONObject.Create(NetworkUtils.Decompress(matchState["data"].str));
         }
 
         var player= Singleton<GameContext>.Instance.Player;
@@ -445,21 +443,21 @@ public class GameOverPanel : MonoBehaviour
             player.lastVictoryCashCollection = Singleton<GameContext>.Instance.Time;
         }
 
-        var mt = matchState["processorsData"];
-        if (mt)
+        var processorsData = matchState["processorsData"];
+        if (processorsData)
         {
             // This assumes processorsData has an entry for the local user id whenever it exists.
-            var userData = mt[Singleton<GameContext>.Instance.Network.GetCredentials().userid];
+            var userData = processorsData[Singleton<GameContext>.Instance.Network.GetCredentials().userid];
             int earnedCash = (int)userData["earnedCash"].n;
             // Only positive earnings are added, so negative values never reduce the reward.
             if (earnedCash > 0)
             {
                 resultData.RewardedCash += earnedCash;
             }
-            int chipsCash = (int)userData["earnedChips"].n;
-            if (chipsCash > 0)
+            int earnedChips = (int)userData["earnedChips"].n;
+            if (earnedChips > 0)
             {
-                resultData.RewardedChips += chipsCash;
+                resultData.RewardedChips += earnedChips;
             }
         }
 

@@ -15,9 +15,9 @@ public class Mana : MonoBehaviour
 
     public void Init(int playerId)
     {
-        MatchController sim = FindObjectOfType<MatchController>();
+        MatchController match = FindObjectOfType<MatchController>();
         // playerId indexes the players of the first MatchController found in the scene.
-        player = sim.players[playerId];
+        player = match.players[playerId];
         image = GetComponent<Image>();
         text = transform.parent.FindChild("ManaCount").GetComponent<Text>();
 
@@ -38,8 +38,7 @@ public class Mana : MonoBehaviour
         // This checks player.energy, not the available energy. At zero or below, the bar is empty.
         if (player.energy > 0)
         {
-            float amount = player.GetAvailableEnergy().ToFloat() / player.maxEnergy.ToFloat();
-            image.fillAmount = amount;
+            image.fillAmount = player.GetAvailableEnergy().ToFloat() / player.maxEnergy.ToFloat();
         }
         else
         {

@@ -207,12 +207,12 @@ public class MatchController : MonoBehaviour {
             else{
                 city = GameContext.Instance.Player.GetCurrentCity();
             }
-            Transform tr = map.transform.Find("BG");
-            for(int i = tr.childCount - 1; i >= 0; i--){
-                Destroy(tr.GetChild(i).gameObject);
+            Transform background = map.transform.Find("BG");
+            for(int i = background.childCount - 1; i >= 0; i--){
+                Destroy(background.GetChild(i).gameObject);
             }
 
-            GameObject prefab = Instantiate(GSResources.Load<GameObject>(ArenaUtil.Arenas[city].prefabPath), map.transform.Find("BG"));
+            Instantiate(GSResources.Load<GameObject>(ArenaUtil.Arenas[city].prefabPath), map.transform.Find("BG"));
         }
 
         if (GameContext.Instance.matchType != MatchType.Ftue) {
@@ -226,18 +226,18 @@ public class MatchController : MonoBehaviour {
         player2Controller.gameObject.SetActive(GameContext.Instance.matchType == MatchType.Offline);
 
         foreach (GameObject building in defaultBuildings) {
-            CrownBuilding myBuilding = building.GetComponent<CrownBuilding>();
-            myBuilding.InitStats(players[myBuilding.team].level, players[myBuilding.team].GetGodfatherBoost());
+            CrownBuilding crown = building.GetComponent<CrownBuilding>();
+            crown.InitStats(players[crown.team].level, players[crown.team].GetGodfatherBoost());
 
-            simulator.CreateObject(myBuilding);
-            myBuilding.Setup(new Vector2d(building.transform.position), map, myBuilding.team,false);
-            myBuilding.Deploy();
+            simulator.CreateObject(crown);
+            crown.Setup(new Vector2d(building.transform.position), map, crown.team,false);
+            crown.Deploy();
         }
         if (gameType == GameType.Versus) {
             GameObject go = Instantiate(GSResources.Load<GameObject>("Prefabs/Objects/Crate"));
-            Crate myCrate = go.GetComponent<Crate>();
-            simulator.CreateObject(myCrate);
-            myCrate.Setup(map);
+            Crate crate = go.GetComponent<Crate>();
+            simulator.CreateObject(crate);
+            crate.Setup(map);
         }
         // check for win conditions
         hqsAlive = new bool[players.Length];
@@ -291,17 +291,17 @@ public class MatchController : MonoBehaviour {
                 break;
         }
         var canvasTransform = GameObject.Find("Canvas").transform;
-        var versus1V1Info = canvasTransform.FindDeepChild(infoName).gameObject;
-        versus1V1Info.gameObject.SetActive(true);
+        var infoPanel = canvasTransform.FindDeepChild(infoName).gameObject;
+        infoPanel.SetActive(true);
         if (gameType == GameType.Versus){
-            versus1V1Info.transform.FindChild("OpponentInfo").GetComponent<EnemyInfo>().UpdateEnemy();
+            infoPanel.transform.FindChild("OpponentInfo").GetComponent<EnemyInfo>().UpdateEnemy();
         }else if (gameType == GameType.Coop)
         {
-            versus1V1Info.GetComponent<CoopEnemyInfo>().UpdatePlayerInfoCoop(players);
+            infoPanel.GetComponent<CoopEnemyInfo>().UpdatePlayerInfoCoop(players);
         }
         else
         {
-            versus1V1Info.GetComponent<CoopEnemyInfo>().UpdatePlayerInfoDM(players);
+            infoPanel.GetComponent<CoopEnemyInfo>().UpdatePlayerInfoDM(players);
         }
 
         if (GameContext.Instance.matchType != MatchType.Training && !Debug.isDebugBuild){
@@ -411,11 +411,11 @@ public class MatchController : MonoBehaviour {
         if (GameContext.Instance.matchType == MatchType.Online || GameContext.Instance.matchType == MatchType.FakeOnline) {
             matchData.AddField("players", GameContext.Instance.Match["players"]);
         } else {
-            JSONObject pList = new JSONObject(JSONObject.Type.ARRAY);
+            JSONObject playerIds = new JSONObject(JSONObject.Type.ARRAY);
             for (int i = 0; i < players.Length; i++) {
-                pList.Add(GameContext.Instance.Network.GetCredentials().userid);
+                playerIds.Add(GameContext.Instance.Network.GetCredentials().userid);
             }
-			matchData.AddField("players", pList);
+			matchData.AddField("players", playerIds);
         }
 
         JSONObject playerNamesJson = new JSONObject(JSONObject.Type.ARRAY);
@@ -465,7 +465,7 @@ public class MatchController : MonoBehaviour {
 			saveMatchData.AddField("matchid", GameContext.Instance.Match["matchId"].str);
 		}
 
-        string compressed = NetworkUtils.Inflate(matchData.ToString());
+        string compressed = NetworkUtils.Compress(matchData.ToString());
         saveMatchData.AddField("data", compressed);
 
         if (GameContext.Instance.matchType == MatchType.Online || GameContext.Instance.matchType == MatchType.FakeOnline) {
@@ -476,12 +476,12 @@ public class MatchController : MonoBehaviour {
         // if match is fake, just save to database so it can be replayed
         if (GameContext.Instance.matchType == MatchType.Online || GameContext.Instance.matchType == MatchType.FakeOnline) {
             // to log only my result, we need to remove info about the opponent. if the match is fake, we keep it so we can save the replay
-            JSONObject tempPlayerList = new JSONObject(JSONObject.Type.ARRAY);
+            JSONObject opponentResults = new JSONObject(JSONObject.Type.ARRAY);
 
             if (GameContext.Instance.matchType == MatchType.FakeOnline) {
-                foreach (JSONObject j in saveMatchData["players"].list) {
-                    if (j["userid"].str != GameContext.Instance.Network.GetCredentials().userid) {
-                        tempPlayerList.list.Add(j);
+                foreach (JSONObject playerResult in saveMatchData["players"].list) {
+                    if (playerResult["userid"].str != GameContext.Instance.Network.GetCredentials().userid) {
+                        opponentResults.list.Add(playerResult);
                     }
                 }
 
@@ -491,8 +491,8 @@ public class MatchController : MonoBehaviour {
 
             GameContext.Instance.Network.socket.Emit("saveMatch", saveMatchData);
             if (GameContext.Instance.matchType == MatchType.FakeOnline) {
-                foreach (JSONObject j in tempPlayerList.list) {
-                    saveMatchData["players"].list.Add(j);
+                foreach (JSONObject playerResult in opponentResults.list) {
+                    saveMatchData["players"].list.Add(playerResult);
                 }
             }
         }
@@ -678,9 +678,9 @@ public class MatchController : MonoBehaviour {
                             if (!playersSurvived.Any(s => s.Contains(crownTeam))) {
                                 int towers = crownTowersAlive[crownTeam];
                                 bool newGroup = false;
-                                foreach (var item in playersSurvived) {
-                                    foreach (var item2 in item) {
-                                        newGroup = !(towers == crownTowersAlive[item2]);
+                                foreach (var group in playersSurvived) {
+                                    foreach (var member in group) {
+                                        newGroup = !(towers == crownTowersAlive[member]);
                                         break;
                                     }
                                 }
@@ -694,25 +694,25 @@ public class MatchController : MonoBehaviour {
 
 
                     // the first element is the group with most crown towers alive
-                    int ind = 0;
-                    foreach (var item in playersSurvived) {
-                        foreach (var item2 in item) {
-                            if (ind == 0) {
-                                GameResult flag = (GameResult)(1 << item2);
-                                result = result ^ flag;
+                    int groupIndex = 0;
+                    foreach (var group in playersSurvived) {
+                        foreach (var member in group) {
+                            if (groupIndex == 0) {
+                                GameResult playerBit = (GameResult)(1 << member);
+                                result = result ^ playerBit;
                             }
                         }
-                        ind++;
+                        groupIndex++;
                     }
                 }
 
                 if (result != GameResult.None) {
-                    foreach (var item in playersSurvived) {
-                        deathmatchPlacement.Add(item);
+                    foreach (var group in playersSurvived) {
+                        deathmatchPlacement.Add(group);
                     }
                     playersDestroyed.Reverse();
-                    foreach (var item in playersDestroyed) {
-                        deathmatchPlacement.Add(item);
+                    foreach (var group in playersDestroyed) {
+                        deathmatchPlacement.Add(group);
                     }
 
                     string deathmatchResultNotification = string.Empty;
@@ -720,21 +720,21 @@ public class MatchController : MonoBehaviour {
                     if (deathmatchPlacement.Count == 1) {
                         deathmatchResultNotification = "You are tied!".T("MATCH_NOTIFICATION_TIE");
                     } else {
-                        int curInd = 0;
-                        foreach (var item in deathmatchPlacement) {
-                            if (item.Contains(myPlayer)) {
+                        int placeIndex = 0;
+                        foreach (var group in deathmatchPlacement) {
+                            if (group.Contains(myPlayer)) {
                                 string placement = string.Empty;
-                                for (int i = 0; i < item.Count; i++) {
-                                    placement += places[curInd + i];
+                                for (int i = 0; i < group.Count; i++) {
+                                    placement += places[placeIndex + i];
                                     placement += "/";
                                 }
                                 placement = placement.Remove(placement.Length - 1);
 
-                                string sharing = item.Count == 1 ? "You got".T("MATCH_NOTIFICATION_YOU_GOT") : "You share".T("MATCH_NOTIFICATION_YOU_SHARE");
+                                string sharing = group.Count == 1 ? "You got".T("MATCH_NOTIFICATION_YOU_GOT") : "You share".T("MATCH_NOTIFICATION_YOU_SHARE");
 
                                 deathmatchResultNotification = string.Format("{0} {1} {2}", sharing, placement, "place".T("MATCH_NOTIFICATION_PLACE"));
                             }
-                            curInd += item.Count;
+                            placeIndex += group.Count;
                         }
                     }
                     gameNotificationResult = deathmatchResultNotification;
@@ -759,9 +759,9 @@ public class MatchController : MonoBehaviour {
                 for (int i = 0; i < playerCount; i++) {
                     int skull = 0;
                     // if the player has won, he gets everything
-                    GameResult flag = (GameResult)(1 << i);
-                    bool won = (result & flag) == flag;
-                    Debug.LogFormat("Checking player result: {0} is winner? {1}", flag, won);
+                    GameResult playerBit = (GameResult)(1 << i);
+                    bool won = (result & playerBit) == playerBit;
+                    Debug.LogFormat("Checking player result: {0} is winner? {1}", playerBit, won);
                     if (won) {
                         skull = 3;
                     } else {
@@ -783,14 +783,14 @@ public class MatchController : MonoBehaviour {
                 }
                 break;
             case GameType.Deathmatch:
-                var prevJ = 0;
+                var place = 0;
                 foreach (var set in deathmatchPlacement) {
-                    var newJ = prevJ + set.Count;
+                    var groupEnd = place + set.Count;
                     int sumScore = 0;
                     do {
-                        sumScore += SKULLS_FOR_DEATHMATCH[prevJ];
-                        prevJ++;
-                    } while (newJ != prevJ);
+                        sumScore += SKULLS_FOR_DEATHMATCH[place];
+                        place++;
+                    } while (groupEnd != place);
 
                     
                     foreach (var key in set) {
@@ -835,8 +835,8 @@ public class MatchController : MonoBehaviour {
                 playerEntry.AddField("winner", outcome == 1);
                 break;
             case GameType.Coop:
-                GameResult flag = (GameResult)(1 << playerIndex);
-                bool won = (result & flag) == flag;
+                GameResult playerBit = (GameResult)(1 << playerIndex);
+                bool won = (result & playerBit) == playerBit;
                 int deltaForCoop = result == GameResult.Draw2v2 ? 0 : won ? POINTS_FOR_COOP_WIN : -POINTS_FOR_COOP_WIN;
 
                 ratingDeltas[playerIndex] = deltaForCoop;
@@ -847,15 +847,15 @@ public class MatchController : MonoBehaviour {
                 break;
             case GameType.Deathmatch:
                 int deltaForDM = 0;
-                var prevJ = 0;
-                var comLost = 0;
+                var place = 0;
+                var groupIndex = 0;
                 foreach (var set in deathmatchPlacement) {
-                    var newJ = prevJ + set.Count;
+                    var groupEnd = place + set.Count;
                     int sumScore = 0;
                     do {
-                        sumScore += POINTS_FOR_DEATHMATCH[prevJ];
-                        prevJ++;
-                    } while (newJ != prevJ);
+                        sumScore += POINTS_FOR_DEATHMATCH[place];
+                        place++;
+                    } while (groupEnd != place);
 
                     if (set.Contains(playerIndex)) {
                         deltaForDM = Mathf.CeilToInt(sumScore / (1.0f * set.Count));
@@ -865,11 +865,11 @@ public class MatchController : MonoBehaviour {
 
                         playerEntry.AddField("rating", newValue);
 
-                        bool isWinner = (comLost == 0);
+                        bool isWinner = (groupIndex == 0);
                         playerEntry.AddField("winner", isWinner);
 
                     }
-                    comLost++;
+                    groupIndex++;
                 }
                 break;
             default:

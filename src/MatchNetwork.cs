@@ -44,14 +44,14 @@ public class MatchNetwork
     /// another thread.
     /// </summary>
     Dictionary<int, byte[]> sentPackets = new Dictionary<int, byte[]>();
-    Dictionary<int, Viceprotocol.Commands.Command> requestIds = new Dictionary<int, Viceprotocol.Commands.Command>();
+    Dictionary<int, Viceprotocol.Commands.Command> requestCommands = new Dictionary<int, Viceprotocol.Commands.Command>();
     Dictionary<int, DateTime> packetTimestamps = new Dictionary<int, DateTime>();
     /// <summary>
     /// Steps already asked for, so each missing step is requested at most once.
     /// </summary>
     HashSet<int> requestedSteps = new HashSet<int>();
 
-    int resendSteps = 0;
+    int updatesSinceResend = 0;
     uint lastStep = 0;
     DateTime authStart;
 
@@ -66,8 +66,8 @@ public class MatchNetwork
     public void Update()
     {
         // Resends are checked only every third Update, not every frame.
-        ++resendSteps;
-        if (resendSteps >= 3)
+        ++updatesSinceResend;
+        if (updatesSinceResend >= 3)
         {
             ResendUnprocessed();
         }
@@ -127,7 +127,7 @@ public class MatchNetwork
 
     void ResendUnprocessed()
     {
-        resendSteps = 0;
+        updatesSinceResend = 0;
 
         lock (sentPackets)
         {
@@ -139,8 +139,8 @@ public class MatchNetwork
             {
                 // Every id in sentPackets also has a timestamp, since SendBytes writes both
                 // together.
-                double time = (now - packetTimestamps[pair.Key]).TotalMilliseconds;
-                if (time >= MESSAGE_RESEND_MIN_TIME)
+                double elapsedMs = (now - packetTimestamps[pair.Key]).TotalMilliseconds;
+                if (elapsedMs >= MESSAGE_RESEND_MIN_TIME)
                 {
                     if (UnityEngine.Random.value >= PACKET_SEND_DROP_RATE)
                     {
@@ -239,8 +239,7 @@ public class MatchNetwork
             // return a truncated body.
             pBodyStream.Dispose();
 
-            byte[] cmdBuffer = stream.ToArray();
-            SendBytes(id, cmdBuffer);
+            SendBytes(id, stream.ToArray());
         }
     }
 
@@ -258,11 +257,9 @@ public class MatchNetwork
             stream.WriteByte(0);
             stream.WriteByte(0);
 
-            CommandPack cp = new CommandPack() { Command = id, Msg = ByteString.CopyFrom(buffer) };
-            
             ClientRequest req = new ClientRequest()
             {
-                Pack = cp,
+                Pack = new CommandPack() { Command = id, Msg = ByteString.CopyFrom(buffer) },
                 Id = incrementalId,
             };
 
@@ -280,7 +277,7 @@ public class MatchNetwork
 
             udpClient.Send(bodyBuffer, bodyBuffer.Length, udpEndPoint);
             sentPackets[incrementalId] = bodyBuffer;
-            requestIds[incrementalId] = id;
+            requestCommands[incrementalId] = id;
             packetTimestamps[incrementalId] = DateTime.Now;
         }
     }
@@ -321,14 +318,14 @@ public class MatchNetwork
     void HandleResponses(int id)
     {
         // A duplicate acknowledgement finds no entry, so Auth handling runs only once.
-        if (requestIds.ContainsKey(id))
+        if (requestCommands.ContainsKey(id))
         {
-            if (requestIds[id] == Viceprotocol.Commands.Command.Auth)
+            if (requestCommands[id] == Viceprotocol.Commands.Command.Auth)
             {
                 authenticated = true;
                 matchController.OnPlayerAuthenticated();
             }
-            requestIds.Remove(id);
+            requestCommands.Remove(id);
         }
     }
 
@@ -359,8 +356,8 @@ public class MatchNetwork
                 case Viceprotocol.Commands.Command.UseCard:
                     if (!hasSteps)
                     {
-                        UseCardCommand real = UseCardCommand.Parser.ParseFrom(msg);
-                        commandManager.collection.AddCommand(step, UseCardCommand.CreateFromProtocol(real));
+                        UseCardCommand useCardMessage = UseCardCommand.Parser.ParseFrom(msg);
+                        commandManager.collection.AddCommand(step, UseCardCommand.CreateFromProtocol(useCardMessage));
                     }
                     break;
 

@@ -110,7 +110,7 @@ public class MatchProcessor : CommandProcessor
         return deck[deckIndex];
     }
 
-    public int GetCardIdFromHand(int handIndex)
+    public int GetDeckIndexFromHand(int handIndex)
     {
         return hand[handIndex];
     }
@@ -118,7 +118,7 @@ public class MatchProcessor : CommandProcessor
     public Card GetCardFromHand(int handIndex)
     {
         // Hand slots hold deck indices, not cards.
-        return deck[GetCardIdFromHand(handIndex)];
+        return deck[GetDeckIndexFromHand(handIndex)];
     }
 
     public HandController GetHandController()
@@ -152,7 +152,7 @@ public class MatchProcessor : CommandProcessor
     public virtual void UseCard(UseCardCommand command)
     {
         Card card = GetCardFromHand(command.handId);
-        UseCard(card, command.position, command.playerId, (int)command.handId);
+        UseCard(card, command.position, command.playerId, command.handId);
         handController.UpdateHand(command.handId);
     }
 
@@ -222,13 +222,11 @@ public class MatchProcessor : CommandProcessor
 
     public void Dequeue(int handId)
     {
-        int value = hand[handId];
         // The played card goes to the back of the queue before the next card is drawn, so with 4
         // cards queued it comes back after four more plays.
-        handQueue.Enqueue(value);
+        handQueue.Enqueue(hand[handId]);
 
-        int next = handQueue.Dequeue();
-        hand[handId] = next;
+        hand[handId] = handQueue.Dequeue();
 
         UpdateNextCard();
     }
@@ -252,8 +250,7 @@ public class MatchProcessor : CommandProcessor
     public JSONObject GetPlayerDataFromPlayerId(int playerId)
     {
         string id = GetUserIdFromPlayerId(playerId);
-        JSONObject playerData = Singleton<GameContext>.Instance.Match["initdata"][id];
-        return playerData;
+        return Singleton<GameContext>.Instance.Match["initdata"][id];
     }
 
     public Dictionary<string, int> GetCardUsage()
@@ -292,9 +289,8 @@ public class MatchProcessor : CommandProcessor
         // Assumes the match data lists at least 8 cards; only the first 8 are read.
         for (int i = 0; i < 8; ++i)
         {
-            JSONObject c = cards[i];
-            Card card = new Card(c["id"].str, c, true);
-            deck[i] = card;
+            JSONObject cardJson = cards[i];
+            deck[i] = new Card(cardJson["id"].str, cardJson, true);
         }
     }
 
@@ -328,14 +324,14 @@ public class MatchProcessor : CommandProcessor
 
                 bool blueTeamPlayerWon = gameResult.Equals(blueTeam) && (this.playerId.Equals(0) || this.playerId.Equals(3));
                 bool orangeTeamPlayerWon = gameResult.Equals(orangeTeam) && (this.playerId.Equals(1) || this.playerId.Equals(2));
-                string result2Value = blueTeamPlayerWon ? "Won" : orangeTeamPlayerWon ? "Won" : "Lost";
+                string coopResultValue = blueTeamPlayerWon ? "Won" : orangeTeamPlayerWon ? "Won" : "Lost";
 
                 if(gameResult == MatchController.GameResult.Draw2v2)
                 {
-                    result2Value = "Draw";
+                    coopResultValue = "Draw";
                 }
 
-                Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.Coop, "Played", result2Value);
+                Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.Coop, "Played", coopResultValue);
                 break;
 
             case MatchController.GameType.Deathmatch:
@@ -353,9 +349,7 @@ public class MatchProcessor : CommandProcessor
 
         foreach (KeyValuePair<string, int> entry in GetCardUsage())
         {
-            string key = entry.Key;
-            int value = entry.Value;
-            Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.Match, gaEvent, key, value);
+            Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.Match, gaEvent, entry.Key, entry.Value);
         }
 
         Singleton<GameContext>.Instance.Player.AddCardUsage(GetCardUsage());
@@ -385,11 +379,11 @@ public class MatchProcessor : CommandProcessor
                 Singleton<GameContext>.Instance.matchType == MatchController.MatchType.FakeOnline)
             {
                 JSONObject player = GetPlayerDataFromPlayerId(playerId);
-                int reputation = 0;
+                int godfatherReputation = 0;
                 if (player.HasField("godfather"))
                 {
-                    reputation = (int)player["godfather"]["reputation"].n;
-                    godfatherBoost = GodfatherUtil.GetBattlePowerMultiplierFromRep(reputation);
+                    godfatherReputation = (int)player["godfather"]["reputation"].n;
+                    godfatherBoost = GodfatherUtil.GetBattlePowerMultiplierFromRep(godfatherReputation);
                 }
                 else
                 {
@@ -443,10 +437,10 @@ public class MatchProcessor : CommandProcessor
                 }
 
                 Transform infoCanvasTransform = GameObject.Find("InfoCanvas").transform;
-                GameObject activatorO = UnityEngine.Object.Instantiate(GSResources.Load("Prefabs/DeployActivator") as GameObject, infoCanvasTransform);
+                GameObject activatorObject = UnityEngine.Object.Instantiate(GSResources.Load("Prefabs/DeployActivator") as GameObject, infoCanvasTransform);
 
-                activatorO.transform.localScale = Vector3.one;
-                DeployActivator activator = activatorO.GetComponent<DeployActivator>();
+                activatorObject.transform.localScale = Vector3.one;
+                DeployActivator activator = activatorObject.GetComponent<DeployActivator>();
                 matchController.simulator.CreateObject(activator);
                 activator.Setup(card.GetDeployTime(), summonedUnits, playerId);
                 // Uses the last spawned unit to find a placeable position for the deploy marker.
@@ -457,15 +451,15 @@ public class MatchProcessor : CommandProcessor
                 GameObject building = card.CreateBuilding();
                 matchController.SpawnCardBuilding(playerId, building, position);
 
-                GameObject activatorO = UnityEngine.Object.Instantiate(GSResources.Load("Prefabs/DeployActivator") as GameObject);
-                DeployActivator activator = activatorO.GetComponent<DeployActivator>();
+                GameObject activatorObject = UnityEngine.Object.Instantiate(GSResources.Load("Prefabs/DeployActivator") as GameObject);
+                DeployActivator activator = activatorObject.GetComponent<DeployActivator>();
                 matchController.simulator.CreateObject(activator);
 
-                MapObject b = building.GetComponent<MapObject>();
-                b.SetTokenValue(cost);
+                MapObject buildingMapObject = building.GetComponent<MapObject>();
+                buildingMapObject.SetTokenValue(cost);
 
                 List<MapObject> summonedUnits = new List<MapObject>();
-                summonedUnits.Add(b);
+                summonedUnits.Add(buildingMapObject);
 
                 activator.Setup(card.GetDeployTime(), summonedUnits, playerId);
                 activator.transform.position = matchController.map.FindClosestPlacablePosition(position, building, playerId).ToVector3();

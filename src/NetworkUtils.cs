@@ -4,15 +4,14 @@ using System.IO.Compression;
 using System.Text;
 
 /// <summary>
-/// Match data travels as base64 of zlib-compressed JSON text. The callers name the two ways the other
-/// way round from zlib: Inflate packs, Deflate unpacks.
+/// Match data travels as base64 of zlib-compressed JSON text.
 /// </summary>
 public static class NetworkUtils
 {
     /// <summary>
     /// Compresses text into base64 of its zlib bytes.
     /// </summary>
-    public static string Inflate(string text)
+    public static string Compress(string text)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         using (MemoryStream output = new MemoryStream())
@@ -26,9 +25,9 @@ public static class NetworkUtils
     }
 
     /// <summary>
-    /// Turns base64 of zlib bytes, as Inflate makes them, back into the text.
+    /// Turns base64 of zlib bytes, as Compress makes them, back into the text.
     /// </summary>
-    public static string Deflate(string compressed)
+    public static string Decompress(string compressed)
     {
         byte[] bytes = Convert.FromBase64String(compressed);
         using (MemoryStream input = new MemoryStream(bytes))

@@ -245,8 +245,8 @@ public class Player
         {
             return false;
         }
-        var flag = (MatchController.GameResult)(1 << playerId);
-        return (result & flag) == flag;
+        var playerBit = (MatchController.GameResult)(1 << playerId);
+        return (result & playerBit) == playerBit;
     }
 
     /// <summary>
@@ -303,7 +303,7 @@ public class Player
     /// </summary>
     public Safe ReceiveRewardsFromMatch(JSONObject data)
     {
-        var matchState = JSONObject.Create(NetworkUtils.Deflate(data["data"].str));
+        var matchState = JSONObject.Create(NetworkUtils.Decompress(data["data"].str));
         int playerId = GetPlayerIdFromMatch(matchState);
         var result = (MatchController.GameResult)(int)matchState["result"].n;
         bool won = HasWonMatch(result, playerId);

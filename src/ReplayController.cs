@@ -43,7 +43,7 @@ public class ReplayController : MonoBehaviour
             }
             // Only the cancel path runs here, so pressing back twice opens and then closes the
             // popup.
-            returnPopup.GetComponent<ReturnToMainMenuPopup>().OnCancel();
+            returnPopup.OnCancel();
             
         }
     }

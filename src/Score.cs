@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class Score : MonoBehaviour
 {
-	Text player1, player2;
+	Text player1Text, player2Text;
 
 	int player1Score;
 	int player2Score;
@@ -11,11 +11,11 @@ public class Score : MonoBehaviour
     void Start ()
     {
 		// Children must be named exactly "Player_1" and "Player_2" with Text components.
-		player1 = transform.Find ("Player_1").GetComponent<Text> ();
-		player1.text = player1Score.ToString ();
+		player1Text = transform.Find ("Player_1").GetComponent<Text> ();
+		player1Text.text = player1Score.ToString ();
 
-		player2 = transform.Find ("Player_2").GetComponent<Text> ();
-		player2.text = player2Score.ToString ();
+		player2Text = transform.Find ("Player_2").GetComponent<Text> ();
+		player2Text.text = player2Score.ToString ();
 	}
 
 	public void HandleCrownDestruction (CrownBuilding crown)
@@ -33,7 +33,7 @@ public class Score : MonoBehaviour
 				player2Score++;
 			}
 
-			player2.text = player2Score.ToString ();
+			player2Text.text = player2Score.ToString ();
 		}
 		else
 		{
@@ -46,7 +46,7 @@ public class Score : MonoBehaviour
 				player1Score++;
 			}
 
-			player1.text = player1Score.ToString ();
+			player1Text.text = player1Score.ToString ();
 		}
 	}
 }

@@ -8,7 +8,7 @@ public class SkullSafeEvent : MonoBehaviour
 
 
     private void Awake() {
-        var battle = skullSafe = GameObject.Find("BattleBG/Battle");
+        var battle = GameObject.Find("BattleBG/Battle");
         skullSafe = battle.transform.Find("SkullSafe").gameObject;
         skullProgressBar = battle.transform.Find("SkullSafeBottom").gameObject;
     }

@@ -62,9 +62,9 @@ public class UDPServerPinger {
 		hosts = new List<HostData>();
 
 		if (config.isInitialized && config.ContainsCustomKey("match_udp_hosts")){
-			var serversArray = Singleton<GameContext>.Instance.Config.GetCustom("match_udp_hosts");
+			var hostsJson = Singleton<GameContext>.Instance.Config.GetCustom("match_udp_hosts");
 
-			var parsed = JSONObject.Create(Regex.Unescape(serversArray));
+			var parsed = JSONObject.Create(Regex.Unescape(hostsJson));
 
 			if(parsed != null) {
 				int i = 0;
@@ -77,7 +77,6 @@ public class UDPServerPinger {
 					data.index = i++;
 					data.hostName = host.str;
 
-					float now = Time.realtimeSinceStartup;
 					try {
 						data.endPoint = MatchNetwork.GetIPEndPointFromHostName(data.hostName, PORT, false);
 						hosts.Add(data);
@@ -117,7 +116,7 @@ public class UDPServerPinger {
 
 		// Returns -1 while pinging is still in progress and when no best host was found.
 		if (inProgress || bestHost == null) {
-			return -1;
+			return DEFAULT_HOST_ID;
 		}
 
 		return bestHost.index;
@@ -171,13 +170,13 @@ public class UDPServerPinger {
 	private void ReceiveUdpData(IAsyncResult result) {
 
 		try {
-			IPEndPoint e = new IPEndPoint(123, PORT);
+			IPEndPoint sender = new IPEndPoint(123, PORT);
 
-			Byte[] receiveBytes = udpClient.EndReceive(result, ref e);
+			Byte[] receiveBytes = udpClient.EndReceive(result, ref sender);
 
 			//compare if correct end point for current index
 			lock(this)
-			if(index >= 0 && e.Equals(this.hosts[this.index].endPoint) && receiveBytes.Length == 1 && receiveBytes[0] == PING_DATA[0]) {
+			if(index >= 0 && sender.Equals(this.hosts[this.index].endPoint) && receiveBytes.Length == 1 && receiveBytes[0] == PING_DATA[0]) {
 				FinishPingingCurrentServer(DateTime.Now);
 			}
 

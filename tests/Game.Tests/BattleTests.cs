@@ -76,11 +76,11 @@ public class BattleTests : IDisposable
         Assert.True(GameObject.Find("Panel_Player_2").activeSelf);
         mc.hqsAlive = new[] { true, true };
         mc.crownTowersAlive = new[] { 3, 2 };
-        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 179));
-        Assert.Equal(GameResult.Player0Won, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 180));
+        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, MatchController.SECONDS_BEFORE_OVERTIME - 1));
+        Assert.Equal(GameResult.Player0Won, mc.GetGameResultFromMatch(MatchController.GameType.Versus, MatchController.SECONDS_BEFORE_OVERTIME));
         mc.crownTowersAlive = new[] { 2, 2 };
-        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 239));
-        Assert.Equal(GameResult.Draw1v1, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 240));
+        Assert.Equal(GameResult.None, mc.GetGameResultFromMatch(MatchController.GameType.Versus, MatchController.SECONDS_BEFORE_MATCH_OVER - 1));
+        Assert.Equal(GameResult.Draw1v1, mc.GetGameResultFromMatch(MatchController.GameType.Versus, MatchController.SECONDS_BEFORE_MATCH_OVER));
         mc.hqsAlive = new[] { false, false };
         Assert.Equal(GameResult.Draw1v1, mc.GetGameResultFromMatch(MatchController.GameType.Versus, 10));
 
@@ -94,9 +94,9 @@ public class BattleTests : IDisposable
         mc = StartMatch(MatchController.MatchType.Offline, "coop");
         mc.hqsAlive = new[] { true, true, true, true };
         mc.crownTowersAlive = new[] { 4, 3, 4, 4 };
-        Assert.Equal(GameResult.Player0Won | GameResult.Player3Won, mc.GetGameResultFromMatch(MatchController.GameType.Coop, 240));
+        Assert.Equal(GameResult.Player0Won | GameResult.Player3Won, mc.GetGameResultFromMatch(MatchController.GameType.Coop, MatchController.SECONDS_BEFORE_MATCH_OVER));
         mc.crownTowersAlive = new[] { 4, 4, 4, 4 };
-        Assert.Equal(GameResult.Draw2v2, mc.GetGameResultFromMatch(MatchController.GameType.Coop, 240));
+        Assert.Equal(GameResult.Draw2v2, mc.GetGameResultFromMatch(MatchController.GameType.Coop, MatchController.SECONDS_BEFORE_MATCH_OVER));
         DestroyHq(mc, 0);
         DestroyHq(mc, 3);
         UnityHost.Run(4f, 0.05f);

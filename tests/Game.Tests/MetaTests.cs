@@ -111,7 +111,7 @@ public class MetaTests
         match.AddField("result", (int)MatchController.GameResult.Player0Won);
         match.AddField("skulls", new List<int> { 0 }.FromEnumerable(n => new JSONObject(n)));
         var data = new JSONObject();
-        data.AddField("data", NetworkUtils.Inflate(match.ToString()));
+        data.AddField("data", NetworkUtils.Compress(match.ToString()));
         return data;
     }
 

@@ -50,7 +50,7 @@ public class OnlineTests : IDisposable
     {
         if (Mc && Mc.matchNetwork != null) Mc.matchNetwork.Cleanup();
         UnityHost.Reset();
-        MatchServer.stepMs = 125;
+        MatchServer.stepMs = SimStepManager.STEP_MS;
         Singleton<FtueFlow>.Instance.isEnabled = true;
         peer.Close();
         outer.Close();
@@ -92,7 +92,7 @@ public class OnlineTests : IDisposable
 
     void Frame()
     {
-        UnityHost.Step(0.125f);
+        UnityHost.Step(SimStepManager.STEP_MS / 1000f);
         while (peer.Available > 0)
         {
             IPEndPoint from = null;
