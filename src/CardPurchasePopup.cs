@@ -176,9 +176,9 @@ public class CardPurchasePopup :MonoBehaviour {
             transform.FindDeepChild("CardSlider").GetComponent<Slider>().value = 1f;
         }
 
-        oneSecondaryText.GetComponent<Text>().text = "Buy {0}".T("BUY_CARDS", 1);
+        oneSecondaryText.text = "Buy {0}".T("BUY_CARDS", 1);
         // The all-button label shows how many copies remain in today's offer.
-        allSecondaryText.GetComponent<Text>().text = "Buy {0}".T("BUY_CARDS", helper.GetRemainingCardsCount(card.id).ToString());
+        allSecondaryText.text = "Buy {0}".T("BUY_CARDS", helper.GetRemainingCardsCount(card.id).ToString());
 
         int cash = GameContext.Instance.Player.GetCash();
         // Each price is coloured by whether current cash covers it.

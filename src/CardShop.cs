@@ -10,7 +10,7 @@ public class CardShop : CrewController
 {
     private Text timeText;
     private Transform cardList;
-    private bool initialize;
+    private bool initialized;
     private ShopHelper helper;
     private int lastSecondsRemaining;
 
@@ -25,7 +25,7 @@ public class CardShop : CrewController
         this.pricePlate = GSResources.Load("Prefabs/UI/Shop/PricePlates/PricePlateContainerCash");
         this.pricePlateGrid = transform.FindDeepChild("CardGridPlates");
         this.cardPopup = GameObject.Find("Popups").transform.FindChild("CardConfirmationPopup").gameObject;
-        this.initialize = false;
+        this.initialized = false;
     }
 
     void Update()
@@ -42,11 +42,11 @@ public class CardShop : CrewController
     {
         // The first call builds the list and records the offer time. Later calls rebuild only when
         // helper.unixTime has changed, and otherwise just update the existing entries.
-        if (!this.initialize)
+        if (!this.initialized)
         {
             Clear();
             UpdateList();
-            this.initialize = true;
+            this.initialized = true;
             helper = GameContext.Instance.Player.shopHelper;
             savedUnixTime = helper.unixTime;
         }

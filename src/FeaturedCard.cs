@@ -14,7 +14,7 @@ public class FeaturedCard : MonoBehaviour
     int price;
     int promoId;
     int numPurchased;
-    string featuredCard;
+    string featuredCardId;
     bool isEnabled;
 
     // Internal
@@ -47,7 +47,7 @@ public class FeaturedCard : MonoBehaviour
         isEnabled = Singleton<GameContext>.Instance.Config.GetCustomInt("featured_card_enabled") != 0;
         if (isEnabled)
         {
-            featuredCard = Singleton<GameContext>.Instance.Config.GetCustom("featured_card_id");
+            featuredCardId = Singleton<GameContext>.Instance.Config.GetCustom("featured_card_id");
             maxPurchases = Singleton<GameContext>.Instance.Config.GetCustomInt("featured_card_amount");
             price = Singleton<GameContext>.Instance.Config.GetCustomInt("featured_card_price");
             promoId = Singleton<GameContext>.Instance.Config.GetCustomInt("featured_card_promo_id");
@@ -63,10 +63,9 @@ public class FeaturedCard : MonoBehaviour
         {
             shopSectionArranger.ShowFeaturedCard();
 
-            // The local card shadows the CardInfo field; the field is reached through this.card.
-            var card = Singleton<GameContext>.Instance.Player.cards[featuredCard];
-            if (card != null)
-                this.card.SetCard(card, null, false, BasicCardInfo.UpdateTypes.All);
+            var ownedCard = Singleton<GameContext>.Instance.Player.cards[featuredCardId];
+            if (ownedCard != null)
+                card.SetCard(ownedCard, null, false, BasicCardInfo.UpdateTypes.All);
 
             priceText.text = price.ToString();
             purchasedText.text = "Purchased {0}/{1}".T("FEATURED_CARD_PURCHASED", numPurchased, maxPurchases);
@@ -89,7 +88,7 @@ public class FeaturedCard : MonoBehaviour
         // Re-reads config before charging, so a promo turned off, used up or given another card
         // since the last Refresh only redraws the panel instead of selling.
         UpdateConfig();
-        if (!isEnabled || numPurchased >= maxPurchases || card.card.id != featuredCard)
+        if (!isEnabled || numPurchased >= maxPurchases || card.card.id != featuredCardId)
         {
             Refresh();
             return;

@@ -121,17 +121,17 @@ public class GreenChipsController : MonoBehaviour {
       safeButton.GetComponent<Button>().onClick.AddListener(() => {
         // The button is read from the current selection, not the captured safe, so the listener
         // follows the pressed button.
-        GameObject o = EventSystem.current.currentSelectedGameObject;
-        Safe s = o.GetComponent<GreenChipsSafeItem>().safe;
-        GameContext.Instance.ui.RemoveSafe(s);
-        greenChipsBank.ExchangeSafe(s, 1);
+        GameObject pressedButton = EventSystem.current.currentSelectedGameObject;
+        Safe pressedSafe = pressedButton.GetComponent<GreenChipsSafeItem>().safe;
+        GameContext.Instance.ui.RemoveSafe(pressedSafe);
+        greenChipsBank.ExchangeSafe(pressedSafe, 1);
         UpdateGreenChipsAmountIncr();
 
-        int sibingIndex = o.transform.GetSiblingIndex();
-        Destroy(o);
+        int siblingIndex = pressedButton.transform.GetSiblingIndex();
+        Destroy(pressedButton);
         // The icon is removed by the button's sibling index; this relies on both panels keeping
         // the same order.
-        Destroy(safesPanel.transform.GetChild(sibingIndex).gameObject);
+        Destroy(safesPanel.transform.GetChild(siblingIndex).gameObject);
       });
     }
   }

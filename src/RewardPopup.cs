@@ -223,9 +223,7 @@ public class RewardPopup : MonoBehaviour {
 				hideAnimationTimeElapsed += Time.deltaTime;
 				// Can drop below 0 on the final frame before the popup deactivates itself.
 				var factor = 1 - 1 / hideAnimationTime * hideAnimationTimeElapsed;
-				var scale = new Vector3(factor, factor, 1);
-
-				content.localScale = scale;
+				content.localScale = new Vector3(factor, factor, 1);
 				UpdatePosition(isTwoCardsReward, factor);
 
 				if (hideAnimationTimeElapsed >= hideAnimationTime)
@@ -250,21 +248,21 @@ public class RewardPopup : MonoBehaviour {
 	}
 
 	void SetCardReward(Rarity rarity) {
-		GameObject[] cards = null;
+		GameObject[] cardSlots = null;
 		if (reward.amount == 2) {
-			cards = new GameObject[2];
-			cards[0] = rewardContent.transform.FindChild("Cards1st").gameObject;
-			cards[1] = rewardContent.transform.FindChild("Cards2nd").gameObject;
+			cardSlots = new GameObject[2];
+			cardSlots[0] = rewardContent.transform.FindChild("Cards1st").gameObject;
+			cardSlots[1] = rewardContent.transform.FindChild("Cards2nd").gameObject;
 		} else {
-			cards = new GameObject[1];
-			cards[0] = rewardContent;
+			cardSlots = new GameObject[1];
+			cardSlots[0] = rewardContent;
 		}
 
 		var i = 0;
-		// Relies on this.cards having no more entries than card slots: two for amount 2, otherwise
+		// Relies on cards having no more entries than card slots: two for amount 2, otherwise
 		// one.
-		foreach (var card in this.cards) {
-			SetCardUnit(cards[i++], rarity, card.Key, card.Value, reward.multiplier);
+		foreach (var card in cards) {
+			SetCardUnit(cardSlots[i++], rarity, card.Key, card.Value, reward.multiplier);
 		}
 	}
 
@@ -276,8 +274,8 @@ public class RewardPopup : MonoBehaviour {
 
 		bg.color = CardDisplayUtil.GetRarityColor(rarity);
 
-		var provider = GameContext.Instance.Player;
-		card.transform.FindDeepChild("UnitImage").GetComponent<Image>().sprite = provider.cards[cardName].GetIcon();
+		var player = GameContext.Instance.Player;
+		card.transform.FindDeepChild("UnitImage").GetComponent<Image>().sprite = player.cards[cardName].GetIcon();
 
 		amountIncrementer.SetCurrentValue(0);
 		amountIncrementer.AddValue(amountText, amount, 0.5f);

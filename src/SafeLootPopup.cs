@@ -26,7 +26,7 @@ public class SafeLootPopup : MonoBehaviour {
 	Transform deckRoot;
 	Transform revealedList;
 	GameObject tapToDismiss;
-	Image safe;
+	Image safeImage;
 
 	SafeOpeningCard previous;
 	bool opened = false;
@@ -39,38 +39,38 @@ public class SafeLootPopup : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The safe field is reused for each image in turn, so after this call it holds the glow Image.
+	/// The safeImage field is reused for each image in turn, so after this call it holds the glow Image.
 	/// </summary>
 	void SwapSafe()
 	{
 		Spritesheet spritesheet = new Spritesheet(Spritesheet.Name.UI);
 
 		// Inside
-		safe = transform.FindDeepChild("Safe").GetComponent<Image>();
+		safeImage = transform.FindDeepChild("Safe").GetComponent<Image>();
 		string[] imgs = safeImages[safeType];
-		safe.sprite = spritesheet.GetSprite(imgs[0]);
+		safeImage.sprite = spritesheet.GetSprite(imgs[0]);
 		
 		// Door A
-		safe = transform.FindDeepChild("SafeDoorA").GetComponent<Image>();
-		safe.sprite = spritesheet.GetSprite(imgs[1]);
+		safeImage = transform.FindDeepChild("SafeDoorA").GetComponent<Image>();
+		safeImage.sprite = spritesheet.GetSprite(imgs[1]);
 
 		// Door D
-		safe = transform.FindDeepChild("SafeDoorD").GetComponent<Image>();
-		safe.sprite = spritesheet.GetSprite(imgs[2]);
+		safeImage = transform.FindDeepChild("SafeDoorD").GetComponent<Image>();
+		safeImage.sprite = spritesheet.GetSprite(imgs[2]);
 
 		// Handle
-		safe = transform.FindDeepChild("SafeHandle").GetComponent<Image>();
+		safeImage = transform.FindDeepChild("SafeHandle").GetComponent<Image>();
 		// With only three names, the handle shows the empty texture instead.
 		if (imgs.Length > 3) {
-			safe.sprite = spritesheet.GetSprite(imgs[3]);
+			safeImage.sprite = spritesheet.GetSprite(imgs[3]);
 		}
 		else {
-			safe.sprite = GSResources.Load<Sprite>("Textures/empty");
+			safeImage.sprite = GSResources.Load<Sprite>("Textures/empty");
 		}
 
 		// Glow
-		safe = transform.FindDeepChild("SafeGlow").GetComponent<Image>();
-		safe.sprite = spritesheet.GetSprite(SafeBase.Icons[safeType]);
+		safeImage = transform.FindDeepChild("SafeGlow").GetComponent<Image>();
+		safeImage.sprite = spritesheet.GetSprite(SafeBase.Icons[safeType]);
 	}
 
 	/// <summary>
@@ -150,7 +150,7 @@ public class SafeLootPopup : MonoBehaviour {
 	}
 
 	public void StartAnimatingCards() {
-		int i = 0;
+		int fanStep = 0;
 
 		float timer = 0.4f;
 		float offset = 0.05f;
@@ -162,19 +162,19 @@ public class SafeLootPopup : MonoBehaviour {
 			GameObject card = deckRoot.GetChild(j).gameObject;
 			card.SetActive(true);
 
-			// Cards alternate right (even j) and left (odd j), and i grows after each right card.
+			// Cards alternate right (even j) and left (odd j), and fanStep grows after each right card.
 			// j=0 sits at (0,0), j=1 at (-55,-25) turned 10, j=2 at (55,-25) turned -10, and j=3
 			// at (-110,-50).
 			int sign = (j + 1) % 2;
 			if (sign == 0) {
-				card.transform.DOLocalMove(new Vector3(i * -posx, i * -posy, card.transform.localPosition.z), timer);
-				card.transform.DOLocalRotate(new Vector3(0, 0, i * rotation), timer + offset).SetEase(Ease.OutSine);
+				card.transform.DOLocalMove(new Vector3(fanStep * -posx, fanStep * -posy, card.transform.localPosition.z), timer);
+				card.transform.DOLocalRotate(new Vector3(0, 0, fanStep * rotation), timer + offset).SetEase(Ease.OutSine);
 			}
 			else {
-				card.transform.DOLocalMove(new Vector3(i * posx, i * -posy, card.transform.localPosition.z), timer);
-				card.transform.DOLocalRotate(new Vector3(0, 0, i * -rotation), timer + offset).SetEase(Ease.OutSine);
+				card.transform.DOLocalMove(new Vector3(fanStep * posx, fanStep * -posy, card.transform.localPosition.z), timer);
+				card.transform.DOLocalRotate(new Vector3(0, 0, fanStep * -rotation), timer + offset).SetEase(Ease.OutSine);
 			}
-			i += sign;
+			fanStep += sign;
 		}
 
 		// Cards accept taps only after the slowest tween (0.4 + 0.05 s) ends.

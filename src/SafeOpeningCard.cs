@@ -95,8 +95,7 @@ public class SafeOpeningCard : MonoBehaviour {
 	public void OnFinished() {
 		GetComponent<Animator>().SetBool("Finished", true);
 
-		string path = "Prefabs/UI/SafeOpening/RevealedCard";
-		GameObject reward = Instantiate(GSResources.Load(path) as GameObject, dismissParent, false);
+		GameObject reward = Instantiate(GSResources.Load("Prefabs/UI/SafeOpening/RevealedCard") as GameObject, dismissParent, false);
 		// The "x" prefix is for player cards only, matching RunSetup.
 		reward.GetComponentInChildren<Text>().text = (Singleton<GameContext>.Instance.Player.cards.ContainsKey(this.itemId)?"x":"") + this.itemValue;
 

@@ -52,15 +52,15 @@ public class SafeShop : Shop
         
         for (int i = 0; i < content.Count; i++)
         {
-            GameObject o = Instantiate(shopItem) as GameObject; 
+            GameObject itemObject = Instantiate(shopItem) as GameObject; 
 
-            GameObject pp = Instantiate(pricePlate) as GameObject;
-            pp.transform.SetParent(pricePlateGrid, false);
-            pp.transform.FindDeepChild("PriceText").GetComponent<Text>().text = content[i].price;
+            GameObject plate = Instantiate(pricePlate) as GameObject;
+            plate.transform.SetParent(pricePlateGrid, false);
+            plate.transform.FindDeepChild("PriceText").GetComponent<Text>().text = content[i].price;
 
-            o.transform.SetParent(grid, false);
+            itemObject.transform.SetParent(grid, false);
 
-            o.GetComponent<SafeShopItem>().Init(this, content[i]);
+            itemObject.GetComponent<SafeShopItem>().Init(this, content[i]);
         }
     }
 
@@ -167,13 +167,13 @@ public class SafeShop : Shop
             // Rarities with a zero minimum get no row.
             if(entry.Value > 0) { 
 
-            GameObject gridItem = Instantiate(this.gridItem) as GameObject; 
-            gridItem.transform.FindChild("CrewImage").GetComponent<Image>().color = CardDisplayUtil.GetRarityColor(entry.Key);
-            gridItem.transform.FindChild("NumberText").GetComponent<Text>().text = entry.Value.ToString();
-            gridItem.transform.FindChild("RarityText").GetComponent<Text>().text = CardDisplayUtil.GetRarityName(entry.Key);
-            gridItem.transform.FindChild("RarityText").GetComponent<Text>().color = CardDisplayUtil.GetRarityColor(entry.Key);
+            GameObject item = Instantiate(gridItem) as GameObject; 
+            item.transform.FindChild("CrewImage").GetComponent<Image>().color = CardDisplayUtil.GetRarityColor(entry.Key);
+            item.transform.FindChild("NumberText").GetComponent<Text>().text = entry.Value.ToString();
+            item.transform.FindChild("RarityText").GetComponent<Text>().text = CardDisplayUtil.GetRarityName(entry.Key);
+            item.transform.FindChild("RarityText").GetComponent<Text>().color = CardDisplayUtil.GetRarityColor(entry.Key);
             // Epic and Legendary go on the second row, all other rarities on the first.
-            gridItem.transform.SetParent(entry.Key == Rarity.Legendary || entry.Key == Rarity.Epic ? row2 : row1, false);
+            item.transform.SetParent(entry.Key == Rarity.Legendary || entry.Key == Rarity.Epic ? row2 : row1, false);
 
             }
         }

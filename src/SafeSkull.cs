@@ -30,14 +30,14 @@ public class SafeSkull : SafeBase {
 		controller = Singleton<GameContext>.Instance.Player.safeController;
 	}
 
-	public void Init(Safe s) {
+	public void Init(Safe skullSafe) {
 		// With no stored safe, a new locked skull safe is made for the current city.
-		if (s == null) {
-			s = new Safe(Safe.Type.Skull, Singleton<GameContext>.Instance.Player.currentCity, Safe.Status.Locked);
+		if (skullSafe == null) {
+			skullSafe = new Safe(Safe.Type.Skull, Singleton<GameContext>.Instance.Player.currentCity, Safe.Status.Locked);
 			controller.skullSafe = safe;
 		}
 
-		this.safe = s;
+		this.safe = skullSafe;
 		Refresh();
 	}
 
@@ -47,18 +47,18 @@ public class SafeSkull : SafeBase {
 	/// </summary>
 	public void Refresh() {
 		safe.status = Safe.Status.Unlocked;
-		int hasSkulls = Singleton<GameContext>.Instance.Player.skulls;
+		int skullCount = Singleton<GameContext>.Instance.Player.skulls;
 		if (safe.GetRemainingUnlockTime() > 0) {
 			safe.status = Safe.Status.Unlocking;
 		}
-		else if (hasSkulls < SafeUtils.GetNumSkullsToUnlock()) {
+		else if (skullCount < SafeUtils.GetNumSkullsToUnlock()) {
 			safe.status = Safe.Status.Locked;
 		}
 		InitItem(safe);
 	}
 
-	public void InitItem(Safe s) {
-		safe = s;
+	public void InitItem(Safe skullSafe) {
+		safe = skullSafe;
 
 		Singleton<GameContext>.Instance.Player.safeController.skullSafe = safe;
 		if (safe == null) {
@@ -69,7 +69,7 @@ public class SafeSkull : SafeBase {
 		skullTimerText.alpha = 0;
 		skullSafeGroup.alpha = 1;
 
-		int hasSkulls = Singleton<GameContext>.Instance.Player.skulls;
+		int skullCount = Singleton<GameContext>.Instance.Player.skulls;
 		switch(safe.status) {
 		case Safe.Status.Locked:
 			open.gameObject.SetActive(false);
@@ -81,8 +81,8 @@ public class SafeSkull : SafeBase {
 			chestSlider.gameObject.SetActive(true);
 			chestTimer.gameObject.SetActive(true);
 			// With 3 of 10 skulls, for example, the slider reads 0.3 and the text "3/10".
-			chestSlider.value = (float)hasSkulls / (float)SafeUtils.GetNumSkullsToUnlock();
-			chestTimer.text = hasSkulls.ToString() + "/" + SafeUtils.GetNumSkullsToUnlock();
+			chestSlider.value = (float)skullCount / (float)SafeUtils.GetNumSkullsToUnlock();
+			chestTimer.text = skullCount.ToString() + "/" + SafeUtils.GetNumSkullsToUnlock();
 
 			break;
 		case Safe.Status.Unlocking:
@@ -154,13 +154,13 @@ public class SafeSkull : SafeBase {
 	public void SecUpdate() {
 		if (safe != null) {
 			if (safe.status == Safe.Status.Unlocking) {
-				int hasSkulls = Singleton<GameContext>.Instance.Player.skulls;
+				int skullCount = Singleton<GameContext>.Instance.Player.skulls;
 				UpdateUnlockTime();
 				// When the cooldown ends, the safe falls back to Locked unless enough skulls were
 				// gathered meanwhile.
-				bool canUnlock = safe.TryUnlockByTime();
-				if (canUnlock) {
-					if (hasSkulls < SafeUtils.GetNumSkullsToUnlock()) {
+				bool unlockedByTime = safe.TryUnlockByTime();
+				if (unlockedByTime) {
+					if (skullCount < SafeUtils.GetNumSkullsToUnlock()) {
 						safe.status = Safe.Status.Locked;
 					}
 					InitItem(safe);
@@ -186,15 +186,15 @@ public class SafeSkull : SafeBase {
 		safeUnlockPopup.transform.FindDeepChild("UnlockButton").gameObject.SetActive(false);
 		safeUnlockPopup.transform.FindDeepChild("OpenNowButton").gameObject.SetActive(false);
 
-		int hasSkulls = Singleton<GameContext>.Instance.Player.skulls;
+		int skullCount = Singleton<GameContext>.Instance.Player.skulls;
 		safeUnlockPopup.transform.FindDeepChild("SkullSlider").gameObject.SetActive(true);
 		if (safe.status == Safe.Status.Unlocking) {
 			safeUnlockPopup.transform.FindDeepChild("SkullSlider").GetComponent<Slider>().value = (float)safe.GetRemainingUnlockTime() / (float)SafeUtils.UnlockTimes[Safe.Type.Skull];
 			safeUnlockPopup.transform.FindDeepChild("SkullSlider/SkullText").GetComponent<Text>().text = SafeUtils.GetPrettyTime(safe.GetRemainingUnlockTime());
 		}
 		else {
-			safeUnlockPopup.transform.FindDeepChild("SkullSlider").GetComponent<Slider>().value = (float)hasSkulls / (float)SafeUtils.GetNumSkullsToUnlock();
-			safeUnlockPopup.transform.FindDeepChild("SkullSlider/SkullText").GetComponent<Text>().text = hasSkulls.ToString() + "/" + SafeUtils.GetNumSkullsToUnlock();
+			safeUnlockPopup.transform.FindDeepChild("SkullSlider").GetComponent<Slider>().value = (float)skullCount / (float)SafeUtils.GetNumSkullsToUnlock();
+			safeUnlockPopup.transform.FindDeepChild("SkullSlider/SkullText").GetComponent<Text>().text = skullCount.ToString() + "/" + SafeUtils.GetNumSkullsToUnlock();
 		}
 
 		safeUnlockPopup.transform.FindDeepChild("Chips").gameObject.SetActive(true);

@@ -250,19 +250,19 @@ public static class SafeUtils
 			}
 			var safeContentList = new SafeContentList();
 			safeContentList.chance = float.Parse(row["chance"].str, CultureInfo.InvariantCulture);
-			string majorString = row["list"].str;
+			string listText = row["list"].str;
 			// Each bracketed group is "[amount, rarity]" or "[amount, rarity, chance]". A missing
 			// chance means 1.0.
-			string minorString = "\\[(.*?)\\]";
-			var match = Regex.Matches(majorString, minorString);
-			foreach (Match m in match)
+			string groupPattern = "\\[(.*?)\\]";
+			var matches = Regex.Matches(listText, groupPattern);
+			foreach (Match m in matches)
 			{
 				SafeContent safeContent = new SafeContent();
-				string name = m.Groups[1].Value.Trim();
-				var stringList = name.Split(',');
-				safeContent.amount = int.Parse(stringList[0].Trim());
-				safeContent.rarity = CardDisplayUtil.GetRarityFromString(stringList[1].Trim());
-				safeContent.chance = stringList.Length <= 2 ? 1.0f : float.Parse(stringList[2].Trim(), CultureInfo.InvariantCulture);
+				string entryText = m.Groups[1].Value.Trim();
+				var fields = entryText.Split(',');
+				safeContent.amount = int.Parse(fields[0].Trim());
+				safeContent.rarity = CardDisplayUtil.GetRarityFromString(fields[1].Trim());
+				safeContent.chance = fields.Length <= 2 ? 1.0f : float.Parse(fields[2].Trim(), CultureInfo.InvariantCulture);
 				safeContentList.list.Add(safeContent);
 			}
 			DropTables[type][city].content.Add(safeContentList);
@@ -279,24 +279,24 @@ public static class SafeUtils
 			// Keys here are Safe.Type enum names, not server codes.
 			Safe.Type type = (Safe.Type)Enum.Parse(typeof(Safe.Type), key);
 			DropTables[type] = new Dictionary<int, CityDrops>();
-			var cityVar = DropTables[type];
+			var cityTables = DropTables[type];
 			foreach (string cityKey in table[key]["cities"].keys)
 			{
-				int key_i = int.Parse(cityKey);
+				int city = int.Parse(cityKey);
 
-				var dts = new CityDrops();
-				cityVar[key_i] = dts;
+				var drops = new CityDrops();
+				cityTables[city] = drops;
 
-				foreach (var ls in table[key]["cities"][cityKey].list)
+				foreach (var listJson in table[key]["cities"][cityKey].list)
 				{
 					var safeContentList = new SafeContentList();
-					ls.GetField(ref safeContentList.chance, "chance");
-					dts.content.Add(safeContentList);
-					foreach (var safeContent in ls["list"].list)
+					listJson.GetField(ref safeContentList.chance, "chance");
+					drops.content.Add(safeContentList);
+					foreach (var entryJson in listJson["list"].list)
 					{
-						int amount = (int)safeContent[0].n;
-						Rarity rarity = (Rarity)Enum.Parse(typeof(Rarity), safeContent[1].str);
-						float chance = safeContent[2] && !safeContent[2].IsNull ? safeContent[2].n : 1;
+						int amount = (int)entryJson[0].n;
+						Rarity rarity = (Rarity)Enum.Parse(typeof(Rarity), entryJson[1].str);
+						float chance = entryJson[2] && !entryJson[2].IsNull ? entryJson[2].n : 1;
 						safeContentList.list.Add(new SafeContent(amount, rarity, chance));
 					}
 				}
@@ -304,11 +304,11 @@ public static class SafeUtils
 				// Same running total as RecalculateChances, but without sorting. Here content[0]
 				// is the first list in the file, not the most likely one, and card counts and gold
 				// ranges read it.
-				for (int i = dts.content.Count - 1; i >= 0; i--)
+				for (int i = drops.content.Count - 1; i >= 0; i--)
 				{
-					if (i + 1 < dts.content.Count)
+					if (i + 1 < drops.content.Count)
 					{
-						dts.content[i].chance += dts.content[i + 1].chance;
+						drops.content[i].chance += drops.content[i + 1].chance;
 					}
 				}
 			}
@@ -370,14 +370,14 @@ public static class SafeUtils
 
 	public static int GetNumCardsInContentList(SafeContentList list)
 	{
-		int r = 0;
+		int count = 0;
 		// Sums amounts regardless of each entry's own chance, so this is the most cards the list
 		// can give.
 		foreach(var cardInfo in list.list)
 		{
-			r += cardInfo.amount;
+			count += cardInfo.amount;
 		}
-		return r;
+		return count;
 	}
 
 	public static string GetGoldRangeString(Safe.Type type, int city)
@@ -416,51 +416,51 @@ public static class SafeUtils
 
 	public static Dictionary<Rarity, int> GetMinimumCards(Safe.Type type, int city)
 	{
-		Dictionary<Rarity, int> r = new Dictionary<Rarity, int>();
+		Dictionary<Rarity, int> minimumCards = new Dictionary<Rarity, int>();
 		List<Rarity> rarities = new List<Rarity>((Rarity[])Enum.GetValues(typeof(Rarity)));
 		city = GetCityCheck(type, city);
 
 		CityDrops cityDrops = DropTables[type][city];
 
-		Dictionary<Rarity, int> any = new Dictionary<Rarity, int>();
+		Dictionary<Rarity, int> listSums = new Dictionary<Rarity, int>();
 		
-		// Sums each list per rarity. r keeps each rarity's largest sum across lists.
+		// Sums each list per rarity. minimumCards keeps each rarity's largest sum across lists.
 		foreach(var content in cityDrops.content)
 		{
-			any.Clear();
-			foreach(var _content in content.list)
+			listSums.Clear();
+			foreach(var entry in content.list)
 			{
-				if (any.ContainsKey(_content.rarity))
+				if (listSums.ContainsKey(entry.rarity))
 				{
-					any[_content.rarity] += _content.amount;
+					listSums[entry.rarity] += entry.amount;
 				}
 				else
 				{
-					any[_content.rarity] = _content.amount;
+					listSums[entry.rarity] = entry.amount;
 				}
 			}
 
-			foreach(var different in any)
+			foreach(var raritySum in listSums)
 			{
-				if (!r.ContainsKey(different.Key))
+				if (!minimumCards.ContainsKey(raritySum.Key))
 				{
-					r[different.Key] = different.Value;
+					minimumCards[raritySum.Key] = raritySum.Value;
 				}
 				else
 				{
-					if (any[different.Key] > r[different.Key])
+					if (listSums[raritySum.Key] > minimumCards[raritySum.Key])
 					{
-						r[different.Key] = different.Value;
+						minimumCards[raritySum.Key] = raritySum.Value;
 					}
 				}
 			}
 		}
 
-		// any holds only the last list's sums here, so the total is that list's card count.
+		// listSums holds only the last list's sums here, so the total is that list's card count.
 		int totalCount = 0;
-		foreach(var any_val in any)
+		foreach(var raritySum in listSums)
 		{
-			totalCount += any_val.Value;
+			totalCount += raritySum.Value;
 		}
 
 		int alreadyPlaced = 0;
@@ -470,22 +470,22 @@ public static class SafeUtils
 		// rarity 1. Results can be negative, and only positive counts add to alreadyPlaced.
 		for(int i = rarities.Count - 1; i >= 1; --i)
 		{
-			if (r.ContainsKey(rarities[i]))
+			if (minimumCards.ContainsKey(rarities[i]))
 			{
 				int sumOfLowerRarities = 0;
 				for(int j = i-1; j >= 0; --j)
 				{
-					if (r.ContainsKey(rarities[j]))
+					if (minimumCards.ContainsKey(rarities[j]))
 					{
-						sumOfLowerRarities += r[rarities[j]];
+						sumOfLowerRarities += minimumCards[rarities[j]];
 					}
 				}
-				r[rarities[i]] = totalCount - sumOfLowerRarities - alreadyPlaced;
-				alreadyPlaced += Math.Max(r[rarities[i]], 0);
+				minimumCards[rarities[i]] = totalCount - sumOfLowerRarities - alreadyPlaced;
+				alreadyPlaced += Math.Max(minimumCards[rarities[i]], 0);
 			}
 		}
 
-		return r;
+		return minimumCards;
 	}
 
 	static void RecalculateChances()

@@ -31,8 +31,7 @@ public class SelectedCardTrigger : MonoBehaviour {
 			Debug.LogError("This shouldn't happen, i think...");
 		}
 
-		var bank = GameObject.Find("GreenChipsBank").GetComponent<GreenChipsController>();
-		bank.OnExchangeCards(numCards);
+		GameObject.Find("GreenChipsBank").GetComponent<GreenChipsController>().OnExchangeCards(numCards);
 
 		var card = this.GetComponent<CardInfo>().card;
 

@@ -48,7 +48,7 @@ public class SlotReel : MonoBehaviour {
 
 	bool isBlurred;
 	float speed;
-	float stoppingSpeed = 1000;
+	float deceleration = 1000;
 	float stopDistance;
 
 	bool isGolden;
@@ -110,8 +110,8 @@ public class SlotReel : MonoBehaviour {
 		stopDistance += additionalDistance + bounceDistance;
 
 		// Constant deceleration from v² = 2·a·d: with speed 1000 and a distance of 400,
-		// stoppingSpeed is -1250 per second².
-		stoppingSpeed = -Mathf.Pow(speed, 2) / (2 * stopDistance);
+		// deceleration is -1250 per second².
+		deceleration = -Mathf.Pow(speed, 2) / (2 * stopDistance);
 
 		// t = -v / a, with a computed without the bounce distance, so it is the time to reach the
 		// resting point.
@@ -136,7 +136,7 @@ public class SlotReel : MonoBehaviour {
 				.transform.localPosition.y + Mathf.Abs(idlePosition);
 		stopDistance += additionalDistance + bounceDistance;
 
-		stoppingSpeed = -Mathf.Pow(speed, 2) / (2 * stopDistance);
+		deceleration = -Mathf.Pow(speed, 2) / (2 * stopDistance);
 
 		return (0 - speed) / (-Mathf.Pow(speed, 2) / (2 * (stopDistance - bounceDistance)));
 	}
@@ -164,7 +164,7 @@ public class SlotReel : MonoBehaviour {
 
 				MoveItems();
 				stopDistance -= speed * Time.deltaTime;
-				speed += stoppingSpeed * Time.deltaTime;
+				speed += deceleration * Time.deltaTime;
 
 				// Switches to sharp sprites once speed falls below 400.
 				if (isBlurred && speed < 400) {
@@ -277,11 +277,11 @@ public class SlotReel : MonoBehaviour {
 	void UpdateItem(int index, int imageIndex) {
 		var rectTransform = objectImages[imageIndex].gameObject.GetComponent<RectTransform>();
 
-		var sprite = isGolden ?
+		var blurredSprite = isGolden ?
 				blurredGoldenObjects[items[index].itemID] : blurredObjects[items[index].itemID];
 		var nonBlurredSprite = isGolden ?
 				goldenObjects[items[index].itemID] : objects[items[index].itemID];
-		objectImages[imageIndex].sprite = !isBlurred ? nonBlurredSprite : sprite;
+		objectImages[imageIndex].sprite = !isBlurred ? nonBlurredSprite : blurredSprite;
 
 		Transform glow = objectImages[imageIndex].transform.FindChild("Glow");
 		if (glow != null) {
@@ -289,9 +289,9 @@ public class SlotReel : MonoBehaviour {
 		}
 
 		if (isBlurred) {
-			float newSize = 1;
+			float sizeFactor = 1;
 			float originalRatio = nonBlurredSprite.rect.width / nonBlurredSprite.rect.height;
-			float blurredRatio = sprite.rect.width / sprite.rect.height;
+			float blurredRatio = blurredSprite.rect.width / blurredSprite.rect.height;
 			// Resizes only when the blurred sprite is narrower than the sharp one by more than
 			// 0.05 in aspect ratio.
 			if(originalRatio - blurredRatio > 0.05f) {
@@ -304,14 +304,14 @@ public class SlotReel : MonoBehaviour {
 				}
 
 				if(originalRatio > 1)
-					newSize = originalRatio;
+					sizeFactor = originalRatio;
 				else
-					newSize = 1 / originalRatio;
+					sizeFactor = 1 / originalRatio;
 
 				if(originalRatio < itemRatio)
-					rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, itemHeight * newSize);
+					rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, itemHeight * sizeFactor);
 				else
-					rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, itemWidth * newSize);
+					rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, itemWidth * sizeFactor);
 			}
 		} else {
 			rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, itemHeight);

@@ -11,7 +11,7 @@ public class TutorialSafe : Safe
 		Deserialize(data);
 	}
 
-	public TutorialSafe(Status s, int tutorialBattle) : base(Type.Regular, 0, s)
+	public TutorialSafe(Status status, int tutorialBattle) : base(Type.Regular, 0, status)
 	{
 		this.tutorialBattle = tutorialBattle;
 	}
@@ -38,7 +38,7 @@ public class TutorialSafe : Safe
 	{
 		if (status == Status.Locked)
 		{
-			return 0;
+			return TUTORIAL_UNLOCK_TIME;
 		}
 		// Goes negative once the game time passes startTime.
 		return startTime - Singleton<GameContext>.Instance.Time;
@@ -52,9 +52,9 @@ public class TutorialSafe : Safe
 
 	public override JSONObject Serialize()
 	{
-		JSONObject obj = base.Serialize();
-		obj.AddField("tutorialBattle", tutorialBattle);
-		return obj;
+		JSONObject json = base.Serialize();
+		json.AddField("tutorialBattle", tutorialBattle);
+		return json;
 	}
 
 	public override void Deserialize(JSONObject data)
@@ -70,31 +70,31 @@ public class TutorialSafe : Safe
 
 	private Dictionary<string, int> GetSafeCards()
 	{
-		var r = new Dictionary<string, int>();
+		var cards = new Dictionary<string, int>();
 
 		// Fixed rewards per tutorial battle. Any other value gives gold only.
 		switch(tutorialBattle)
 		{
 			case 0:
-				r.Add("ConnyAndHyde", 3);
+				cards.Add("ConnyAndHyde", 3);
 				break;
 			case 1:
-				r.Add("AirStrike", 2);
-				r.Add("JohnyTheFlame", 1);
+				cards.Add("AirStrike", 2);
+				cards.Add("JohnyTheFlame", 1);
 				break;
 			case 2:
-				r.Add("JohnyTheFlame", 1);
+				cards.Add("JohnyTheFlame", 1);
 				if (UnityEngine.Random.value <= 0.5f)
 				{
-					r.Add("TheBlade", 1);
+					cards.Add("TheBlade", 1);
 				}
 				else
 				{
-					r.Add("TonyTheShotgun", 1);
+					cards.Add("TonyTheShotgun", 1);
 				}
 			break;
 		}
 
-		return r;
+		return cards;
 	}
 }
