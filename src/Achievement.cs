@@ -143,14 +143,14 @@ public class Achievement
     void ShowAchievementPopup()
     {
         var prefab = GSResources.Load<GameObject>("Prefabs/UI/Popups/AchievementPopup");
-        var popup = GameObject.Find("Canvas");
+        var canvas = GameObject.Find("Canvas");
         // With no Canvas or an uninitialized player, no popup is shown but skulls still advances.
         // SilentReward later grants those tiers.
-        if (popup == null || !GameContext.Instance.Player.IsInitialized())
+        if (canvas == null || !GameContext.Instance.Player.IsInitialized())
         {
             return;
         }
-        var achievementPopup = GameObject.Instantiate( prefab, popup.transform, false);
+        var achievementPopup = GameObject.Instantiate( prefab, canvas.transform, false);
         achievementPopup.transform.FindDeepChild("Title").GetComponent<Text>().text = name;
         achievementPopup.transform.FindDeepChild("Description").GetComponent<Text>().text = tiers[skulls].description;
         achievementPopup.transform.FindDeepChild("Icon").GetComponent<Image>().sprite = new Spritesheet(Spritesheet.Name.UI).GetSprite(icon);

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class AchievementsController : MonoBehaviour
 {
-    private GameObject achievements;
+    private GameObject listContent;
     private GameObject achievementPrefab;
 
     /// <summary>
@@ -11,7 +11,7 @@ public class AchievementsController : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        achievements = transform.FindDeepChild("Content").gameObject;
+        listContent = transform.FindDeepChild("Content").gameObject;
         achievementPrefab = GSResources.Load<GameObject>("Prefabs/UI/Achievement");
     }
 
@@ -19,23 +19,23 @@ public class AchievementsController : MonoBehaviour
     {
         // Rows are rebuilt only when the row count differs from the achievement count. Otherwise
         // the existing rows are reused and only refilled.
-        if (achievements.transform.childCount != ViceAchievements.Instance.achievements.Length)
+        if (listContent.transform.childCount != ViceAchievements.Instance.achievements.Length)
         {
-            for (int i = 0; i < achievements.transform.childCount; i++)
-                Destroy(achievements.transform.GetChild(i).gameObject);
+            for (int i = 0; i < listContent.transform.childCount; i++)
+                Destroy(listContent.transform.GetChild(i).gameObject);
             // Destroy waits for the end of the frame; the old rows must not be counted below.
-            achievements.transform.DetachChildren();
+            listContent.transform.DetachChildren();
 
             for (int i = 0; i < ViceAchievements.Instance.achievements.Length; i++)
-                Instantiate(achievementPrefab, achievements.transform, false);
+                Instantiate(achievementPrefab, listContent.transform, false);
         }
 
-        for (int i = 0; i < achievements.transform.childCount; i++)
+        for (int i = 0; i < listContent.transform.childCount; i++)
         {
-            Transform transform = achievements.transform.GetChild(i);
+            Transform row = listContent.transform.GetChild(i);
             Achievement data = ViceAchievements.Instance.achievements[i];
 
-            Text title = transform.FindChild("Title").GetComponent<Text>();
+            Text title = row.FindChild("Title").GetComponent<Text>();
             title.text = data.name;
 
             // The skull count doubles as the tier index. Once every tier is earned it is clamped
@@ -45,20 +45,20 @@ public class AchievementsController : MonoBehaviour
             if (tierIdx >= data.tiers.Length)
                 tierIdx = data.tiers.Length - 1;
 
-            Text description = transform.FindChild("Description").GetComponent<Text>();
+            Text description = row.FindChild("Description").GetComponent<Text>();
             description.text = data.tiers[tierIdx].description;
 
-            Text chips = transform.FindChild("Chips").GetComponent<Text>();
+            Text chips = row.FindChild("Chips").GetComponent<Text>();
             chips.text = data.tiers[tierIdx].chips.ToString();
 
-            Text xp = transform.FindChild("XP").GetComponent<Text>();
+            Text xp = row.FindChild("XP").GetComponent<Text>();
             xp.text = data.tiers[tierIdx].experience.ToString();
 
             // There are always three skull images: the first data.skulls are white and the rest
             // are black.
             for (int s = 0; s < 3; s++)
             {
-                Image image = transform.FindChild(string.Format("Skull{0}", s + 1)).GetComponent<Image>();
+                Image image = row.FindChild(string.Format("Skull{0}", s + 1)).GetComponent<Image>();
 
                 if (s < data.skulls)
                     image.color = Color.white;
@@ -66,18 +66,18 @@ public class AchievementsController : MonoBehaviour
                     image.color = Color.black;
             }
 
-            Slider progress = transform.FindChild("Progress").GetComponent<Slider>();
+            Slider progress = row.FindChild("Progress").GetComponent<Slider>();
             progress.normalizedValue = data.tiers[tierIdx].progress.GetProgress();
 
             Text progressText = progress.transform.FindChild("ProgressText").GetComponent<Text>();
             progressText.text = data.tiers[tierIdx].progress.GetProgressText();
 
             Sprite icon = new Spritesheet(Spritesheet.Name.UI).GetSprite(data.icon);
-            transform.FindDeepChild("Icon").GetComponent<Image>().sprite = icon;
+            row.FindDeepChild("Icon").GetComponent<Image>().sprite = icon;
         }
 
         // Scrolls the list back to the top each time it opens.
-        var trans = achievements.GetComponent<RectTransform>();
+        var trans = listContent.GetComponent<RectTransform>();
         Vector2 pos = trans.anchoredPosition;
         pos.y = 0;
         trans.anchoredPosition = pos;

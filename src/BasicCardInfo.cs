@@ -72,8 +72,7 @@ public class BasicCardInfo : MonoBehaviour
 
     private void UpdateImage(Sprite sprite)
     {
-        Transform transform = this.transform.FindDeepChild("UnitImage");
-        transform.GetComponent<Image>().sprite = sprite;
+        transform.FindDeepChild("UnitImage").GetComponent<Image>().sprite = sprite;
     }
 
     private void UpdateRarityColor(Rarity rarity)

@@ -83,22 +83,22 @@ public class CardInfo : BasicCardInfo {
     /// </summary>
     public void UpdateCount(int count, Rarity rarity, int level, int upgradeCount)
     {
-        Transform summonCount = transform.FindDeepChild("XpSlider/CardCount");
+        Transform cardCount = transform.FindDeepChild("XpSlider/CardCount");
         upgradeAvailable = false;
-        Slider sslider = transform.FindDeepChild("XpSlider").GetComponent<Slider>();
-        if (summonCount)
+        Slider xpSlider = transform.FindDeepChild("XpSlider").GetComponent<Slider>();
+        if (cardCount)
         {
             if (upgradeCount == 0)
             {
-                summonCount.GetComponent<Text>().text = LocalizedString.StringExtension.T("Max", "COUNT_MAX");
-                sslider.value = 1;
+                cardCount.GetComponent<Text>().text = LocalizedString.StringExtension.T("Max", "COUNT_MAX");
+                xpSlider.value = 1;
             }
             else
             {
-                summonCount.GetComponent<Text>().text = CardDisplayUtil.GetCardCountString(rarity, count, level + 1);
-                sslider.value = (float)count / (float)upgradeCount;
+                cardCount.GetComponent<Text>().text = CardDisplayUtil.GetCardCountString(rarity, count, level + 1);
+                xpSlider.value = (float)count / (float)upgradeCount;
             }
-            upgradeAvailable = sslider.value >= 1;
+            upgradeAvailable = xpSlider.value >= 1;
             upgradeAvailable = upgradeAvailable && !card.IsMaxLevel();
         }
         SetUpgradeVisuals();
@@ -106,7 +106,7 @@ public class CardInfo : BasicCardInfo {
         // state from before this update. An empty bar hides its fill.
         Transform fillArea = transform.FindDeepChild("XpSlider/Fill Area");
         if (fillArea)
-            fillArea.gameObject.SetActive(sslider.value > 0);
+            fillArea.gameObject.SetActive(xpSlider.value > 0);
     }
 
     void UpdatePurchaseCost()

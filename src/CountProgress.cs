@@ -39,12 +39,12 @@ public class CountProgress : IAchievementProgress
 
     public string GetProgressText()
     {
-        int c = count;
-        if (c > target)
+        int shownCount = count;
+        if (shownCount > target)
         {
-            c = target;
+            shownCount = target;
         }
-        return string.Format("{0}/{1}", c, target);
+        return string.Format("{0}/{1}", shownCount, target);
     }
 
     public JSONObject Serialize()

@@ -21,14 +21,14 @@ public class CrewController : MonoBehaviour
             return null;
         }
 
-        GameObject popup = GameObject.Instantiate(prefabObj) as GameObject;
+        GameObject cardObject = GameObject.Instantiate(prefabObj);
 
         if (parent != null)
-            popup.transform.SetParent(parent, false);
+            cardObject.transform.SetParent(parent, false);
 
-        BasicCardInfo info = popup.GetComponent<BasicCardInfo>();
+        BasicCardInfo info = cardObject.GetComponent<BasicCardInfo>();
         info.SetCard(card, this, deckCard);
-        return popup;
+        return cardObject;
     }
 
     /// <summary>

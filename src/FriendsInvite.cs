@@ -38,8 +38,8 @@ public class FriendsInvite : MonoBehaviour
 	private void OnFriendsInvited( IEnumerable<string> friends)
 	{
 		var player = GameContext.Instance.Player;
-		var n = player.GetNumNewFriendInvites(friends);
-		var chips = n * chipsPerInvite;
+		var newInviteCount = player.GetNumNewFriendInvites(friends);
+		var chips = newInviteCount * chipsPerInvite;
 		player.AddChips(chips);
 		player.AppendNewFriendInvites(friends);
 		player.SaveState();
@@ -47,8 +47,8 @@ public class FriendsInvite : MonoBehaviour
 		GameContext.Instance.GA.LogEvent(GAWrapper.EventCategory.Invite, "Sent");
 
 		// Setup reward popup
-		var go = TransformDeepChildExtension.FindDeepChild(GameObject.Find("Canvas").transform, "FriendInviteRewardPopup").gameObject;
-		var message = TransformDeepChildExtension.FindDeepChild(go.transform, "Message").GetComponent<Text>();
+		var rewardPopup = TransformDeepChildExtension.FindDeepChild(GameObject.Find("Canvas").transform, "FriendInviteRewardPopup").gameObject;
+		var message = TransformDeepChildExtension.FindDeepChild(rewardPopup.transform, "Message").GetComponent<Text>();
 
 		if (!GameContext.Instance.FB.CheckPermission("user_friends"))
 		{
@@ -56,9 +56,9 @@ public class FriendsInvite : MonoBehaviour
 		}
 		else
 		{
-			message.text = "You received {0} chips for inviting {1} new friends that you haven't invited before".T("FRIEND_INVITE_POPUP_MESSAGE", chips, n);
+			message.text = "You received {0} chips for inviting {1} new friends that you haven't invited before".T("FRIEND_INVITE_POPUP_MESSAGE", chips, newInviteCount);
 		}
-		go.SetActive(true);
+		rewardPopup.SetActive(true);
 	}
 
 	private void OnLoggedIn(bool isSuccess)

@@ -51,10 +51,10 @@ public class FriendsInviteInstallCheck : MonoBehaviour
 			GameContext.Instance.ui.Refresh(UI.RefreshTypes.Default);
 
 			// Setup reward popup
-			var go = GameObject.Find("Canvas").transform.Find("FriendInviteRewardPopup").gameObject;
-			var message = TransformDeepChildExtension.FindDeepChild(go.transform, "Message").GetComponent<Text>();
+			var rewardPopup = GameObject.Find("Canvas").transform.Find("FriendInviteRewardPopup").gameObject;
+			var message = TransformDeepChildExtension.FindDeepChild(rewardPopup.transform, "Message").GetComponent<Text>();
 			message.text = "You received {0} chips because one or more of your invited friends joined the game".T("FRIEND_JOINED_POPUP_MESSAGE", chips);
-			go.SetActive(true);
+			rewardPopup.SetActive(true);
 		}
 		GameContext.Instance.FB.onFriendsUsingApp -= OnFriendsUsingApp;
 	}

@@ -41,8 +41,7 @@ public class FtueCardUpgrade : FtueUIController
         unitInfoPopup = canvas.transform.FindDeepChild("UnitInfoPopup").GetComponent<Popup>();
         unitLevelUpPopup = canvas.transform.FindDeepChild("UnitLevelUp").GetComponent<Popup>();
 
-        var gchips_tracker = FindObjectOfType<FreeGreenChipsTracker>();
-        gchips_tracker.enabled = false;
+        FindObjectOfType<FreeGreenChipsTracker>().enabled = false;
         menuButtons = GameObject.Find("HudBottomLayout").GetComponent<MenuButtons>();
 
         // Paging and crew dragging stay off, so the player cannot scroll away from the element a
@@ -69,12 +68,12 @@ public class FtueCardUpgrade : FtueUIController
 
             Singleton<GameContext>.Instance.GA.LogEvent(GAWrapper.EventCategory.FTUE, "FTUE Card Upgrade: Received Safe Dialog Opened");
 
-            var openSafeButton = GameObject.Find("SafePanel");
+            var safePanel = GameObject.Find("SafePanel");
             // Without a SafePanel no listener is attached, and this step must be closed some other
             // way.
-            if (openSafeButton != null)
+            if (safePanel != null)
             {
-                openSafeButton.transform.GetChild(0).Find("Active").GetComponent<Button>().onClick.AddListener(delegate ()
+                safePanel.transform.GetChild(0).Find("Active").GetComponent<Button>().onClick.AddListener(delegate ()
                 {
                     HidePopup((int)PopupId.ReceivedSafe);
                 });

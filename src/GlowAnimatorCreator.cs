@@ -5,33 +5,33 @@ public class GlowAnimatorCreator : MonoBehaviour
 {
     public Material mat;
 
-    GameObject newGo;
+    GameObject glow;
 
     void Start()
     {
-        GameObject c = GameObject.Find("Canvas");
+        GameObject canvas = GameObject.Find("Canvas");
 
-        GameObject btn = c.transform.FindDeepChild("GodfatherBG/Godfather/Tabs/ButtonMyGF").gameObject;
-        newGo = Instantiate(btn, btn.transform.parent, false);
+        GameObject btn = canvas.transform.FindDeepChild("GodfatherBG/Godfather/Tabs/ButtonMyGF").gameObject;
+        glow = Instantiate(btn, btn.transform.parent, false);
 
 
-        foreach (Transform child in newGo.transform)
+        foreach (Transform child in glow.transform)
             Destroy(child.gameObject);
 
         // One above the original so the glow draws on top of it, since later siblings render after
         // earlier ones in a UI canvas.
-        newGo.transform.SetSiblingIndex(btn.transform.GetSiblingIndex() + 1);
-        Image im = newGo.GetComponent<Image>();
-        im.material = mat;
+        glow.transform.SetSiblingIndex(btn.transform.GetSiblingIndex() + 1);
+        Image image = glow.GetComponent<Image>();
+        image.material = mat;
         // Lets clicks pass through the copy to the real button underneath.
-        im.raycastTarget = false;
-        Destroy(newGo.GetComponent<Button>());
-        var gp = newGo.AddComponent<GlowPulse>();
-        gp.lowAlpha = 0.25f;
+        image.raycastTarget = false;
+        Destroy(glow.GetComponent<Button>());
+        var pulse = glow.AddComponent<GlowPulse>();
+        pulse.lowAlpha = 0.25f;
     }
 
     private void OnDestroy()
     {
-        Destroy(newGo);
+        Destroy(glow);
     }
 }

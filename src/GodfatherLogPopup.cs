@@ -29,32 +29,32 @@ public class GodfatherLogPopup : MonoBehaviour
 
     public void Setup()
     {
-        List<LogMessage> msgs = new List<LogMessage>();
+        List<LogMessage> logMessages = new List<LogMessage>();
 
         // AddNotification returns null for notifications it skips, and those are left out.
-        foreach (JSONObject msg in Singleton<GameContext>.Instance.Player.gf.notifications)
+        foreach (JSONObject notification in Singleton<GameContext>.Instance.Player.gf.notifications)
         {
-            LogMessage notification = AddNotification(msg);
-            if (notification)
+            LogMessage logMessage = AddNotification(notification);
+            if (logMessage)
             {
-                msgs.Add(notification);
+                logMessages.Add(logMessage);
             }
         }
 
         // The "no messages" text is shown when nothing remains after filtering.
-        noMessagesText.SetActive(msgs.Count < 1);
+        noMessagesText.SetActive(logMessages.Count < 1);
 
         // Sorted oldest first, then placed from the bottom up. Example: timestamps 100, 200 and
         // 300 end up at sibling indexes 2, 1 and 0. This assumes the content holds only these
         // rows.
-        msgs.Sort(delegate (LogMessage x, LogMessage y)
+        logMessages.Sort(delegate (LogMessage x, LogMessage y)
         {
             return x.GetTimestamp().CompareTo(y.GetTimestamp());
         });
 
-        for (int i = 0; i < msgs.Count; i++)
+        for (int i = 0; i < logMessages.Count; i++)
         {
-            msgs[i].transform.SetSiblingIndex(msgs.Count - 1 - i);
+            logMessages[i].transform.SetSiblingIndex(logMessages.Count - 1 - i);
         }
 
         // Rows fill in name and level later, through OnPlayerStatesUpdated, once these states
@@ -128,10 +128,10 @@ public class GodfatherLogPopup : MonoBehaviour
     {
         foreach (Transform child in content)
         {
-            LogMessage lm = child.GetComponent<LogMessage>();
-            if (lm)
+            LogMessage logMessage = child.GetComponent<LogMessage>();
+            if (logMessage)
             {
-                lm.OnPlayerStatesUpdated();
+                logMessage.OnPlayerStatesUpdated();
             }
         }
     }

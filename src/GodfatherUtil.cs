@@ -120,12 +120,12 @@ public class GodfatherUtil
         return gangWeekData;
     }
 
-    private List<string> unclaimedCashTaxNotificationIds = new();
+    private List<string> unclaimedTaxNotificationIds = new();
     private int unclaimedTaxAmount = 0;
 
     public void CheckUnclaimedCashTax()
     {
-        unclaimedCashTaxNotificationIds.Clear();
+        unclaimedTaxNotificationIds.Clear();
 
         int amount = 0;
         foreach (var noti in notifications)
@@ -135,7 +135,7 @@ public class GodfatherUtil
                 var payload = JSONObject.Create(NetworkUtils.DecodeBase64(noti["payload"].str));
                 if (payload.HasField("cash"))
                 {
-                    unclaimedCashTaxNotificationIds.Add(noti["id"].str);
+                    unclaimedTaxNotificationIds.Add(noti["id"].str);
                     amount += (int)payload["cash"].n;
                 }
             }
@@ -154,7 +154,7 @@ public class GodfatherUtil
     {
         // These ids are the ones gathered by the last Check call; since each Check clears and
         // refills the shared list, a claim credits only the latest popup.
-        claimedNotifications.AddRange(unclaimedCashTaxNotificationIds);
+        claimedNotifications.AddRange(unclaimedTaxNotificationIds);
 
         Singleton<GameContext>.Instance.Player.AddCash(unclaimedTaxAmount);
 
@@ -165,7 +165,7 @@ public class GodfatherUtil
 
         Singleton<GameContext>.Instance.Player.SaveState();
 
-        unclaimedCashTaxNotificationIds.Clear();
+        unclaimedTaxNotificationIds.Clear();
         unclaimedTaxAmount = 0;
     }
 
@@ -181,7 +181,7 @@ public class GodfatherUtil
 
     public bool CheckUnclaimedChipsTaxFromPlayer(string playerId)
     {
-        unclaimedCashTaxNotificationIds.Clear();
+        unclaimedTaxNotificationIds.Clear();
 
         int amount = 0;
         string playerName = string.Empty;
@@ -200,7 +200,7 @@ public class GodfatherUtil
                 var payload = JSONObject.Create(NetworkUtils.DecodeBase64(noti["payload"].str));
                 if (payload.HasField("chips"))
                 {
-                    unclaimedCashTaxNotificationIds.Add(noti["id"].str);
+                    unclaimedTaxNotificationIds.Add(noti["id"].str);
                     amount += (int)payload["chips"].n;
                     if (playerName.Length == 0 && payload.HasField("name"))
                     {
@@ -230,7 +230,7 @@ public class GodfatherUtil
 
     public bool CheckUnclaimedChipsTaxFromGodfatherGang()
     {
-        unclaimedCashTaxNotificationIds.Clear();
+        unclaimedTaxNotificationIds.Clear();
 
         int amount = 0;
         string playerName = string.Empty;
@@ -252,7 +252,7 @@ public class GodfatherUtil
                         var payload = JSONObject.Create(NetworkUtils.DecodeBase64(noti["payload"].str));
                         if (payload.HasField("chips"))
                         {
-                            unclaimedCashTaxNotificationIds.Add(id);
+                            unclaimedTaxNotificationIds.Add(id);
                             amount += (int)payload["chips"].n;
                             if (playerName.Length == 0 && payload.HasField("name"))
                             {
@@ -279,13 +279,13 @@ public class GodfatherUtil
     private bool claimingGodfatherChipsGift = false;
     public void OnClaimChipsTax()
     {
-        claimedNotifications.AddRange(unclaimedCashTaxNotificationIds);
+        claimedNotifications.AddRange(unclaimedTaxNotificationIds);
         dirty = true;
 
         Singleton<GameContext>.Instance.Player.AddChips(unclaimedTaxAmount);
         Singleton<GameContext>.Instance.Player.SaveState();
 
-        unclaimedCashTaxNotificationIds.Clear();
+        unclaimedTaxNotificationIds.Clear();
         unclaimedTaxAmount = 0;
 
         if (claimingGodfatherChipsGift)
@@ -316,10 +316,10 @@ public class GodfatherUtil
                 {
                     // The player's own id is removed so the gift is not sent to themselves.
                     godfathersGangIds.Remove(Singleton<GameContext>.Instance.Network.GetCredentials().userid);
-                    Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, godfathersGangIds, 5, new List<string>{Singleton<GameContext>.Instance.Player.name});
+                    Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, godfathersGangIds, (int)RemoteNotificationType.YourGodfathersGoon, new List<string>{Singleton<GameContext>.Instance.Player.name});
                 }
 
-                Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, new List<string>{godfatherId}, 3, new List<string>{Singleton<GameContext>.Instance.Player.name});
+                Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, new List<string>{godfatherId}, (int)RemoteNotificationType.YourGoon, new List<string>{Singleton<GameContext>.Instance.Player.name});
             }
 
             // Members also in the godfather's gang were already sent gifts above, so they are
@@ -328,7 +328,7 @@ public class GodfatherUtil
             if (playerGangIds.Count > 0)
             {
                 playerGangIds.Remove(Singleton<GameContext>.Instance.Network.GetCredentials().userid);
-                Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, playerGangIds, 4, new List<string>{Singleton<GameContext>.Instance.Player.name});
+                Singleton<GameContext>.Instance.Network.gfNetwork.SendChipsGifts(unsentChipsGift, playerGangIds, (int)RemoteNotificationType.YourGodfather, new List<string>{Singleton<GameContext>.Instance.Player.name});
             }
 
             unsentChipsGift = 0;
@@ -462,8 +462,8 @@ public class GodfatherUtil
         seenNotifications.ToCollection(data["seenNotifications"]);
         sentCashTaxes.Clear();
         var sentCashTaxesJSONList = data["sentCashTaxes"].list;
-        foreach (var pair in sentCashTaxesJSONList)
-            sentCashTaxes.Add(new TimeAmountPair((int)pair["time"].n, (int)pair["amount"].n));
+        foreach (var entry in sentCashTaxesJSONList)
+            sentCashTaxes.Add(new TimeAmountPair((int)entry["time"].n, (int)entry["amount"].n));
     }
 
     public static int GetGodfatherCut(int amount)
@@ -509,7 +509,6 @@ public class GodfatherUtil
         long boost = GetBattlePowerMultiplierFromRep(rep);
         int percentProtection = Mathf.RoundToInt(boost.ToFloat() * 100);
         int percentBonus = percentProtection - 100;
-        percentBonus = Mathf.RoundToInt(percentBonus);
         return percentBonus.ToString();
     }
 
@@ -525,7 +524,6 @@ public class GodfatherUtil
     {
         int percentProtection = Mathf.RoundToInt(boost.ToFloat() * 100);
         int percentBonus = percentProtection - 100;
-        percentBonus = Mathf.RoundToInt(percentBonus);
         return string.Format("{0}%", percentBonus);
     }
 }

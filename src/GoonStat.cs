@@ -69,17 +69,17 @@ public class GoonStat : MonoBehaviour
 			level.text = goon.level.ToString();
 			rep.text = goon.rep.ToString();
 
-			long time;
-			if (long.TryParse(goon.timestamp, out time))
+			long lastActivity;
+			if (long.TryParse(goon.timestamp, out lastActivity))
 			{
 				var now = GameContext.Instance.Time;
 				// Elapsed seconds are cast to int, so a gap above about 68 years wraps.
-				this.time.text = SafeUtils.GetHighestFormattedTime((int)(now - time));
+				time.text = SafeUtils.GetHighestFormattedTime((int)(now - lastActivity));
 			}
 			else
 			{
 				// An unparsable timestamp shows an empty time rather than a stale one.
-				this.time.text = string.Empty;
+				time.text = string.Empty;
 			}
 		}
 	}

@@ -89,21 +89,21 @@ public class GoonsPanel : MonoBehaviour
 
     void OnEnable()
     {
-        GFSwitcherElement[] buttons1 = transform.FindDeepChild("Buttons").GetComponentsInChildren<GFSwitcherElement>();
-        foreach (GFSwitcherElement b in buttons1)
+        GFSwitcherElement[] tabButtons = transform.FindDeepChild("Buttons").GetComponentsInChildren<GFSwitcherElement>();
+        foreach (GFSwitcherElement tabButton in tabButtons)
         {
             // Subscribed in OnEnable and removed in OnDisable so a disabled panel gets no tab
             // events and handlers are not added twice.
-            b.onTabSelected += OnSwitchTab;
+            tabButton.onTabSelected += OnSwitchTab;
         }
     }
 
     void OnDisable()
     {
-        GFSwitcherElement[] buttons1 = transform.FindDeepChild("Buttons").GetComponentsInChildren<GFSwitcherElement>();
-        foreach (GFSwitcherElement b in buttons1)
+        GFSwitcherElement[] tabButtons = transform.FindDeepChild("Buttons").GetComponentsInChildren<GFSwitcherElement>();
+        foreach (GFSwitcherElement tabButton in tabButtons)
         {
-            b.onTabSelected -= OnSwitchTab;
+            tabButton.onTabSelected -= OnSwitchTab;
         }
     }
 
@@ -147,7 +147,7 @@ public class GoonsPanel : MonoBehaviour
 	{
 		// Set up front because the default case (name order) keeps this label rather than
 		// assigning its own.
-		string s = "Sorted by name".T("GOON_SORT_BY_NAME");
+		string sortLabel = "Sorted by name".T("GOON_SORT_BY_NAME");
 		// The switch reads the current order and advances to the next, so each tap moves Name ->
 		// Cash -> Chips -> Reputation -> Name. The initial Count value falls into default, so the
 		// first call sorts by name.
@@ -155,19 +155,19 @@ public class GoonsPanel : MonoBehaviour
 		{
 			case Sort.Name:
 				sortBy = Sort.Cash;
-				s = "Sorted by cash".T("GOON_SORT_BY_CASH");
+				sortLabel = "Sorted by cash".T("GOON_SORT_BY_CASH");
 				// A new list is built and assigned to goons, so existing Goon objects are
 				// reordered, not copied; cards and stats still reference the same instances.
 				goons = goons.OrderByDescending(o => o.cash).ToList();
 				break;
 			case Sort.Cash:
 				sortBy = Sort.Chips;
-				s = "Sorted by chips".T("GOON_SORT_BY_CHIPS");
+				sortLabel = "Sorted by chips".T("GOON_SORT_BY_CHIPS");
 				goons = goons.OrderByDescending(o => o.chips).ToList();
 				break;
 			case Sort.Chips:
 				sortBy = Sort.Reputation;
-				s = "Sorted by rep".T("GOON_SORT_BY_REP");
+				sortLabel = "Sorted by rep".T("GOON_SORT_BY_REP");
 				goons = goons.OrderByDescending(o => o.rep).ToList();
 				break;
 			default:
@@ -175,7 +175,7 @@ public class GoonsPanel : MonoBehaviour
 				goons = goons.OrderBy(o => o.name).ToList();
 				break;
 		}
-		sortByText.text = s;
+		sortByText.text = sortLabel;
 		Rearrange(animate);
 	}
 
@@ -228,7 +228,7 @@ public class GoonsPanel : MonoBehaviour
 
 	private void AddRandomGoons()
 	{
-		int numToAdd = 16;
+		int numToAdd = GOON_COUNT;
 		for (int i = 0; i < numToAdd; i++)
 		{
 			myGoons.Add(Instantiate(goonPrefab, goonGrid, false).GetComponent<GoonCard>());

@@ -30,8 +30,8 @@ public class MenuButtons : MonoBehaviour
 	/// Starts on Battle (2); Start expands this button instantly so the first page shows no press
 	/// animation.
 	/// </summary>
-	private int activeButton = 2;
-	private int previousPage = 2;
+	private int activeButton = (int)MenuPages.Battle;
+	private int previousPage = (int)MenuPages.Battle;
 
 	void Start()
 	{

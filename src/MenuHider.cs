@@ -37,13 +37,13 @@ public class MenuHider : MonoBehaviour
     
     void Update()
     {
-        int c = 0;
+        int pageIndex = 0;
         float scrollPos = scroll.horizontalNormalizedPosition;
         
         foreach (MenuContent menu in menus)
         {
             // If true, page is visible
-            bool pageVisible = c == Mathf.FloorToInt((scrollPos + 0.0075f) * 4f) || c == Mathf.CeilToInt((scrollPos - 0.0075f) * 4f);
+            bool pageVisible = pageIndex == Mathf.FloorToInt((scrollPos + 0.0075f) * 4f) || pageIndex == Mathf.CeilToInt((scrollPos - 0.0075f) * 4f);
             
             // Turn page off and on
             if (pageVisible && !menu.Enabled)
@@ -55,7 +55,7 @@ public class MenuHider : MonoBehaviour
                 menu.Hide();
             }
             
-            c++;
+            pageIndex++;
         }
     }
 }

@@ -61,10 +61,10 @@ public class SearchUserPopup : MonoBehaviour
 
         int counter = 0;
         foreach (JSONObject item in obj.GetField("list").list) {
-            GameObject go = Instantiate(result, list, false) as GameObject;
-            go.GetComponent<SearchResult>().ParseJson(item);
+            GameObject row = Instantiate(result, list, false);
+            row.GetComponent<SearchResult>().ParseJson(item);
             // The row index drives the alternating background.
-            go.GetComponent<SearchResult>().UpdateInfo(counter);
+            row.GetComponent<SearchResult>().UpdateInfo(counter);
             ++counter;
         }
 

@@ -152,10 +152,10 @@ public class UI : MonoBehaviour
     /// </summary>
     public void OpenWaitingSafe()
     {
-        SafeController safes = Singleton<GameContext>.Instance.Player.safeController;
-        if (safes.safes.Count > 0)
+        SafeController safeController = Singleton<GameContext>.Instance.Player.safeController;
+        if (safeController.safes.Count > 0)
         {
-            safes.OpenSafe(safes.safes[0]);
+            safeController.OpenSafe(safeController.safes[0]);
             Singleton<GameContext>.Instance.Player.SaveState();
             Refresh();
         }

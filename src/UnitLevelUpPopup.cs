@@ -91,9 +91,8 @@ public class UnitLevelUpPopup : CardStatsHandler
 
             if (additive)
             {
-                float fres = float.Parse(strChunks[0]) + float.Parse(strUpgradeChunks[0]);
                 // Example: "10%" with upgrade "5%" gives "15%".
-                strFinalValue = fres.ToString() + (value.Contains("%") ? "%" : string.Empty);
+                strFinalValue = (float.Parse(strChunks[0]) + float.Parse(strUpgradeChunks[0])).ToString() + (value.Contains("%") ? "%" : string.Empty);
             }
             else
             {
@@ -123,12 +122,12 @@ public class UnitLevelUpPopup : CardStatsHandler
         // UI.
         for (int i = 0; i < info.card.data.variations.Length; i++)
         {
-            GameObject prefab = Instantiate(info.card.GetPrefab(i), unitPlaceholder, false);
+            GameObject model = Instantiate(info.card.GetPrefab(i), unitPlaceholder, false);
 
-            prefab.transform.localScale = Vector3.one * 50f;
-            prefab.transform.localPosition = new Vector3(50 * i, 0f, 0f);
+            model.transform.localScale = Vector3.one * 50f;
+            model.transform.localPosition = new Vector3(50 * i, 0f, 0f);
 
-            Transform visuals = prefab.transform.FindDeepChild("Visual");
+            Transform visuals = model.transform.FindDeepChild("Visual");
 
             if (visuals != null)
             {
