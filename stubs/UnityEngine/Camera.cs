@@ -10,9 +10,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Object o in UnityHost.FindLiveObjects(typeof(Camera)))
+                foreach (Camera c in UnityHost.FindLiveObjects(typeof(Camera)))
                 {
-                    Camera c = (Camera)o;
                     if (c.enabled && c.gameObject.CompareTag("MainCamera"))
                     {
                         return c;

@@ -356,8 +356,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(mb, null);
-                IEnumerator routine = result as IEnumerator;
+                IEnumerator routine = method.Invoke(mb, null) as IEnumerator;
                 if (routine != null)
                 {
                     StartCoroutine(mb, routine);

@@ -21,8 +21,7 @@ public class AchievementTests
 
     static Card CardAt(string id, int level, bool unlocked)
     {
-        var card = new Card(id, new JSONObject("{\"level\":" + level + "}"), unlocked);
-        return card;
+        return new Card(id, new JSONObject("{\"level\":" + level + "}"), unlocked);
     }
 
     [Fact]
