@@ -215,7 +215,7 @@ public class MatchNetwork
             {
                 TryReadUdpMessage(receivedBytes);
             }
-            // Receiving is re-armed after every datagram, and below after one that fails.
+            // Receiving is re-armed after every datagram, and below after one that fails to read.
             udpClient.BeginReceive(ReceiveUdpData, this);
 
         }
@@ -225,7 +225,15 @@ public class MatchNetwork
         }
         catch (Exception)
         {
-            udpClient.BeginReceive(ReceiveUdpData, this);
+            // Cleanup's Close can also abort the pending receive with a SocketException; a closed
+            // client then refuses to listen again, which ends quietly like the branch above.
+            try
+            {
+                udpClient.BeginReceive(ReceiveUdpData, this);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
     }
 
